@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class Facebook : MonoBehaviour {	
+	
+	public enum ResultType
+	{
+		OK,
+		ERROR
+	};
+	
+	protected static Facebook _instance;
+	
+	protected bool loggedIn = false;
+	public static float timeSinceValidShare = -1;
+	protected bool loginCanceled = false;
+
+	public static Facebook sharedFacebook
+	{
+		get
+		{
+			// Created lazily once and kept across scene loads; the editor gets the no-op base
+			// class. On other platforms _instance stays null.
+			if( _instance == null )
+			{
+				GameObject go = new GameObject();
+				go.name = "Facebook";
+				DontDestroyOnLoad(go);
+				
+				if (Application.isEditor)
+				{
+					_instance = go.AddComponent<Facebook>();
+				}
+				else
+				{
+					if (Application.platform == RuntimePlatform.IPhonePlayer)
+					{
+						_instance = go.AddComponent<Facebook_iOS>();
+					}
+					else if (Application.platform == RuntimePlatform.Android)
+					{
+						_instance = go.AddComponent<Facebook_Android>();
+					}
+				}
+			}
+			return _instance;
+		}
+	}
+	
+	public virtual void InitFacebook()
+	{}
+	public virtual void Share(string message, string caption, string description, string name, string imageName, IFacebookResultListener resultListener)
+	{}
+	
+	public virtual bool IsLoggedIn()
+	{
+		return loggedIn;
+	}
+	
+	public virtual void Logout()
+	{}
+	
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No overrides, so every call uses the no-op Facebook base methods.
+/// </summary>
+public class Facebook_iOS: Facebook {
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Flurry
+{
+	protected static Flurry instance = null;
+	
+	public static Flurry sharedFlurry {
+		get
+		{
+			if (instance == null)
+			{
+				// Every platform gets an instance; only iPhone uses the subclass.
+				if (Application.platform == RuntimePlatform.IPhonePlayer)
+					instance = new Flurry_ios();
+				else if (Application.isEditor)
+					instance = new Flurry();
+				else
+					instance = new Flurry();
+			}
+			return instance;
+		}
+		// The empty setter means instance can be replaced only through the protected field.
+		protected set {}
+	}
+
+	
+	public virtual void PostEvent(string eventName)
+	{
+	}
+				
+	
+}
+
+public class Flurry_ios : Flurry
+{
+}

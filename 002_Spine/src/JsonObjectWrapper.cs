@@ -1,0 +1,4 @@
+[System.Serializable]
+public class JsonObjectWrapper<T> where T: class {
+    public T rootObject;
+}
