@@ -189,6 +189,12 @@ public class AchievementsManager : IEventListener {
     }
 
     public void EventTriggered(EventManager.EType eventType, object argument){
+        switch( eventType ){
+        case EventManager.EType.POWER_UNLOCKED: PowerUnlocked( (string)argument ); break;
+        case EventManager.EType.WEAPON_UNLOCKED: WeaponUnlocked( (string)argument ); break;
+        case EventManager.EType.WEAPON_MAXED: WeaponMaxed( (string)argument ); break;
+        case EventManager.EType.SCORE_SCREEN_APPEAR: ScoreScreenAppeared(); break;
+        }
     }
 
     #region event from other classes
@@ -263,6 +269,7 @@ public class AchievementsManager : IEventListener {
 
         if ( PersistantData.Data.gameMode == GameMode.SURVIVAL ){
             PersistantData.Data.score += enemyDef.score_points;
+            GlobalEventManager.Events.scoreChanged(enemyDef.score_points);
         }
     }
 

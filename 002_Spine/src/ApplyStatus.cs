@@ -22,9 +22,11 @@ using System.Collections.Generic;
 		_vars = new int[10];
 		_defaults = new int[10];
 	
+		_defaults[(int)ModifierType.can_attack] = 1;
+		_defaults[(int)ModifierType.can_move] = 1;
 		_defaults[(int)ModifierType.received_damage] = 100;
-		_defaults[(int)ModifierType.inflicted_damage] = 1;
-		_defaults[(int)ModifierType.move_speed] = 1;
+		_defaults[(int)ModifierType.inflicted_damage] = 100;
+		_defaults[(int)ModifierType.move_speed] = 100;
 		_defaults[(int)ModifierType.attack_speed] = 100;
 		_defaults[(int)ModifierType.focus] = 0;
 		_defaults[(int)ModifierType.crosshair_layer] = 100;
@@ -70,14 +72,14 @@ using System.Collections.Generic;
 	{
 		if (definition==null)
 			return;
-		// Levels are only adjusted for definitions whose stack mode is none; those are sent to
-		// Attach, and TryAttach handles none in no case, so success stays false.
+		// Levels are only adjusted for definitions whose stack mode is none; each level replaces
+		// the one before in TryAttach.
 		if (definition.stack_mode != ModStackMode.none)
 		{
 			Debug.LogWarning("Cannot add a level of non stacking modifier "+definition.id);
 			return;
 		}
-		int level = 0;
+		int level = 1;
 		Modifier existing_modifier = FindModifierByDefinition(definition);
 		if (existing_modifier!=null)
 			level = existing_modifier.level + 1;
@@ -98,12 +100,11 @@ using System.Collections.Generic;
 		if (existing_modifier == null)
 			return;
 		int level = existing_modifier.level - 1;
-		// Dropping to level 0 or below removes the modifier without calling OnModifierLost or
-		// Recalculate.
+		// Dropping to level 0 or below detaches the modifier.
 		if (level>0)
 			Modifier.Attach(this.modifiable, definition,-1, level);
 		else 
-			_attachedModifiers.Remove(existing_modifier);
+			existing_modifier.DeatachSelf();
 	}
 	
 	// Called from modifiers only
@@ -128,6 +129,10 @@ using System.Collections.Generic;
 			success = true;
 		}
 		break;
+		case ModStackMode.stackable:
+			success = true;
+			break;
+		case ModStackMode.none:
 		case ModStackMode.single_latest:
 		{
 			var mod = FindModifierByDefinition(new_mod.definition);
@@ -213,7 +218,6 @@ using System.Collections.Generic;
 	{
 		get
 		{
-			// A default of 1 gives 0.01 here, which the lower clamp leaves unchanged.
 			return Mathf.Clamp( 0.01f * this[ModifierType.move_speed],0.01f,20.0f);	
 		}
 	}

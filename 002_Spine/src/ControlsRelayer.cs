@@ -8,10 +8,10 @@ public class ControlsRelayer : MonoBehaviour
 	
 	internal void execute() 
 	{ 
-		if (PlayerCharacter.instance)
+		if (PlayerController.Player)
 		{
 			// get to player
-			PlayerCharacter.instance.receive_controls(relay_what, relay_howmuch);
+			PlayerController.Player.ReceiveControl(relay_what, relay_howmuch);
 		}
 		
 		// The plate is refreshed after the player has handled the input, so it reads the updated

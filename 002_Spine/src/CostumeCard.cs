@@ -201,8 +201,8 @@ public class CostumeCard : MonoBehaviour, ISubscribable
             }
             else
             {
-                // The listener is added on every refresh of an unselected card, so repeated
-                // refreshes stack extra OnCardSelected calls.
+                // Removed first, so repeated refreshes keep a single OnCardSelected listener.
+                selector.onClick.RemoveListener(OnCardSelected);
                 selector.onClick.AddListener(OnCardSelected);
             }
         }

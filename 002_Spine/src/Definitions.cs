@@ -265,6 +265,8 @@ using System.Xml;
         public static Costumes costumes = null;
         public static DailyRewards dailyRewards = null;
         public static WatchVideoRewards watchVideoRewards = null;
+        public static List<ShopItemDefinition> all_shop_items { get { return shop.items; } }
+        public static List<PowerDefinition> all_powers { get { return powers.definitions; } }
 
         static Dictionary<string, EnemyDefinition> _enemy_dict = new Dictionary<string, EnemyDefinition>();
         static Dictionary<string, WeaponDefinition> _wepn_dict = new Dictionary<string, WeaponDefinition>();

@@ -124,7 +124,7 @@ public class EquipmentSelectionScreen : Panel
             }
             else
             {
-                return;
+                break;
             }
         }
         if (zeroAmmoCount == 0)

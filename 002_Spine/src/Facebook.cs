@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Facebook : MonoBehaviour {	
+public class FacebookNative : MonoBehaviour {	
 	
 	public enum ResultType
 	{
@@ -8,13 +8,13 @@ public class Facebook : MonoBehaviour {
 		ERROR
 	};
 	
-	protected static Facebook _instance;
+	protected static FacebookNative _instance;
 	
 	protected bool loggedIn = false;
 	public static float timeSinceValidShare = -1;
 	protected bool loginCanceled = false;
 
-	public static Facebook sharedFacebook
+	public static FacebookNative sharedFacebook
 	{
 		get
 		{
@@ -28,7 +28,7 @@ public class Facebook : MonoBehaviour {
 				
 				if (Application.isEditor)
 				{
-					_instance = go.AddComponent<Facebook>();
+					_instance = go.AddComponent<FacebookNative>();
 				}
 				else
 				{

@@ -4,9 +4,9 @@ public class FacebookLoader : MonoBehaviour
 {
 	void Start ()
 	{
-		if (Facebook.sharedFacebook.IsLoggedIn() == false)
+		if (FacebookNative.sharedFacebook.IsLoggedIn() == false)
 		{
-			Facebook.sharedFacebook.InitFacebook();
+			FacebookNative.sharedFacebook.InitFacebook();
 		} 
 	}
 	
@@ -16,7 +16,7 @@ public class FacebookLoader : MonoBehaviour
 	/// </summary>
 	void Update ()
 	{
-		if (Facebook.sharedFacebook.IsLoggedIn())
+		if (FacebookNative.sharedFacebook.IsLoggedIn())
 		{
 			Persistence.vars["goToAchievements"] = 1;
 			

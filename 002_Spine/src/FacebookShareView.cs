@@ -78,7 +78,7 @@ public class FacebookShareView : Panel
     {
         if (_lastRewardable != null)
         {
-            GlobalEventManager.Events.requestRewardOffer(_lastRewardable, RewardOfferType.Display);
+            GlobalEventManager.Events.requestRewardOffer(_lastRewardable, RewardOfferType.OnlyDisplay);
         }
     }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-public class Facebook_Android: Facebook 
+public class Facebook_Android: FacebookNative 
 {
 	List<FBActionA> actionQueue= new List<FBActionA>();
 	private IFacebookResultListener resultListener;

@@ -3,5 +3,5 @@ using UnityEngine;
 /// <summary>
 /// No overrides, so every call uses the no-op Facebook base methods.
 /// </summary>
-public class Facebook_iOS: Facebook {
+public class Facebook_iOS: FacebookNative {
 }

@@ -33,6 +33,9 @@ public class GameDefinitions
 
 	public string	defaultCostumeName			= "Jane";
 
+	public int		startGold					= 0;
+	public int		startGems					= 0;
+
 	public int defaultSoundVolume				= 900;
 	public int defalutMusicVolume				= 600;
 
@@ -77,6 +80,9 @@ public class GameDefinitions
 
 		return gameDefinitions;
 	}
+
+	// Old-generation name of the hard mode's price: the cost of the "unlock_hard_mode" shop item.
+	public int hard_mode_price { get { return Definitions.shop.idToItem["unlock_hard_mode"].cost; } }
 
 	public static void ResetGame() {
 		

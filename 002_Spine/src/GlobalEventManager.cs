@@ -172,7 +172,7 @@ public class GlobalEventManager : MonoBehaviour
     public StreakDelegate           streakChanged               = StreakIdle;
     public VoidDelegate             dockOnNotify                = VoidIdle;
 
-    public MilestoneDelegate        streakMilestoneEntered      = MilestoneIdle;
+    public StreakManager.MilestoneDelegate streakMilestoneEntered      = MilestoneIdle;
 
 
     /// <summary>

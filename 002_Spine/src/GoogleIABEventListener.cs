@@ -101,8 +101,8 @@ public class GoogleIABEventListener : MonoBehaviour
 				GoogleIAB.consumeProduct (purchase.productId);
 			}
 		} else if(purchase.purchaseState == GooglePurchase.GooglePurchaseState.Canceled){
-			purchaseFailedEvent(purchase.purchaseState.ToString());
 			itam = purchase.productId;
+			purchaseFailedEvent(purchase.purchaseState.ToString());
 		}
 		else if(purchase.purchaseState == GooglePurchase.GooglePurchaseState.Refunded){
 		}

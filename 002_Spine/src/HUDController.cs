@@ -121,6 +121,7 @@ public class HUDController : StateableActor
             GlobalEventManager.Events.currencyChanged += OnCurrencyCollected;
             GlobalEventManager.Events.weaponSwitched += OnWeaponSwitched;
             GlobalEventManager.Events.ammoCountChanged += OnAmmoCountChanged;
+            GlobalEventManager.Events.weaponEmpty += OnWeaponEmpty;
             GlobalEventManager.Events.requestMessageDisplay += OnMessageDisplayRequest;
             GlobalEventManager.Events.weaponReloading += OnWeaponReload;
             GlobalEventManager.Events.requestLevelRestart += OnLevelRestartRequest;
@@ -164,6 +165,7 @@ public class HUDController : StateableActor
             GlobalEventManager.Events.currencyChanged -= OnCurrencyCollected;
             GlobalEventManager.Events.weaponSwitched -= OnWeaponSwitched;
             GlobalEventManager.Events.ammoCountChanged -= OnAmmoCountChanged;
+            GlobalEventManager.Events.weaponEmpty -= OnWeaponEmpty;
             GlobalEventManager.Events.requestMessageDisplay -= OnMessageDisplayRequest;
             GlobalEventManager.Events.weaponReloading -= OnWeaponReload;
             GlobalEventManager.Events.requestLevelRestart -= OnLevelRestartRequest;

@@ -46,6 +46,7 @@ public class JaneDialogView : Panel
         {
             GlobalEventManager.Events.requestJaneDialog += OnJaneDialogRequest;
             GlobalEventManager.Events.requestTutorialStep += OnTutorialStepRequest;
+            GlobalEventManager.Events.requestTutorialStepQueue += OnTutorialStepQueueRequest;
             GlobalEventManager.Events.mapLoaded += new VoidDelegate(OnMapLoaded);
 
             // Scrap and shake hooks are only attached while their step is still unseen, and each
@@ -70,6 +71,7 @@ public class JaneDialogView : Panel
         {
             GlobalEventManager.Events.requestJaneDialog -= OnJaneDialogRequest;
             GlobalEventManager.Events.requestTutorialStep -= OnTutorialStepRequest;
+            GlobalEventManager.Events.requestTutorialStepQueue -= OnTutorialStepQueueRequest;
             GlobalEventManager.Events.mapLoaded -= OnMapLoaded;
             // Removing a handler that was never added is harmless, so these two are removed
             // unconditionally.

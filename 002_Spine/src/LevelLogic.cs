@@ -81,6 +81,7 @@ public class LevelLogic : MonoBehaviour, ISubscribable
         PersistantData.Data.straightToShop = false;
         DataLoader.Data.sessionData.status = "STATUS_SUCCESS";
         DataLoader.Data.OnLevelEnded();
+        EventManager.PostEvent(EventManager.EType.LEVEL_ENDED, Level.current.levelDescriptor.name);
         Platform.RateApp();
         Audio.stop_all_ambient();
         Audio.stop_music();
@@ -111,6 +112,7 @@ public class LevelLogic : MonoBehaviour, ISubscribable
 
         Flurry.sharedFlurry.PostEvent("LevelFailed_" + Level.current.levelDescriptor.name);
         DataLoader.Data.OnLevelEnded();
+        EventManager.PostEvent(EventManager.EType.LEVEL_ENDED, Level.current.levelDescriptor.name);
         Audio.stop_all_ambient();
         Audio.stop_music();
         Transitioner.load_campaign_screen();

@@ -184,6 +184,6 @@ public class MissionCard : MonoBehaviour, ISubscribable
 
     private void OnShowRewardClick()
     {
-        GlobalEventManager.Events.requestRewardOffer(_definition, RewardOfferType.Display);
+        GlobalEventManager.Events.requestRewardOffer(_definition, RewardOfferType.OnlyDisplay);
     }
 }

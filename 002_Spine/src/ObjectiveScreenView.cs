@@ -29,6 +29,7 @@ public class ObjectiveScreenView : Panel {
     private SkeletonGraphic skeletonGraphics;
 	public float waitAtEnd = 0.5f;
 	private int _stars;
+	private int _starsBefore;
 
 	public override bool Subscribe(){
 		if(base.Subscribe()){
@@ -55,6 +56,10 @@ public class ObjectiveScreenView : Panel {
 			Level.current.isFinshed = true;
 			Level.current.check_level_time ();
 			GlobalEventManager.Events.levelTimeStopped ();
+
+			// Stars saved by earlier runs, so only the ones this run adds reach allStars.
+			_starsBefore = 0;
+			foreach (int saved in PersistantData.Data.levels[Level.current.levelDescriptor.name].stars) if (saved > 0) _starsBefore++;
 
 			// Stars must be checked before they are read back from the saved level data below.
 			LevelLogic.instance.CheckStars ();
@@ -195,7 +200,7 @@ public class ObjectiveScreenView : Panel {
 
 	public void OnEndCallback(BaseEventData data)
 	{
-		PersistantData.Data.allStars += _stars;
+		PersistantData.Data.allStars += Mathf.Max(0, _stars - _starsBefore);
         Close();
 
 		// The reward tier is the star count plus one, so 2 stars give tier 3 and the range is 1 to

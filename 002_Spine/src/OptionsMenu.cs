@@ -125,7 +125,11 @@ public class OptionsMenu : MonoBehaviour
 	
 	public void unlockAll()
 	{
-		GameDefinitions.UnlockAll();
+		// Unlocks every weapon and power and hard mode in the current profile.
+		foreach (PersistantData.WeaponData w in PersistantData.Data.weapons.Values) w.unlocked = true;
+		foreach (PersistantData.PowerData p in PersistantData.Data.powers.Values) p.unlocked = true;
+		PersistantData.Data.hardModeUnlocked = true;
+		PersistantData.Data.Save();
 	}
 
 	// Audio control

@@ -116,6 +116,35 @@ public static class Persistence
         return list.ToArray();
     }
 
+	/// <summary>
+	/// True when every condition holds for vars: at_least, at_most or precisely, whichever is set.
+	/// </summary>
+	static internal bool check_conditions(IEnumerable<VariableCondition> conditions)
+	{
+		if (conditions == null) return true;
+		foreach (VariableCondition c in conditions)
+		{
+			int val = vars[c.variable];
+			if (c.at_least.HasValue && val < c.at_least.Value) return false;
+			if (c.at_most.HasValue && val > c.at_most.Value) return false;
+			if (c.precisely.HasValue && val != c.precisely.Value) return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Writes the profile back, one key=value line each, to the file IO.read_file reads.
+	/// </summary>
+	static public void serialize_now()
+	{
+		if (vars == null || !vars.changed || _profile == string.Empty) return;
+		List<string> lines = new List<string>();
+		foreach (var item in vars.contents)
+			lines.Add(item.Key + "=" + item.Value);
+		System.IO.File.WriteAllLines(System.IO.Path.Combine(Application.persistentDataPath, _profile + ".txt"), lines.ToArray());
+		vars.on_serialized();
+	}
+
 	#region Local Storage
 
     public static string EncodeTo64(string toEncode) 

@@ -81,4 +81,40 @@ public class Platform
 	public static void RateApp()
 	{
 	}
+
+	public static float GetScrollSpeed()
+	{
+		return 1f;
+	}
+
+	public static int GetVideoCost()
+	{
+		return 0;
+	}
+
+	public static void ShowVideoAd()
+	{
+		if (AdsProvider.instance != null)
+			AdsProvider.instance.ShowVideo(AdsProvider.LocationDefault);
+	}
+
+	public static void AllowChartboostAds()
+	{
+		if (AdsProvider.instance != null)
+			AdsProvider.instance.AllowAdsViews();
+	}
+
+	public static void ShowAdsAtLocation(string location)
+	{
+		if (AdsProvider.instance != null)
+			AdsProvider.instance.ShowInterstitial(location);
+	}
+
+	public static void ShowMoreGames()
+	{
+	}
+
+	public static void DisplayAchievements()
+	{
+	}
 }

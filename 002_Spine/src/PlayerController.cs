@@ -4,7 +4,6 @@ using SolmeLin;
 using UnityEngine;
 using System.Collections.Generic;
 using EnumExtensions;
-using gameasset;
 using UnityEngine.Purchasing;
 
 public class PlayerController : StateableActor, IPickupResolver, IShooter, IControlsReceiver, IAttachTarget, ITransformable, IModifiable, IBleeder, IDamageable
@@ -75,7 +74,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		base.Awake ();
 		_selfCollider = GetComponent<Collider>();
 		visual = _selfTransform.Find("Visual");
-		Transform top = Instantiate(Resources.Load<Transform>("Costumes/" + gameasset.ResourceMapper.GetCostumeSkin(PersistantData.Data.selectedCostume)));
+		Transform top = Instantiate(Resources.Load<Transform>("Costumes/" + ResourceMapper.GetCostumeSkin(PersistantData.Data.selectedCostume)));
 		top.SetParent(visual);
 		selfAnimator = top.GetComponent<Animator>();
 	}
@@ -419,7 +418,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		}
 	}
 	
-	public void ReceiveDamage (IDamageInflicter source, float modifier)
+	public void ReceiveDamage (IDamageInflicter source, float modifier = 1)
 	{
 		float raw_damage = source.damage * status.receicedDamage * modifier * UnityEngine.Random.Range(0.7f, 1.3f);
 		// Worked example: damage 10 × receicedDamage 1 × modifier 1 × roll 1.2 = 12, floored to
@@ -1284,6 +1283,8 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 	}
 	
 	float shoot_cooldown_left = 0.0f;
+	// Old-generation name of the weapon cooldown ratio that weaponCooldownChanged reports.
+	public float cooldown_gauge_0_to_1 { get { return shoot_cooldown_left / currentWeapon.level_def.cooldown; } }
 	private void Shoot() {
 		// Worked example: cooldown 0.5 with a 0.2 fire rate buff gives 0.4 s between shots.
 		shoot_cooldown_left = currentWeapon.level_def.cooldown * (1 - weaponFireRateBuffs[currentWeapon.definition.id]);

@@ -1,6 +1,7 @@
 using SolmeLin;
 using UnityEngine;
 using UnityEngine.UI;
+using EnumExtensions;
 
 /// <summary>
 /// Mission button that shows how many missions are complete and starts the mission tutorial the

@@ -442,9 +442,7 @@ public class ResourceMapper {
 
 		// Only the base costume is swapped by location; any other id passes through unchanged.
 		if (costume == "Jane") {
-			// This compares against "SNOW", which does not appear in locationNames, so the match
-			// depends on what selectedLocation is set to elsewhere.
-			if (PersistantData.Data.selectedLocation == "SNOW") {
+			if (PersistantData.Data.selectedLocation == "ICE") {
 				costume = "JaneSnow";
 			} else if (PersistantData.Data.selectedLocation == "SWAMP" && PersistantData.Data.levels.TryGetValue("lvl_swamp_10", out var ld) && ld.completed>0) {
 				costume = "JaneSwamp";

@@ -23,6 +23,7 @@ public class RewardView : Panel {
 	public GameObject[] visibleOnClaim;
 
 	public Button buttonVideo;
+	public Button buttonAlchemy;
 
 	IRewardable _lastRewardable;
 
@@ -57,6 +58,7 @@ public class RewardView : Panel {
 			GlobalEventManager.Events.requestRewardOffer += OnRewardOfferRequest;
 			GlobalEventManager.Events.rewardClaimed += OnRewardClaimed;
 			buttonVideo.onClick.AddListener( OnVideoClick );
+			buttonAlchemy.onClick.AddListener( OnAlchemyClick );
 			return true;
 		}
 		return false;
@@ -186,6 +188,7 @@ public class RewardView : Panel {
 		AdsProvider.instance.onVideoRewarded 		+= OnRewardVideoSuccess;
 		allowDoubleUp = false;
 		GlobalEventManager.Events.requestDialog( "Playing Video...", DialogView.Type.Block, null );
+		AdsProvider.instance.ShowVideo( string.Empty );
 	}
 
 	void OnRewardVideoSuccess(){

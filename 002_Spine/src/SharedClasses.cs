@@ -7,7 +7,7 @@ using UnityEngine;
 // useful for facebook and sharekit
 public interface IFacebookResultListener
 {
-	void OnFacebookResult(Facebook.ResultType resultType);
+	void OnFacebookResult(FacebookNative.ResultType resultType);
 	string GetId();
 }
 
@@ -513,7 +513,7 @@ public class StoryPlate : MonoBehaviour
 		//unpause game
 		if (PauseOnGameOnShow)
 			Level.current.paused = false;
-		TutorialManager.main.StoryCompleted(this);
+		GlobalEventManager.Events.storyClosed();
 
 		if(endLevel)
 		{
@@ -585,9 +585,9 @@ public class WinAnimation : MonoBehaviour {
 		LevelTimer.StopTimer();
 		
 		if (this.isVictoryAnim)
-			this.receive_criteria( Level.current.definition.star_criteria );
+			this.receive_awards( Level.current.levelDescriptor.starAwards );
 		Audio.stop_music();
-		PlayerCharacter.instance.input_enabled = false;
+		PlayerController.Player.ToggleInput(false);
 		// gameMode 1 shows the score line.
 		if (Persistence.vars["gameMode"] == 1) {
 			string scoreLocalized = Locales.get("SCORE");
@@ -602,9 +602,18 @@ public class WinAnimation : MonoBehaviour {
 		// (0.4, 0.8, 1.2 s); more criteria than stars throws.
 		int i=0;
 		foreach( StarCriterion crit in criteria ) {
-			stars[i].assign_criterion( crit );
+			stars[i].SetupData( crit.caption, Persistence.check_conditions( crit.conditions ) );
 			stars[i].start_anim_in( this.single_star_delay * (i+1) );
 			i++;
+		}
+	}
+	
+	// The current levels keep their star awards in the level descriptor.
+	void receive_awards( List<StarAwardDescriptor> awards )
+	{
+		for( int i = 0; i < awards.Count; i++ ) {
+			stars[i].SetupData( awards[i].displayText, PersistantData.Data.current.CheckStarAwardConditions( awards[i] ) );
+			stars[i].start_anim_in( this.single_star_delay * (i+1) );
 		}
 	}
 	
@@ -745,18 +754,18 @@ public class BossDisplayObject : MonoBehaviour {
 }
 
 public class CooldownIndicator : MonoBehaviour {
-	PlayerCharacter _pc = null;
+	PlayerController _pc = null;
 	
 	// Update is called once per frame
 	void Update () {
 		if( _pc == null )
-			_pc = PlayerCharacter.instance;
+			_pc = PlayerController.Player;
 		if (_pc == null)
 			return;
-		if (_pc.current_weapon == null)
+		if (_pc.currentWeapon == null)
 			return;
 		
-		WeaponDefinition def = _pc.current_weapon.definition;
+		WeaponDefinition def = _pc.currentWeapon.definition;
 		if (def == null)
 			return;
 		
@@ -777,12 +786,12 @@ public class CooldownIndicator : MonoBehaviour {
 }
 
 public class CooldownIndicatorKick : MonoBehaviour {
-	PlayerCharacter _pc = null;
+	PlayerController _pc = null;
 	
 	// Update is called once per frame
 	void Update () {
 		if( _pc == null )
-			_pc = PlayerCharacter.instance;
+			_pc = PlayerController.Player;
 		if (_pc == null)
 			return;
 		
@@ -790,7 +799,7 @@ public class CooldownIndicatorKick : MonoBehaviour {
 			this.renderer.enabled = true;
 			// Fraction of kick cooldown remaining, e.g. 1.5 s of 3 s gives 0.5; hidden once it
 			// reaches zero.
-			float sigma = _pc.kick_cooldown_left / Definitions.game.kick_cooldown;
+			float sigma = _pc.kick_cooldown_left / Definitions.game.kickCooldown;
 			Vector3 trnsf = this.transform.parent.localScale;
 			trnsf.z = sigma;
 			this.transform.parent.localScale = trnsf;
@@ -825,13 +834,14 @@ public class HPBarDisplay : MonoBehaviour {
 		} else {
 			if( this.target == null ) {
 				// With no assigned target the bar tracks the player.
-				this.target = PlayerCharacter.instance;
+				// The current player is no LevelObject, so this finds none and the bar waits for a target.
+				this.target = PlayerController.Player ? PlayerController.Player.GetComponent<LevelObject>() : null;
 			}
 			if( this.target == null ) {
 				return;
 			}
 			int num = this.target.hit_points;
-			int den = this.target.max_health;
+			int den = this.target.maxHealth;
 			// A max_health of 0 gives infinity or NaN, which Clamp01 below limits.
 			target_gauge = ((float)num) / ((float)den);
 			Enemy enem = this.target as Enemy;

@@ -56,7 +56,7 @@ public class Shop : MonoBehaviour, IStoreListener {
 		
 		foreach (ShopItemDefinition item in Definitions.all_shop_items)
 		{
-			if (item.in_filter == "gold" || item.in_filter == "outfits")
+			if (in_filter(item) == "gold" || in_filter(item) == "outfits")
 				AppStore.instance.AddProductId(item.id);
 		}
 		AppStore.instance.storeListener = this;
@@ -177,10 +177,10 @@ public class Shop : MonoBehaviour, IStoreListener {
 		int cost = 0;
 		foreach(ShopItemDefinition sid in Definitions.all_shop_items)
 		{
-			bool conditions_ok = Persistence.check_conditions(sid.conditions);
+			bool conditions_ok = Definitions.shop.CheckConditionsForItem(sid);
 			if(conditions_ok==false) continue;
 			
-			bool purchase_ok = (sid.in_filter==current_tab);
+			bool purchase_ok = (in_filter(sid)==current_tab);
 			if(purchase_ok==false && current_tab=="outfits" &&
 					(sid.id == "velvenia.removeads" || sid.id == "velvenia.healthinsurance"))
 				purchase_ok = true;
@@ -196,18 +196,17 @@ public class Shop : MonoBehaviour, IStoreListener {
 						sid.title,
 						sid.description,
 						cost,
-						sid.effects[0].kind,
-						sid.effects[0].identity, sid.effects[0].amount, sid.icon);
+						effect_kind(sid),
+						sid.itemContents[0].target, sid.itemContents[0].value, sid.icon);
 				new_item.tab = current_tab;
 				
 				//for updating its state
-				new_item.creation_conditions = sid.conditions;
+				// (the current items' display conditions were checked above; they have no VariableConditions)
+				new_item.creation_conditions = null;
 				
 				new_item.sound = sid.sound;
-				if(sid.disable_conditions.Count>0)
-					new_item.disable_conditions = sid.disable_conditions;
-				
-				if(Persistence.check_conditions(sid.disable_conditions))
+				// A bought non-consumable stands for the old disable conditions.
+				if(sid.nonConsumable && PersistantData.Data.shop[sid.id] > 0)
 				{
 					new_item.make_disabled();
 				}
@@ -611,7 +610,7 @@ public class Shop : MonoBehaviour, IStoreListener {
 	void unlock_outfit(string target_identity)
 	{
 		ShopItemDefinition def = GetShopItemDef(target_identity);
-		int costume = def.effects[0].amount;
+		int costume = def.itemContents[0].value;
 		
 		Persistence.vars[target_identity] = 1;
 		Persistence.vars["bought_costume_"+costume] = 1;
@@ -727,7 +726,7 @@ public class Shop : MonoBehaviour, IStoreListener {
 				if (Persistence.vars[itemId] == 0)
 				{
 					Persistence.vars[itemId] = 1;
-					int gold = def.effects[0].amount;
+					int gold = def.itemContents[0].value;
 					Persistence.vars["gold"] += gold;
 					Persistence.vars["bought_costume_1"] = 1;
 					string msg = Locales.get( "STORE_YOU_BOUGHT_Insurance" );
@@ -738,21 +737,21 @@ public class Shop : MonoBehaviour, IStoreListener {
 			else if (itemId == "velvenia.removeads")
 			{
 				Persistence.vars[itemId] = 1;
-				int gold = def.effects[0].amount;
+				int gold = def.itemContents[0].value;
 				string msg = Locales.get( "STORE_ADS_REMOVED" );
 				if(!restoringAll)
 				JaneMessageDialog.sharedDialog.SetText( msg.Replace( "#X", gold.ToString() ) );
 			}
-			else if (def.in_filter == "gold")
+			else if (in_filter(def) == "gold")
 			{
-				int gold = def.effects[0].amount;
+				int gold = def.itemContents[0].value;
 				Persistence.vars[ "gold" ] += gold;
 				string msg = Locales.get( "STORE_YOU_BOUGHT_COINS" );
 				JaneMessageDialog.sharedDialog.SetText( msg.Replace( "#X", gold.ToString() ) );
 			}
-			else if (def.in_filter == "outfits")
+			else if (in_filter(def) == "outfits")
 			{
-				int costume = def.effects[0].amount;
+				int costume = def.itemContents[0].value;
 				Persistence.vars[ itemId ] = 1;
 				Persistence.vars["bought_costume_"+costume] = 1;
 				string outfit_name = def.title + "_bought";
@@ -799,7 +798,7 @@ public class Shop : MonoBehaviour, IStoreListener {
 		JaneMessageDialog.sharedDialog.Unblock();
 		if (!this.shop_list.visible)
 			return;
-		if (status == AppStore.Message.INITIALIZING)
+		if (status == AppStore.Message.NOT_INITIALIZED)
 		{
 			JaneMessageDialog.sharedDialog.SetText(Locales.get("STORE_INITIALIZING"));
 		}
@@ -816,6 +815,41 @@ public class Shop : MonoBehaviour, IStoreListener {
 	private void ShowAchievementsScreen()
 	{
 		Flurry.sharedFlurry.PostEvent("Achivments_Map_PressButton");
-		AchievementsScreen.instance.Show();
+		Platform.DisplayAchievements();
+	}
+	
+	/// <summary>
+	/// The old tab of a current item: its category under the tab names this screen uses.
+	/// </summary>
+	static string in_filter(ShopItemDefinition sid)
+	{
+		switch (sid.category)
+		{
+		case ShopCategory.Ammo: return "ammo";
+		case ShopCategory.Weapons: return "weapons";
+		case ShopCategory.Powers: return "special";
+		case ShopCategory.Gold: return "gold";
+		case ShopCategory.Costumes: return "outfits";
+		default: return string.Empty;
+		}
+	}
+	
+	/// <summary>
+	/// The old item kind of a current item's first content.
+	/// </summary>
+	static ShopItem.Kind effect_kind(ShopItemDefinition sid)
+	{
+		switch (sid.itemContents[0].action)
+		{
+		case ShopItemDefinition.ItemContent.Action.GIVE_AMMO: return ShopItem.Kind.ammo_pack;
+		case ShopItemDefinition.ItemContent.Action.UNLOCK_WEAPON: return ShopItem.Kind.weapon_unlock;
+		case ShopItemDefinition.ItemContent.Action.UPGRADE_WEAPON: return ShopItem.Kind.weapon_upgrade;
+		case ShopItemDefinition.ItemContent.Action.UNLOCK_POWER: return ShopItem.Kind.powerup_unlock;
+		case ShopItemDefinition.ItemContent.Action.GIVE_GOLD: return ShopItem.Kind.gold;
+		case ShopItemDefinition.ItemContent.Action.UNLOCK_COSTUME: return ShopItem.Kind.outfit;
+		case ShopItemDefinition.ItemContent.Action.FB_LIKE: return ShopItem.Kind.fblike;
+		case ShopItemDefinition.ItemContent.Action.REMOVE_ADS: return ShopItem.Kind.remove_ads;
+		default: return ShopItem.Kind.none;
+		}
 	}
 }

@@ -412,7 +412,7 @@ public class ShopItems
             idx = activeList.IndexOf(itemDefinition);
             activeList[idx] = nextLevelItem;
         }
-        else if (itemDefinition.stackEnding == ShopItemDefinition.StackEnding.DISAPPEAR_WHEN_DONE) {
+        else if (itemDefinition.stackEnding == ShopItemDefinition.StackEnding.REMOVE) {
             activeList.Remove(itemDefinition);
         }
     }

@@ -422,7 +422,7 @@ public class SpineEnemy : Enemy
 			LevelObject.spawn_bullet(definition.name_singular + " bullet",
 				Definitions.bullet(def.bullet_id),
 				spawnPoint,
-				(IDamageInflicter)this,
+				(IShooter)this,
 				(definition.is_ally ? LAYER : 1048576),
 				def.damage);
 			if (def.muzzle_effect != string.Empty)

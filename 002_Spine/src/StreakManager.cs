@@ -58,7 +58,7 @@ public class StreakManager : MonoBehaviour, IInitializable
 			c.TryCashinStreak();
 	}
 	
-	internal delegate void MilestoneDelegate(StreakMilestone ms);
+	public delegate void MilestoneDelegate(StreakMilestone ms);
 	
 	void CashinMilestone(StreakMilestone ms)
 	{

@@ -29,20 +29,20 @@ public class WeaponClipPlate : MonoBehaviour
 	
 	void SetPanel()
 	{
-		if (PlayerCharacter.instance.current_weapon == null) return;
+		if (PlayerController.Player.currentWeapon == null) return;
 		
 		
-		if (PlayerCharacter.instance.current_weapon.level_def.clip_size > 1)
+		if (PlayerController.Player.currentWeapon.level_def.clip_size > 1)
 		{
 			gameObject.SetActiveRecursively(false); // deactivate plate, then activate bullets
 			
 			// activate as many bullets as can fit in a clip (player's clip might not be full)
-			numBullets = PlayerCharacter.instance.current_weapon.level_def.clip_size - PlayerCharacter.instance.current_weapon.fired_since_last_reload;
-			numBullets = Mathf.Min(numBullets, PlayerCharacter.instance.current_weapon.current_ammo_count); // clip will be less than full, admittedly. 
+			numBullets = PlayerController.Player.currentWeapon.level_def.clip_size - PlayerController.Player.currentWeapon.fired_since_last_reload;
+			numBullets = Mathf.Min(numBullets, PlayerController.Player.currentWeapon.current_ammo_count); // clip will be less than full, admittedly. 
 			
 			for (int i=0; i<numBullets; i++) bullets[i].SetActiveRecursively(true);
 			
-			ammoCount = PlayerCharacter.instance.current_weapon.current_ammo_count; // just to compare later how many bullet images to remove afer shots fired
+			ammoCount = PlayerController.Player.currentWeapon.current_ammo_count; // just to compare later how many bullet images to remove afer shots fired
 			
 			gameObject.active = true; // activate the plate afterwards
 			reloadTime = NOT_RELOADING;
@@ -55,11 +55,11 @@ public class WeaponClipPlate : MonoBehaviour
 	
 	void SpendBullet()
 	{
-		if (PlayerCharacter.instance.current_weapon.level_def.clip_size < 1) return;
+		if (PlayerController.Player.currentWeapon.level_def.clip_size < 1) return;
 		// Fire input that did not lower the ammo count does not remove a bullet.
-		if (ammoCount == PlayerCharacter.instance.current_weapon.current_ammo_count) return;
+		if (ammoCount == PlayerController.Player.currentWeapon.current_ammo_count) return;
 		
-		ammoCount = PlayerCharacter.instance.current_weapon.current_ammo_count; // again to compare later
+		ammoCount = PlayerController.Player.currentWeapon.current_ammo_count; // again to compare later
 		
 		numBullets--; if (numBullets < 0) numBullets = 0;
 		bullets[numBullets].SetActiveRecursively(false);
@@ -67,7 +67,7 @@ public class WeaponClipPlate : MonoBehaviour
 		// An empty clip starts the reload timer using the weapon's reload_time.
 		if (numBullets == 0)
 		{
-			reloadTime = PlayerCharacter.instance.current_weapon.level_def.reload_time;
+			reloadTime = PlayerController.Player.currentWeapon.level_def.reload_time;
 			bulletsReloaded = 0;
 		}
 	}
@@ -86,8 +86,8 @@ public class WeaponClipPlate : MonoBehaviour
 			{
 				// Example: reload 2s, 0.5s left, clip 8: fraction 0.75 gives 6 bullets shown.
 				// After the timer ends, SetPanel resets the plate.
-				float fraction = 1f - (reloadTime / PlayerCharacter.instance.current_weapon.level_def.reload_time);
-				int toBeReloaded = (int)(fraction * PlayerCharacter.instance.current_weapon.level_def.clip_size);
+				float fraction = 1f - (reloadTime / PlayerController.Player.currentWeapon.level_def.reload_time);
+				int toBeReloaded = (int)(fraction * PlayerController.Player.currentWeapon.level_def.clip_size);
 				while (toBeReloaded != bulletsReloaded)
 				{
 					bullets[bulletsReloaded].SetActiveRecursively(true);

@@ -234,25 +234,25 @@ public class WeaponSwiper : MonoBehaviour
 		if (lastSelected == toPistol)
 		{
 			// The pistol is always taken from arsenal slot 0.
-			PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[0]);
+			PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[0]);
 		}
 		else if (lastSelected == toShotgun)
 		{
 			// Each index is -1 until the plate has been opened and found that weapon; the matching
 			// button is only reachable after that.
-			PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[ishotgun]);
+			PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[ishotgun]);
 		}
 		else if (lastSelected == toGatling)
 		{
-			PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[igatling]);
+			PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[igatling]);
 		}
 		else if (lastSelected == toBow)
 		{
-			PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[ibow]);
+			PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[ibow]);
 		}
 		else if (lastSelected == toFish)
 		{
-			PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[ifish]);
+			PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[ifish]);
 		}
 		lastSelected = null;
 		plateShown = false;
@@ -304,9 +304,9 @@ public class WeaponSwiper : MonoBehaviour
 			ifish = -1;
 			plateInitialized = true;
 			weapons.Clear();
-			for (int i = 0; i < PlayerCharacter.instance.arsenal.Count; i ++)
+			for (int i = 0; i < PlayerController.Player.arsenal.Count; i ++)
 			{
-				Weapon w = PlayerCharacter.instance.arsenal[i];
+				Weapon w = PlayerController.Player.arsenal[i];
 				if (w.definition.id == "dual_pistols")
 				{
 					weapons.Add(new WeaponButtonState(toPistol, pistolEmpty, w));

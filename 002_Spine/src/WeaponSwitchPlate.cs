@@ -42,7 +42,7 @@ public class WeaponSwitchPlate : MonoBehaviour
 		if (weaponListInit)
 			return;
 		weaponListInit = true;
-		foreach (Weapon w in PlayerCharacter.instance.arsenal)
+		foreach (Weapon w in PlayerController.Player.arsenal)
 		{
 			if (w.definition.id=="shotgun")
 			{
@@ -92,7 +92,7 @@ public class WeaponSwitchPlate : MonoBehaviour
 	void SetHighlight()
 	{
 		Vector3 lp = highlight.localPosition;
-		Weapon w = PlayerCharacter.instance.current_weapon;
+		Weapon w = PlayerController.Player.currentWeapon;
 		Transform targetTransform = null;
 		if (w.definition.id=="dual_pistols")
 		{
@@ -158,7 +158,7 @@ public class WeaponSwitchPlate : MonoBehaviour
 	public static void SwitchToWeapon(int weapon)
 	{
 		// weapon is 1-based; 1 maps to arsenal slot 0.
-		PlayerCharacter.instance.select_weapon_from_arsenal(PlayerCharacter.instance.arsenal[weapon-1]);
+		PlayerController.Player.SelectWeaponFromArsenal(PlayerController.Player.arsenal[weapon-1]);
 		instance.HideButtons();
 	}
 	

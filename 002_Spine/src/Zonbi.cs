@@ -43,7 +43,7 @@ public class Zonbi : Enemy {
 	{
 
 
-		if (brain.phase != ZonbiAI.ZonbiPhase.approach)
+		if (brain.phase != ZonbiAI.Phases.normal_behavior)
 			return;
 
 		if (isMorphed)

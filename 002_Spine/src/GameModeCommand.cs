@@ -1,0 +1,9 @@
+public enum GameModeCommand
+{
+	None,
+	Select,
+	Lock,
+	Unlock,
+	Notify,
+	Clear
+}

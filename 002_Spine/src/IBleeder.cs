@@ -1,0 +1,4 @@
+public interface IBleeder
+{
+	void Bleed(string effect_id);
+}

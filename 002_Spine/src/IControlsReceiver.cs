@@ -1,0 +1,4 @@
+public interface IControlsReceiver
+{
+	void ReceiveControl(Controls control, int amount);
+}

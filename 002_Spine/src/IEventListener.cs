@@ -1,0 +1,4 @@
+public interface IEventListener
+{
+	void EventTriggered(EventManager.EType eventType, object argument);
+}

@@ -1,0 +1,5 @@
+public interface IInitializable
+{
+	bool Initialize();
+	bool isInitialized { get; }
+}

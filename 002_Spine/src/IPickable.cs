@@ -1,0 +1,7 @@
+/// <summary>
+/// An option for a weighted random pick.
+/// </summary>
+public interface IPickable
+{
+	int weighted_probability { get; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITransformable
+{
+	Transform selfTransform { get; }
+}

@@ -1,0 +1,5 @@
+public enum ModBenefitType
+{
+	positive,
+	negative
+}

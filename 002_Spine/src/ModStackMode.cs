@@ -1,0 +1,8 @@
+public enum ModStackMode
+{
+	none,
+	stackable,
+	multiple,
+	single_latest,
+	single_highest
+}

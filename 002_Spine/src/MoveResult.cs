@@ -1,0 +1,7 @@
+public enum MoveResult
+{
+	none,
+	moved,
+	blocked,
+	trampled
+}

@@ -1,0 +1,5 @@
+public enum ResType
+{
+	prefab,
+	texture
+}

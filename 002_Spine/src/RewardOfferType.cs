@@ -1,0 +1,6 @@
+public enum RewardOfferType
+{
+	OnlyDisplay,
+	AllowDouble,
+	Claim
+}

@@ -1,0 +1,4 @@
+// Stand-in for LeanTween: its namespace DentedPixel, only imported here.
+namespace DentedPixel
+{
+}
