@@ -9,13 +9,13 @@ public class Flurry
 		{
 			if (instance == null)
 			{
-				// Every platform gets an instance; only iPhone uses the subclass.
+				// Every platform gets an instance; the editor gets the base class, iPhone and the other device builds (Android) their subclass.
 				if (Application.platform == RuntimePlatform.IPhonePlayer)
 					instance = new Flurry_ios();
 				else if (Application.isEditor)
 					instance = new Flurry();
 				else
-					instance = new Flurry();
+					instance = new Flurry_android();
 			}
 			return instance;
 		}

@@ -513,9 +513,9 @@ public class Level : MonoBehaviour
 
     void process_stragglers()
     {
-        // A zero or negative despawn distance turns straggler checks off even when the interval is
-        // set.
-        if (Definitions.game.despawnDistance <= 0)
+        // A zero despawn distance turns straggler checks off even when the interval is set; a
+        // negative one despawns every straggler (GameDefinitions.despawnDistance).
+        if (Definitions.game.despawnDistance == 0)
             return;
 
         Enemy[] actives = gameObject.GetComponentsInChildren<Enemy>();
