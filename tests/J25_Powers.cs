@@ -1,0 +1,67 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class J25_Powers : GameTest
+{
+	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
+	static void LoadLevel(string id)
+	{
+		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
+		StepUntil(() => Level.current != null && Level.current.initialized);
+		Level.current.disable_spawns = true;
+		EngineLoop.Step(2);
+		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
+		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
+		EngineLoop.Step(2);
+	}
+
+	static void Press(PowerButtonView button)
+	{
+		button.GetComponent<EventTrigger>().OnPointerDown(null);
+		button.GetComponent<EventTrigger>().OnPointerUp(null);
+	}
+
+	[Fact]
+	public void J25_PowerButtonsUseTheSelectedPowersWithCooldown()
+	{
+		Boot();
+		string[] powers = { "stampede", "raining_bulls", "frenzy" };
+		foreach (var id in powers)
+			PersistantData.Data.powers[id].unlocked = true;
+		PersistantData.Data.selectedPowers = powers.ToList();
+		LoadLevel("lvl_swamp_1");
+		var hud = HUDController.HUD;
+		var skeleton = Definitions.enemy("skeleton_enemy");
+		var enemy = Level.current.instantiate_to_tray(Resources.Load<GameObject>(skeleton.prefab_id), 12f).GetComponent<Enemy>();
+		enemy.inherit_definition(skeleton);
+
+		// Stampede: the herd runs over the enemy ahead; the button counts down its cooldown.
+		Press(hud.powerButton1);
+		Assert.Equal(1, PersistantData.Data.powers["stampede"].used);
+		EngineLoop.Step(45);
+		Assert.Single(Object.FindObjectsOfType<Special_Stampede>());
+		Assert.NotEmpty(Object.FindObjectsOfType<Stampeder>());
+		Assert.True(enemy.died);
+		Assert.True(hud.powerButton1.count.gameObject.activeSelf);
+		Press(hud.powerButton1);
+		Assert.Equal(1, PersistantData.Data.powers["stampede"].used);
+
+		// Raining bulls fall around the player; frenzy doubles the player's damage for a while.
+		Press(hud.powerButton2);
+		EngineLoop.Step(2);
+		Assert.NotEmpty(Object.FindObjectsOfType<RainingBull>());
+		Press(hud.powerButton3);
+		Assert.Equal(200, PlayerController.Player.status[ModifierType.inflicted_damage]);
+
+		// After the 20 s cooldown the stampede fires again; frenzy (8 s) has worn off.
+		EngineLoop.Step(20 * 30);
+		Assert.False(hud.powerButton1.count.gameObject.activeSelf);
+		Assert.Equal(100, PlayerController.Player.status[ModifierType.inflicted_damage]);
+		Press(hud.powerButton1);
+		Assert.Equal(2, PersistantData.Data.powers["stampede"].used);
+		Assert.Equal(2, PersistantData.Data.current.powerUsed["stampede"]);
+	}
+}
