@@ -81,8 +81,15 @@ public class J30_DeathAndRevive : GameTest
 		Assert.Equal(0, PlayerController.Player.currentHealth);
 		Assert.Equal(5, PersistantData.Data.gems);
 
+		// The open screen polls for a video and switches its offer when one is ready.
+		Advertisement.ready = true;
+		EngineLoop.Step(60);
+		Assert.Equal("Video Revive!", revive.labelTitle.text);
+		Advertisement.ready = false;
+
 		// With enough gems each revive costs 10; after the third revive death is final.
 		PersistantData.Data.gems = 35;
+		Assert.Equal("10 / 35", revive.labelRevive.text);
 		for (int death = 1; death <= 3; death++)
 		{
 			if (death > 1)
