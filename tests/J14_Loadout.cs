@@ -9,7 +9,7 @@ public class J14_Loadout : GameTest
 	int _levelStarts;
 
 	/// <summary>
-	/// Map up with four weapons owned (the shotgun without ammo), TRAIN1 open and its first level
+	/// Map up with four weapons owned, with ammo but the shotgun, TRAIN1 open and its first level
 	/// clicked: the loadout screen opens instead of the level.
 	/// </summary>
 	EquipmentSelectionScreen OpenLoadout()
@@ -17,7 +17,11 @@ public class J14_Loadout : GameTest
 		Boot();
 		var data = PersistantData.Data;
 		foreach (var id in new[] { "dual_pistols", "shotgun", "gatling", "bone_bow" })
+		{
+			// As the shop's unlock does, with ammo.
 			data.weapons[id].unlocked = true;
+			data.weapons[id].ammo = 10;
+		}
 		data.weapons["shotgun"].ammo = 0;
 		data.selectedWeapons[0] = "dual_pistols";
 		data.selectedWeapons[1] = null;
@@ -89,10 +93,13 @@ public class J14_Loadout : GameTest
 		Assert.True(promotion.gameObject.activeSelf);
 		Assert.Equal("launcher", promotion.scrollRect.content.GetComponentInChildren<ShopCard>().definition.itemContents[0].target);
 
-		// Powers fill their own slots.
-		var power = screen.selectButtonsPowers.Values.First(b => b.state == EquipmentSelectButton.State.Unlocked);
+		// Powers fill their own slots: the free stampede comes equipped; a tap clears it, the next refills it.
+		var power = screen.selectButtonsPowers["stampede"];
+		Assert.Equal(EquipmentSelectButton.State.Selected, power.state);
 		Click(power);
-		Assert.Contains(power.itemId, PersistantData.Data.selectedPowers);
+		Assert.Equal(EquipmentSelectButton.State.Unlocked, power.state);
+		Click(power);
+		Assert.Contains("stampede", PersistantData.Data.selectedPowers);
 
 		// A list longer than the three slots (only the first three are checked) still starts.
 		PersistantData.Data.selectedWeapons = new System.Collections.Generic.List<string> { "dual_pistols", "gatling", "bone_bow", "shotgun" };
