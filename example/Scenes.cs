@@ -100,6 +100,13 @@ public static class Scenes
 		ShopView shop = Child<ShopView>(map, "ShopView", false);
 		shop.cardPrefab = Card<ShopCard>(prefabs, "ShopCard");
 		shop.costumeCardPrefab = Card<CostumeCard>(prefabs, "CostumeCard");
+		// The category tabs share one group: turning a tab on turns the others off.
+		shop.toggleGroup = Child<ToggleGroup>(shop.gameObject, "Tabs");
+		shop.toggleAmmo = Tab(shop.toggleGroup, "Toggle:Ammo");
+		shop.toggleWeapons = Tab(shop.toggleGroup, "Toggle:Weapons");
+		shop.togglePowers = Tab(shop.toggleGroup, "Toggle:Powers");
+		shop.toggleCurrency = Tab(shop.toggleGroup, "Toggle:Currency");
+		shop.toggleCostumes = Tab(shop.toggleGroup, "Toggle:Costumes");
 		campaign.shopView = shop;
 
 		EquipmentSelectionScreen equipment = Child<EquipmentSelectionScreen>(map, "EquipmentSelectionScreen", false);
@@ -206,6 +213,13 @@ public static class Scenes
 			card.gameObject.AddComponent<Button>();
 		}
 		return card;
+	}
+
+	static Toggle Tab(ToggleGroup group, string name)
+	{
+		Toggle toggle = Child<Toggle>(group.gameObject, name);
+		toggle.group = group;
+		return toggle;
 	}
 
 	/// <summary>An inactive holder: templates under it never wake; Instantiate gives live copies.</summary>

@@ -342,6 +342,7 @@ public class ShopView : Panel
 		Open();
 		_savedScrollPosition = scrollList.horizontalNormalizedPosition;
 		_shouldSavePosition = toggles[requestedCategory].isOn;
+		toggles[requestedCategory].isOn = true;
 		OnValueChanged(true);
 	}
 

@@ -1,0 +1,125 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class J08_Shop : GameTest
+{
+	public J08_Shop()
+	{
+		// The catalogue keeps what was bought in its lists: each test loads it afresh.
+		typeof(Definitions).GetField("_inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
+
+	internal static ShopView Shop()
+	{
+		return Object.FindObjectOfType<CampaignController>().shopView;
+	}
+
+	/// <summary>The card of the item once the shop has added it (cards come one by one).</summary>
+	internal static ShopCard Card(string id)
+	{
+		Func<ShopCard> find = () => Shop().content.GetComponentsInChildren<ShopCard>().FirstOrDefault(c => c.id == id);
+		StepUntil(() => find() != null);
+		EngineLoop.Step(2);
+		return find();
+	}
+
+	static bool Shown(string id)
+	{
+		EngineLoop.Step(60);
+		return Shop().content.GetComponentsInChildren<ShopCard>().Any(c => c.id == id);
+	}
+
+	[Fact]
+	public void J08_BuyShopItemWithGold()
+	{
+		Boot();
+		PersistantData.Data.gold = 2000;
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		Card("unlock_shotgun").buttonBuy.onClick.Invoke();
+
+		var shotgun = PersistantData.Data.weapons["shotgun"];
+		Assert.True(shotgun.unlocked);
+		Assert.Equal(shotgun.max_ammo, shotgun.ammo);
+		Assert.Contains("shotgun", PersistantData.Data.selectedWeapons);
+		Assert.Equal(1500, PersistantData.Data.gold);
+		Assert.Equal("1500", Shop().currencyCount.text);
+		// The list is rebuilt: the unlock gives way to the first upgrade.
+		Assert.Equal("700", Card("upgrade_shotgun_1").labelBuy.text);
+		Assert.False(Shown("unlock_shotgun"));
+		Assert.Contains("\"_gold\":1500", File.ReadAllText(PersistantData.ProfilePath(string.Empty)).Replace(" ", ""));
+
+		// Another tab: the ammo of the weapon just unlocked is offered (full from the unlock).
+		Shop().toggleAmmo.isOn = true;
+		Assert.Equal("MAXED OUT!", Card("ammo_shotgun").itemStats.text);
+		int pistolAmmo = PersistantData.Data.weapons["dual_pistols"].ammo;
+		Card("ammo_dual_pistols").buttonBuy.onClick.Invoke();
+		Assert.Equal(pistolAmmo + 50, PersistantData.Data.weapons["dual_pistols"].ammo);
+		Assert.Equal("1450", Shop().currencyCount.text);
+	}
+
+	[Fact]
+	public void J08_PurchasesAreRefusedWhenShort()
+	{
+		Boot();
+		PersistantData.Data.gold = 400;
+		PersistantData.Data.gems = 5;
+		var offers = new List<string>();
+		GlobalEventManager.Events.requestPromotion += (item, b) => offers.Add(item.id);
+
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		ShopCard unlock = Card("unlock_shotgun");
+		Assert.Equal(ShopCard.State.Inactive, unlock.state);
+		unlock.buttonBuy.onClick.Invoke();
+		Assert.False(PersistantData.Data.weapons["shotgun"].unlocked);
+		Assert.Equal("Cancel", Audio.LastSound);
+
+		// A buy request the card did not guard (a promotion, a stale card) is refused too; short of
+		// gems, the gem packs are offered.
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["scrap_pack_all"]);
+		Assert.Equal(5, PersistantData.Data.gems);
+		Assert.Equal(new[] { "gems_10" }, offers);
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_hard_mode"]);
+		Assert.False(PersistantData.Data.hardModeUnlocked);
+
+		// Full ammo is not sold.
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Ammo);
+		PersistantData.Data.weapons["dual_pistols"].ammo = 200;
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Ammo);
+		ShopCard ammo = Card("ammo_dual_pistols");
+		Assert.Equal("MAXED OUT!", ammo.itemStats.text);
+		ammo.buttonBuy.onClick.Invoke();
+		Assert.Equal(200, PersistantData.Data.weapons["dual_pistols"].ammo);
+		Assert.Equal(400, PersistantData.Data.gold);
+	}
+
+	[Fact]
+	public void J08_GemsBuyScrapPacksAndGoldBuysHardModeAndGems()
+	{
+		Boot();
+		PersistantData.Data.gold = 5000;
+		PersistantData.Data.gems = 10;
+		var gained = new List<int>();
+		GlobalEventManager.Events.costumeScrapsGained += (c, n) => gained.Add(n);
+
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Gold);
+		Card("scrap_pack_all").buttonBuy.onClick.Invoke();
+		Assert.Equal(0, PersistantData.Data.gems);
+		Assert.Equal("0", Shop().hardCurrencyCount.text);
+		// The pack is claimed from the reward panel: five scraps for every costume.
+		var rewardView = GameObject.Find("DialogService").GetComponent<DialogService>().rewardView;
+		Assert.Equal(RewardView.State.Claim, rewardView.state);
+		rewardView.buttonClose.onClick.Invoke();
+		Assert.All(PersistantData.Data.costumes.Values, c => Assert.Equal(5, c.scraps));
+		Assert.Equal(PersistantData.Data.costumes.Count, gained.Count);
+
+		Card("unlock_hard_mode").buttonBuy.onClick.Invoke();
+		Assert.True(PersistantData.Data.hardModeUnlocked);
+		Assert.False(Shown("unlock_hard_mode"));
+		Card("gems_10").buttonBuy.onClick.Invoke();
+		Assert.Equal(10, PersistantData.Data.gems);
+		Assert.Equal(1000, PersistantData.Data.gold);
+		Assert.Equal("1000", Shop().currencyCount.text);
+	}
+}
