@@ -296,6 +296,8 @@ public class CostumeCard : MonoBehaviour, ISubscribable
                     PersistantData.Data.UpgradeCostume(_data);
                     RefreshLabels();
                     OnCardSelected();
+                    // The level reached offers its share reward (shareRewardGold) on the share panel.
+                    GlobalEventManager.Events.requestFacebookShareView(new RewardController.LevelRewardOffer() { rewards = new[] { new LevelReward() { amount = _data.currentLevel.shareRewardGold } } }, Locales.get(_definition.title), Locales.get(_definition.description), "http://studio.example/game/costumes/" + _definition.id + ".png");
                     break;
                 case State.Inactive:
                     GlobalEventManager.Events.requestNotification("Not enough scrap!", UIResourceManager.Resources.ui[_definition.iconId], 0f);
