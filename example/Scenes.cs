@@ -20,6 +20,9 @@ public static class Scenes
 		EngineLoop.RegisterScene("transit", BuildTransit);
 		EngineLoop.RegisterScene("campaign_screen", BuildCampaignScreen);
 		EngineLoop.RegisterScene(Campaign.LEVEL_SCENE, BuildLevel);
+		// Script Execution Order: a held movement button resends its move after the player's
+		// LateUpdate has used up the last one.
+		EngineLoop.SetExecutionOrder(typeof(MovementButtonView), 100);
 	}
 
 	// The first scene: the event hub wakes first (ShopItems waits for its persistentDataLoaded),

@@ -47,6 +47,17 @@ public abstract class GameTest : IDisposable
 		EngineLoop.Step(5);
 	}
 
+	/// <summary>Boots, runs beforeLoad (profile set up on the map), starts the level item as the map does
+	/// (Campaign.LoadLevel) and steps until the level has started.</summary>
+	protected void LoadLevel(string levelId, Action beforeLoad = null)
+	{
+		Boot();
+		beforeLoad?.Invoke();
+		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == levelId));
+		StepUntil(() => Level.current != null && Level.current.initialized);
+		EngineLoop.Step(2);
+	}
+
 	/// <summary>Steps frames until the condition holds; fails the test after maxFrames.</summary>
 	protected static void StepUntil(Func<bool> condition, int maxFrames = 300)
 	{

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -37,6 +38,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly HashSet<Object> _dying = new HashSet<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<Type, int> _executionOrder = new Dictionary<Type, int>();
 		static int _buildDepth;
 		static List<Component> _built;
 		static bool _fillBuilt;
@@ -54,6 +56,13 @@ namespace UnityEngine
 		public static void RegisterScene(string sceneName, Action build)
 		{
 			_scenes[sceneName] = build;
+		}
+
+		/// <summary>Script Execution Order (a project setting): behaviours of the type run their Update, LateUpdate and
+		/// FixedUpdate after (order above 0) or before (below 0) the others, which keep their creation order.</summary>
+		public static void SetExecutionOrder(Type type, int order)
+		{
+			_executionOrder[type] = order;
 		}
 
 		/// <summary>Runs the given number of frames.</summary>
@@ -393,7 +402,7 @@ namespace UnityEngine
 
 		static void CallAll(string method)
 		{
-			foreach (MonoBehaviour mb in _behaviours.ToArray())
+			foreach (MonoBehaviour mb in _behaviours.OrderBy(b => _executionOrder.TryGetValue(b.GetType(), out int order) ? order : 0).ToArray())
 			{
 				if (!mb._started || mb._destroyed || !mb._enabled || !mb._gameObject.activeInHierarchy)
 				{
