@@ -87,7 +87,23 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception)
 		{
-			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, ScriptTrace(exception));
+		}
+
+		/// <summary>The exception's trace without the runtime's reflection frames, which differ between the first
+		/// call of a method and later ones: like Unity, the same throw is logged with the same trace.</summary>
+		static string ScriptTrace(Exception exception)
+		{
+			var lines = new System.Collections.Generic.List<string>();
+			foreach (string line in (exception.StackTrace ?? "").Split('\n'))
+			{
+				string frame = line.TrimStart();
+				if (!frame.StartsWith("at System.Reflection.") && !frame.StartsWith("at InvokeStub_"))
+				{
+					lines.Add(line);
+				}
+			}
+			return string.Join("\n", lines);
 		}
 
 		public static void LogException(Exception exception, Object context)
