@@ -4,11 +4,12 @@ using Xunit;
 
 public class J36_Audio : GameTest
 {
-	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel).</summary>
+	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel); its start story skipped.</summary>
 	void LoadFirstLevel()
 	{
 		Campaign.LoadLevel(Campaign.instance.levels[0]);
-		StepUntil(() => Level.current != null && Level.current.initialized);
+		StepUntil(() => GameObject.Find("StoryReader") != null);
+		GameObject.Find("StoryReader").GetComponent<StoryReader>().buttonSkip.onClick.Invoke();
 		EngineLoop.Step(2);
 	}
 
@@ -32,6 +33,7 @@ public class J36_Audio : GameTest
 		Assert.Equal(Level.current.levelDescriptor.musicID, Audio.MusicTrack);
 		Assert.True(Audio.MusicPlaying);
 
+		Assert.False(Level.current.paused);
 		Press("Button:Pause");
 		Assert.True(Level.current.paused);
 		Assert.True(Audio.MusicPaused);

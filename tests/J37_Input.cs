@@ -3,11 +3,12 @@ using Xunit;
 
 public class J37_Input : GameTest
 {
-	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel).</summary>
+	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel); its start story skipped.</summary>
 	void LoadFirstLevel()
 	{
 		Campaign.LoadLevel(Campaign.instance.levels[0]);
-		StepUntil(() => Level.current != null && Level.current.initialized);
+		StepUntil(() => GameObject.Find("StoryReader") != null);
+		GameObject.Find("StoryReader").GetComponent<StoryReader>().buttonSkip.onClick.Invoke();
 		EngineLoop.Step(2);
 	}
 
@@ -58,5 +59,11 @@ public class J37_Input : GameTest
 
 		Assert.Equal(ammo - 1, weapon.current_ammo_count);
 		Assert.Equal(1, PersistantData.Data.current.weaponUsed[weapon.definition.id]);
+
+		// A held arrow walks the player.
+		float x = player.transform.position.x;
+		Input.SetKey(KeyCode.RightArrow, true);
+		EngineLoop.Step(10);
+		Assert.True(player.transform.position.x > x);
 	}
 }

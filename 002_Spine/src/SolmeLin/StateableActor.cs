@@ -208,8 +208,9 @@ namespace SolmeLin
 		}
 
 		/// <summary>
-		/// Runs one update hook of every state with an update; a state whose hook returns true is
-		/// removed. States added or removed by a hook take effect from the next pass.
+		/// Runs one update hook of every state with an update, from the top of the stack (the latest
+		/// added) down, so the player's input state runs before the movement it feeds; a state whose
+		/// hook returns true is removed. States added or removed by a hook take effect from the next pass.
 		/// </summary>
 		private void RunStates(int hook)
 		{
@@ -218,7 +219,7 @@ namespace SolmeLin
 				return;
 			}
 			IState[] states = _stateStack.ToArray();
-			for (int i = 0; i < states.Length; i++)
+			for (int i = states.Length - 1; i >= 0; i--)
 			{
 				IState state = states[i];
 				if (!state.hasUpdate || !_stateStack.Contains(state))
