@@ -44,7 +44,7 @@ public class J37_Input : GameTest
 	}
 
 	[Fact]
-	public void J37_KeyboardFireReachesThePlayer()
+	public void J37_KeyboardFireAndArrowsReachThePlayer()
 	{
 		Boot();
 		LoadFirstLevel();
