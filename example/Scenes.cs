@@ -20,6 +20,9 @@ public static class Scenes
 		EngineLoop.RegisterScene("transit", BuildTransit);
 		EngineLoop.RegisterScene("campaign_screen", BuildCampaignScreen);
 		EngineLoop.RegisterScene(Campaign.LEVEL_SCENE, BuildLevel);
+		// Script Execution Order: a held movement button resends its move after the player's
+		// LateUpdate has used up the last one.
+		EngineLoop.SetExecutionOrder(typeof(MovementButtonView), 100);
 	}
 
 	// The first scene: the event hub wakes first (ShopItems waits for its persistentDataLoaded),
@@ -100,6 +103,13 @@ public static class Scenes
 		ShopView shop = Child<ShopView>(map, "ShopView", false);
 		shop.cardPrefab = Card<ShopCard>(prefabs, "ShopCard");
 		shop.costumeCardPrefab = Card<CostumeCard>(prefabs, "CostumeCard");
+		// The category tabs share one group: turning a tab on turns the others off.
+		shop.toggleGroup = Child<ToggleGroup>(shop.gameObject, "Tabs");
+		shop.toggleAmmo = Tab(shop.toggleGroup, "Toggle:Ammo");
+		shop.toggleWeapons = Tab(shop.toggleGroup, "Toggle:Weapons");
+		shop.togglePowers = Tab(shop.toggleGroup, "Toggle:Powers");
+		shop.toggleCurrency = Tab(shop.toggleGroup, "Toggle:Currency");
+		shop.toggleCostumes = Tab(shop.toggleGroup, "Toggle:Costumes");
 		campaign.shopView = shop;
 
 		EquipmentSelectionScreen equipment = Child<EquipmentSelectionScreen>(map, "EquipmentSelectionScreen", false);
@@ -206,6 +216,13 @@ public static class Scenes
 			card.gameObject.AddComponent<Button>();
 		}
 		return card;
+	}
+
+	static Toggle Tab(ToggleGroup group, string name)
+	{
+		Toggle toggle = Child<Toggle>(group.gameObject, name);
+		toggle.group = group;
+		return toggle;
 	}
 
 	/// <summary>An inactive holder: templates under it never wake; Instantiate gives live copies.</summary>
