@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 public class J25_Powers : GameTest
 {
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void LoadLevel(string id)
+	static void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -32,7 +32,7 @@ public class J25_Powers : GameTest
 		foreach (var id in powers)
 			PersistantData.Data.powers[id].unlocked = true;
 		PersistantData.Data.selectedPowers = powers.ToList();
-		LoadLevel("lvl_swamp_1");
+		PlayLevel("lvl_swamp_1");
 		var hud = HUDController.HUD;
 		var skeleton = Definitions.enemy("skeleton_enemy");
 		var enemy = Level.current.instantiate_to_tray(Resources.Load<GameObject>(skeleton.prefab_id), 12f).GetComponent<Enemy>();

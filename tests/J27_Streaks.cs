@@ -8,7 +8,7 @@ public class J27_Streaks : GameTest
 	string _notification;
 
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; objectives closed.</summary>
-	void LoadLevel(string id)
+	void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -35,7 +35,7 @@ public class J27_Streaks : GameTest
 	public void J27_KillsMakeAStreakThatReachesAMilestoneAndCashesInGold()
 	{
 		Boot();
-		LoadLevel("lvl_train1_1_hard");
+		PlayLevel("lvl_train1_1_hard");
 		var view = HUDController.HUD.streakView;
 		for (int i = 0; i < 5; i++)
 			Kill("skeleton_enemy");
@@ -63,7 +63,7 @@ public class J27_Streaks : GameTest
 	public void J27_SwarmKillsDoNotCountAndLeavingTheLevelCashesInTheStreak()
 	{
 		Boot();
-		LoadLevel("lvl_train1_1_hard");
+		PlayLevel("lvl_train1_1_hard");
 		for (int i = 0; i < 4; i++)
 			Kill("skeleton_enemy");
 		Kill("bat");

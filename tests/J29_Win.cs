@@ -5,7 +5,7 @@ using Xunit;
 public class J29_Win : GameTest
 {
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void LoadLevel(string id)
+	static void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -43,7 +43,7 @@ public class J29_Win : GameTest
 		Boot();
 		int gold = PersistantData.Data.gold;
 		int ammo = PersistantData.Data.weapons["dual_pistols"].ammo;
-		LoadLevel("lvl_train1_1");
+		PlayLevel("lvl_train1_1");
 		var end = ReachTheEnd();
 
 		// Complete the level and take no more than 3 damage: two stars of three.
@@ -74,7 +74,7 @@ public class J29_Win : GameTest
 		Boot();
 		for (int run = 1; run <= 2; run++)
 		{
-			LoadLevel("lvl_train1_1");
+			PlayLevel("lvl_train1_1");
 			if (run == 2)
 			{
 				// While a boss is on deck the victory trigger does nothing.

@@ -12,7 +12,7 @@ public class J30_DeathAndRevive : GameTest
 	}
 
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void LoadLevel(string id)
+	static void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -36,7 +36,7 @@ public class J30_DeathAndRevive : GameTest
 	{
 		Boot();
 		Advertisement.ready = true;
-		LoadLevel("lvl_swamp_1");
+		PlayLevel("lvl_swamp_1");
 		var hud = HUDController.HUD;
 		var revive = hud.reviveScreen;
 
@@ -66,7 +66,7 @@ public class J30_DeathAndRevive : GameTest
 	{
 		Boot();
 		Advertisement.ready = false;
-		LoadLevel("lvl_swamp_1");
+		PlayLevel("lvl_swamp_1");
 		var revive = HUDController.HUD.reviveScreen;
 		int offers = 0;
 		GlobalEventManager.Events.requestPromotion += (item, link) => offers++;

@@ -7,7 +7,7 @@ public class J31_Stories : GameTest
 	int _closed;
 
 	/// <summary>From the map, the level as the loadout starts it, up to its first frames.</summary>
-	void LoadLevel(string id)
+	void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -25,7 +25,7 @@ public class J31_Stories : GameTest
 	public void J31_TheStartStoryPlaysItsSlidesThenTheObjectivesOpen()
 	{
 		Boot();
-		LoadLevel("lvl_train1_1");
+		PlayLevel("lvl_train1_1");
 		var hud = HUDController.HUD;
 		var reader = hud.storyReader;
 
@@ -54,7 +54,7 @@ public class J31_Stories : GameTest
 	public void J31_AMissingStoryClosesAtOnceAndALevelWithoutOneOpensTheObjectives()
 	{
 		Boot();
-		LoadLevel("lvl_train1_1_hard");
+		PlayLevel("lvl_train1_1_hard");
 		var hud = HUDController.HUD;
 		Assert.False(hud.storyReader.gameObject.activeSelf);
 		Assert.True(hud.objectiveScreen.gameObject.activeSelf);

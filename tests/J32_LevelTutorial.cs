@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 public class J32_LevelTutorial : GameTest
 {
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; objectives closed.</summary>
-	static void LoadLevel(string id)
+	static void PlayLevel(string id)
 	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
 		StepUntil(() => Level.current != null && Level.current.initialized);
@@ -33,7 +33,7 @@ public class J32_LevelTutorial : GameTest
 	public void J32_HintsShowOnGameEventsOnlyAsOftenAsRecorded()
 	{
 		Boot();
-		LoadLevel("lvl_train1_1_hard");
+		PlayLevel("lvl_train1_1_hard");
 
 		// The first three coyotes each get the kick hint above them; the fourth none.
 		var coyote = Spawn("coyote");
@@ -58,7 +58,7 @@ public class J32_LevelTutorial : GameTest
 		PersistantData.LoadProfile(string.Empty);
 		Assert.True(PersistantData.Data.tutorial.useKick);
 		Assert.Equal(3, PersistantData.Data.tutorial.dogsKicked);
-		LoadLevel("lvl_train1_1_hard");
+		PlayLevel("lvl_train1_1_hard");
 		EventManager.PostEvent(EventManager.EType.ENEMY_ATTACHED_TO_PLAYER, Spawn("coyote"));
 		Assert.Empty(Object.FindObjectsOfType<TutorialAboveObject>());
 	}
