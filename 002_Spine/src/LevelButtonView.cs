@@ -25,7 +25,8 @@ public class LevelButtonView : ButtonView
         this.descriptor = descriptor;
         PersistantData.LevelData levelData;
 
-        // When the level has no saved entry, levelData stays null and no star is drawn.
+        // When the level has no saved entry, levelData keeps its default value and the star loop
+        // below reads that.
         if(PersistantData.Data.levels.TryGetValue(this.descriptor.levelID, out levelData))
         {
             levelData = PersistantData.Data.levels[this.descriptor.levelID];
@@ -36,7 +37,7 @@ public class LevelButtonView : ButtonView
 
         // Stars are indexed alongside the saved star values, so stars needs at least as many
         // images as levelData.stars.
-        for(int i = 0; levelData != null && i < levelData.stars.Length; i++)
+        for(int i = 0; i < levelData.stars.Length; i++)
         {
             if(levelData.stars[i] > 0)
             {
