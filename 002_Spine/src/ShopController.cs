@@ -622,6 +622,7 @@ public class ShopController : MonoBehaviour, SolmeLin.ISubscribable {
                 if (item.itemContents[0].target == id)
                 {
                     itemDefinition = item;
+                    break;
                 }
             }
         }
