@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -67,5 +68,12 @@ public class J06_Map : GameTest
 		levels = Open("TRAIN1");
 		Assert.Equal(new[] { "lvl_train1_survival" }, levels.Select(l => l.descriptor.levelID));
 		Assert.All(levels[0].stars, s => Assert.False(s.enabled));
+
+		// Dragging the map puts the list away.
+		Assert.True(Map().animator.GetBool("isActive"));
+		Map().mapScroll.OnBeginDrag(new PointerEventData(EventSystem.current));
+		EngineLoop.Step(1);
+		Assert.False(Map().animator.GetBool("isActive"));
+		Assert.Equal(0, Map().levelsScroll.content.childCount);
 	}
 }

@@ -82,6 +82,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
             GlobalEventManager.Events.requestLevelStart += OnLevelRequest;
             GlobalEventManager.Events.locationSelected += OpenLocation;
             GlobalEventManager.Events.commandGameMode += OnGameModeCommand;
+            GlobalEventManager.Events.mapDragStarted += OnMapDragStarted;
 
             shopView.Initialize();
             shopView.Subscribe();
@@ -117,6 +118,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
             GlobalEventManager.Events.requestLevelStart -= OnLevelRequest;
             GlobalEventManager.Events.locationSelected -= OpenLocation;
             GlobalEventManager.Events.commandGameMode -= OnGameModeCommand;
+            GlobalEventManager.Events.mapDragStarted -= OnMapDragStarted;
 
             shopView.Unsubscribe();
             equipmentSelectionScreen.Unsubscribe();
@@ -252,7 +254,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
         Campaign.LoadLevel(descriptor);
     }
 
-    private void OnMapDragStarted(Vector2 newPosition)
+    private void OnMapDragStarted()
     {
         StopAllCoroutines();
         ToggleLevelScroll(false);
