@@ -85,11 +85,14 @@ public static class Scenes
 
 		GameMode[] modes = { GameMode.NORMAL, GameMode.SURVIVAL, GameMode.HARD };
 		campaign.toggles = new GameModeToggle[modes.Length];
+		// The mode toggles share one group: turning one on turns the others off.
+		ToggleGroup modeGroup = map.AddComponent<ToggleGroup>();
 		for (int i = 0; i < modes.Length; i++)
 		{
 			GameModeToggle toggle = Child<GameModeToggle>(map, "Toggle:" + modes[i]);
 			toggle.mode = modes[i];
 			toggle.toggle = toggle.gameObject.AddComponent<Toggle>();
+			toggle.toggle.group = modeGroup;
 			toggle.blockButton = Child<Button>(toggle.gameObject, "Block", false);
 			campaign.toggles[i] = toggle;
 		}

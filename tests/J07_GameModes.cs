@@ -54,6 +54,10 @@ public class J07_GameModes : GameTest
 		Toggle(GameMode.HARD).toggle.isOn = true;
 		Assert.Equal(GameMode.HARD, PersistantData.Data.gameMode);
 		Assert.Equal(new[] { "lvl_train1_1_hard" }, ListedLevels());
+		Assert.False(Toggle(GameMode.NORMAL).toggle.isOn);
+		Toggle(GameMode.NORMAL).toggle.isOn = true;
+		Assert.Equal(GameMode.NORMAL, PersistantData.Data.gameMode);
+		Toggle(GameMode.HARD).toggle.isOn = true;
 
 		// The first location finished: back on the map survival is open, and hard still selected.
 		PersistantData.Data.levels["lvl_train1_1"].completed = 1;
