@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,10 +41,28 @@ public static class InAppPurchaser
 
 		public void ProductListAcquired(List<AppStore.StoreItem> items)
 		{
+			// The store's prices are what the real-money cards show.
+			ShopItemDefinition item;
+			foreach (var storeItem in items)
+			{
+				if (Definitions.shop != null && Definitions.shop.storeIdToItem.TryGetValue(storeItem.id, out item))
+					item.localizedPrice = storeItem.price;
+			}
+			// The inventory is kept just after the product list is reported: the restore runs a frame later.
+			if (_restorePending)
+			{
+				_restorePending = false;
+				AppStore.instance.StartCoroutine(RestoreNextFrame());
+			}
 		}
 
 		public void StatusReport(AppStore.Message status)
 		{
+			if (_restorePending)
+			{
+				_restorePending = false;
+				RestoreFinished("status " + status);
+			}
 			// Statuses only matter while a purchase waits for its answer.
 			if (_pendingStoreId != null)
 				Fail("status " + status);
@@ -58,6 +77,7 @@ public static class InAppPurchaser
 	private static readonly Listener _listener = new Listener();
 	private static AppStore _preparedStore;
 	private static string _pendingStoreId;
+	private static bool _restorePending;
 
 	/// <summary>
 	/// Registers the shop's real-money products with the store once per AppStore and starts it.
@@ -103,15 +123,28 @@ public static class InAppPurchaser
 		AppStore.instance.Buy(storeId);
 	}
 
+	private static IEnumerator RestoreNextFrame()
+	{
+		yield return null;
+		RestorePurchases();
+	}
+
 	/// <summary>
 	/// Restores owned products (each comes back as InAppPurchaseTryAutoRestoreItem), then raises
 	/// restorePurchasesCompleted.
 	/// </summary>
 	public static void RestorePurchases()
 	{
+		bool starting = AppStore.instance != null && !ReferenceEquals(AppStore.instance, _preparedStore);
 		if (!PrepareStore())
 		{
 			GlobalEventManager.Events.restorePurchasesCompleted("Restore failed: store not available");
+			return;
+		}
+		// A store started just now restores once its product list and inventory have arrived.
+		if (starting)
+		{
+			_restorePending = true;
 			return;
 		}
 		// The inventory arrives from the billing service; without it there is nothing to restore.
