@@ -31,8 +31,9 @@ public class J08_Shop : GameTest
 	internal static ShopCard Card(string id)
 	{
 		Func<ShopCard> find = () => Shop().content.GetComponentsInChildren<ShopCard>().FirstOrDefault(c => c.id == id);
-		StepUntil(() => find() != null);
-		EngineLoop.Step(2);
+		// A card is ready once started (subscribed); a rebuild drops the old ones at the frame's end.
+		EngineLoop.Step();
+		StepUntil(() => find() != null && find().isSubscribed);
 		return find();
 	}
 
