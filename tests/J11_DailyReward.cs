@@ -50,7 +50,10 @@ public class J11_DailyReward : GameTest
 	[Fact]
 	public void J11_DailyRouletteSpinsOncePerStreakDayAndItsRewardsAreClaimed()
 	{
+		// The first map load shows the first-run hint, not the roulette; the next one offers a spin.
 		Boot();
+		Assert.False(DailyView().gameObject.activeSelf);
+		ReloadMap();
 		var daily = DailyView();
 		Assert.True(daily.gameObject.activeSelf);
 		Assert.Equal(1, daily.spinCount);

@@ -42,8 +42,8 @@ public class DialogService : StateableActor
 
     protected override void Awake()
     {
-        // A duplicate destroys itself and returns before base.Awake, so it never sets up or
-        // subscribes anything.
+        // A duplicate destroys itself and returns before base.Awake; disabled, it does not reach
+        // Start either, so it never sets up or subscribes anything.
         if (_instance == null)
         {
             _instance = this;
@@ -52,6 +52,7 @@ public class DialogService : StateableActor
         {
             Debug.LogWarning(TAG + "Instance already present. Destroying...");
             Destroy(gameObject);
+            enabled = false;
             return;
         }
         DontDestroyOnLoad(gameObject);

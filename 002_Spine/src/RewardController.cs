@@ -102,14 +102,15 @@ public class RewardController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Spins available today: none when today's reward was claimed, the streak plus one (at most
-	/// MAX_STREAK_DAYS) when the last claim was yesterday, otherwise one.
+	/// Spins available today: none on the first map load (its first-run hint shows instead) or when
+	/// today's reward was claimed, the streak plus one (at most MAX_STREAK_DAYS) when the last claim
+	/// was yesterday, otherwise one.
 	/// </summary>
 	public static int ResolveSpinCount()
 	{
 		var data = PersistantData.Data;
 		int today = Today();
-		if (data.dailyRewardDay == today)
+		if (data.playSessionCount == 0 || data.dailyRewardDay == today)
 			return 0;
 		if (data.dailyRewardDay == today - 1)
 			return Math.Min(data.dailyRewardStreak + 1, MAX_STREAK_DAYS);
