@@ -17,7 +17,7 @@ public class J20_Level : GameTest
 	}
 
 	/// <summary>Closes the start story, if any, and the Start objective screen, as the player's taps do.</summary>
-	static void StartPlay()
+	internal static void StartPlay()
 	{
 		StoryReader reader = HUDController.HUD.storyReader;
 		if (reader.gameObject.activeInHierarchy)

@@ -81,9 +81,8 @@ public class WeaponDefinition : VampirevilleDefinition {
 
         /// <summary>
         /// Sums the numeric stats but takes upgrade_cost and the caption from b alone.
-        /// heat_bonus_damage is not carried over, so it stays 0 in combined levels. The description
-        /// is inherited from a only when b's is empty... in fact when b's is empty, ret keeps null,
-        /// not a's value.
+        /// The description is inherited from a only when b's is empty... in fact when b's is empty,
+        /// ret keeps null, not a's value.
         /// </summary>
         public static WLevel operator+(WLevel a, WLevel b) {
             WLevel ret = new WLevel();
@@ -95,6 +94,7 @@ public class WeaponDefinition : VampirevilleDefinition {
             ret.heat_per_bullet = a.heat_per_bullet + b.heat_per_bullet;
             ret.heat_cool_rate  = a.heat_cool_rate + b.heat_cool_rate;
             ret.damage          = a.damage + b.damage;
+            ret.heat_bonus_damage = a.heat_bonus_damage + b.heat_bonus_damage;
             ret.effect_duration = a.effect_duration + b.effect_duration;
             ret.upgrade_cost    = b.upgrade_cost;
             ret.upgrade_caption = b.upgrade_caption;
