@@ -14,6 +14,7 @@ public class J17_Dialogs : GameTest
 	public void J17_DialogsConfirmCancelAndBlockNotificationsQueueSupportOpens()
 	{
 		Boot();
+		Service().janeDialogView.buttonConfirm.onClick.Invoke();
 		var dialog = Service().dialogView;
 		int confirmed = 0;
 
