@@ -90,15 +90,15 @@ namespace UnityEngine
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, ScriptTrace(exception));
 		}
 
-		/// <summary>The exception's trace without the runtime's reflection frames, which differ between the first
-		/// call of a method and later ones: like Unity, the same throw is logged with the same trace.</summary>
+		/// <summary>The exception's trace without the runtime's frames (reflection and the like), which differ between
+		/// the first call of a method and later ones: like Unity, the same throw is logged with the same trace.</summary>
 		static string ScriptTrace(Exception exception)
 		{
 			var lines = new System.Collections.Generic.List<string>();
 			foreach (string line in (exception.StackTrace ?? "").Split('\n'))
 			{
 				string frame = line.TrimStart();
-				if (!frame.StartsWith("at System.Reflection.") && !frame.StartsWith("at InvokeStub_"))
+				if (!frame.StartsWith("at System.") && !frame.StartsWith("at InvokeStub_"))
 				{
 					lines.Add(line);
 				}
