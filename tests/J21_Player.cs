@@ -28,6 +28,7 @@ public class J21_Player : GameTest
 			PersistantData.Data.weapons["gatling"].level = 1;
 			PersistantData.Data.weapons["gatling"].ammo = 150;
 			PersistantData.Data.selectedWeapons[1] = "gatling";
+			PersistantData.Data.weapons["shotgun"].unlocked = true;
 		});
 		J20_Level.StartPlay();
 		Level.current.disable_spawns = true;
@@ -88,5 +89,72 @@ public class J21_Player : GameTest
 		// It cools down to half heat before it fires again.
 		StepUntil(() => !gatling.overheated, 200);
 		Assert.InRange(gatling.heat, 0.4f, 0.5f);
+	}
+
+	/// <summary>A bat put beside the player flies to it and latches on.</summary>
+	static Enemy Latch(float x)
+	{
+		Enemy bat = Level.current.instantiate_to_tray(Resources.Load<GameObject>("enemies/bat"), x).GetComponent<Enemy>();
+		bat.inherit_definition(Definitions.enemy("bat"));
+		StepUntil(() => PlayerController.Player.hasOccupiedAttachPoint, 60);
+		return bat;
+	}
+
+	[Fact]
+	public void J21_PlayerKicksShakesOffLatchersBleedsAndPicksUp()
+	{
+		PlayWithPistolsAndGatling();
+		PlayerController player = PlayerController.Player;
+		float x = player.transform.position.x;
+
+		// The kick button: a target in reach takes the kick's damage and knockback after 0.2 s.
+		TestTarget target = TestTarget.Place(x + 2f);
+		EngineLoop.Step(2);
+		Button("Button:Kick").OnPointerDown(null);
+		Button("Button:Kick").OnPointerUp(null);
+		EngineLoop.Step(10);
+		Assert.Equal(1, target.hits);
+		Assert.Equal(Definitions.game.kickDamage, (int)target.damageTaken);
+		Assert.Equal(Definitions.game.kickKnockback, target.knockback);
+
+		// A latched enemy is shaken off with the shake damage: the first time by Jane's hint (it
+		// pauses until confirmed, then shakes), after that by the kick button, which kicks no more.
+		Enemy first = Latch(x);
+		JaneDialogView jane = GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView;
+		Assert.True(jane.gameObject.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		jane.buttonConfirm.onClick.Invoke();
+		EngineLoop.Step(10);
+		Assert.True(first.died);
+		Enemy second = Latch(x);
+		Assert.False(jane.gameObject.activeSelf);
+		Button("Button:Kick").OnPointerDown(null);
+		Button("Button:Kick").OnPointerUp(null);
+		EngineLoop.Step(10);
+		Assert.True(second.died);
+		Assert.Equal(1, target.hits);
+		Assert.False(player.hasOccupiedAttachPoint);
+
+		// A hit costs health, bleeds and bloodies the screen.
+		int full = player.currentHealth;
+		player.ReceiveDamage(new GenericDamage(player.transform.position, 4), 1f);
+		Assert.InRange(player.currentHealth, full - 5, full - 2);
+		Assert.True(ScreenEffects.instance.GetComponent<CustomOverlay>().intensity > 0f);
+
+		// Pickups dropped at the player: health, gold and ammo for an owned weapon not carried.
+		int hurt = player.currentHealth;
+		int gold = PersistantData.Data.current.goldEarned;
+		int shotgunAmmo = PersistantData.Data.weapons["shotgun"].ammo;
+		foreach (string pickup in new[] { "pickups/health", "pickups/coin", "pickups/ammo_shotgun" })
+		{
+			// A drop scatters, then the player walks over it.
+			GameObject drop = Level.current.instantiate_to_tray(Resources.Load<GameObject>(pickup), x);
+			EngineLoop.Step(45);
+			player.transform.position = new Vector3(drop.transform.position.x, 0f, 0f);
+			EngineLoop.Step(3);
+		}
+		Assert.True(player.currentHealth > hurt);
+		Assert.True(PersistantData.Data.current.goldEarned > gold);
+		Assert.Equal(shotgunAmmo + 10, PersistantData.Data.weapons["shotgun"].ammo);
 	}
 }
