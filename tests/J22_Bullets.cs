@@ -43,3 +43,67 @@ public class TestTarget : LevelObject
 		get { return 100; }
 	}
 }
+
+public class J22_Bullets : GameTest
+{
+	void StartLevel()
+	{
+		LoadLevel("lvl_train1_1_hard", J20_Level.TutorialsSeen);
+		J20_Level.StartPlay();
+		Level.current.disable_spawns = true;
+	}
+
+	static Bullet Fire(string bulletId, int damage)
+	{
+		PlayerController player = PlayerController.Player;
+		return PlayerController.SpawnBullet(bulletId, Definitions.bullet(bulletId), player.muzzle, player, 1 << 21, damage);
+	}
+
+	[Fact]
+	public void J22_HitscanFromThePoolAndProjectilesHitTheirTargets()
+	{
+		StartLevel();
+		float x = PlayerController.Player.transform.position.x;
+		TestTarget target = TestTarget.Place(x + 10f);
+		TestTarget far = TestTarget.Place(x + 100f);
+		EngineLoop.Step(2);
+
+		// A hitscan bullet hits the first target ahead within range, then goes back to the pool
+		// and is handed out again for the next shot.
+		Bullet shot = Fire("pistol_bullet", 10);
+		EngineLoop.Step(1);
+		Assert.Equal(1, target.hits);
+		Assert.Equal(10f, target.damageTaken);
+		Assert.Equal(0, far.hits);
+		EngineLoop.Step(8);
+		Assert.False(shot.gameObject.activeSelf);
+		Assert.Same(shot, Fire("pistol_bullet", 10));
+		EngineLoop.Step(1);
+		Assert.Equal(2, target.hits);
+
+		// Five shotgun beams, weaker with distance; the shot shakes the screen.
+		target.hits = 0;
+		target.damageTaken = 0;
+		Fire("shotgun_pellets", 10);
+		EngineLoop.Step(1);
+		Assert.Equal(5, target.hits);
+		Assert.InRange(target.damageTaken, 1f, 49f);
+
+		// An arrow flies and hits a target once, with its knockback.
+		target.hits = 0;
+		target.knockback = 0;
+		Bullet arrow = Fire("bone_arrow", 30);
+		EngineLoop.Step(15);
+		Assert.Equal(1, target.hits);
+		Assert.InRange(target.knockback, 5f, 7f);
+		Assert.True(arrow.transform.position.x > x + 20f);
+
+		// A fish rocket hits, stuns, falls and explodes, hurting what stands around it.
+		target.hits = 0;
+		Bullet rocket = Fire("fish_rocket", 60);
+		EngineLoop.Step(30);
+		Assert.Equal(2, target.hits);
+		Assert.Equal(0, target.status[ModifierType.can_move]);
+		Assert.True(rocket == null);
+	}
+}
