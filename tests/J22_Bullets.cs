@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -106,4 +107,43 @@ public class J22_Bullets : GameTest
 		Assert.Equal(0, target.status[ModifierType.can_move]);
 		Assert.True(rocket == null);
 	}
+
+	[Fact]
+	public void J22_ClusterSemiGuidedAndFreezingKinds()
+	{
+		StartLevel();
+		PlayerController player = PlayerController.Player;
+		float x = player.transform.position.x;
+		TestTarget target = TestTarget.Place(x + 10f);
+		EngineLoop.Step(2);
+
+		// A cluster bomb bursts at once into four shards sharing its damage.
+		LevelObject.spawn_bullet("bomb", Definitions.bullet("cluster_bomb"), player.muzzle, null, 1 << 21, 40, 1);
+		EngineLoop.Step(10);
+		Assert.Equal(4, target.hits);
+		Assert.Equal(40f, target.damageTaken);
+
+		// A semi-guided shell marks the player's place, waits, arcs there and blasts the player.
+		Transform launcher = new GameObject("Launcher").transform;
+		launcher.position = new Vector3(x + 30f, 5f, 0f);
+		int health = player.currentHealth;
+		LevelObject.spawn_bullet("shell", Definitions.bullet("semi_guided_shell"), launcher, null, 1 << 20, 3, -1);
+		EngineLoop.Step(2);
+		Assert.NotNull(GameObject.Find("target_indicator(Clone)"));
+		EngineLoop.Step(20);
+		Assert.Equal(health, player.currentHealth);
+		StepUntil(() => GameObject.Find("target_indicator(Clone)") == null, 120);
+		Assert.True(player.currentHealth < health);
+
+		// A freezing bolt freezes the enemy it hits for its freeze time.
+		Enemy bat = Level.current.instantiate_to_tray(Resources.Load<GameObject>("enemies/bat"), x + 15f).GetComponent<Enemy>();
+		bat.inherit_definition(Definitions.enemy("bat"));
+		EngineLoop.Step(2);
+		Bullet bolt = PlayerController.SpawnBullet("bolt", Definitions.bullet("freeze_bolt"), player.muzzle, player, 1 << 21, 1);
+		typeof(Freezer).GetField("freeze_time", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bolt.GetComponent<Freezer>(), 2f);
+		EngineLoop.Step(10);
+		float frozen = (float)typeof(Enemy).GetField("freeze_time_left", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bat);
+		Assert.InRange(frozen, 1f, 2f);
+	}
 }
+
