@@ -186,6 +186,8 @@ public static class Scenes
 		ScreenEffects effects = camera.AddComponent<ScreenEffects>();
 		effects.screen_overlay = camera;
 		effects.rattled_object = camera;
+		effects.rattle_magnitude = 0.5f;
+		effects.rattle_decay = 2f;
 	}
 
 	// Helpers

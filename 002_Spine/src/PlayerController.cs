@@ -916,6 +916,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		selfAnimator.SetTrigger("revive");
 
 		InitializeCharacter();
+		ScreenEffects.instance.blackness = 0f;
 		GlobalEventManager.Events.playerRevived();
 	}
 
