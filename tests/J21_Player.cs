@@ -156,5 +156,18 @@ public class J21_Player : GameTest
 		Assert.True(player.currentHealth > hurt);
 		Assert.True(PersistantData.Data.current.goldEarned > gold);
 		Assert.Equal(shotgunAmmo + 10, PersistantData.Data.weapons["shotgun"].ammo);
+
+		// Each blow from an enemy on the right pushes the player back alike.
+		player.transform.position = new Vector3(50f, 0f, 0f);
+		float[] pushed = new float[2];
+		for (int i = 0; i < 2; i++)
+		{
+			float before = player.transform.position.x;
+			player.ReceiveKnockback(100f, player.transform.position + Vector3.right * 3f, false);
+			EngineLoop.Step(20);
+			pushed[i] = before - player.transform.position.x;
+		}
+		Assert.InRange(pushed[0], 1f, 2.5f);
+		Assert.Equal(pushed[0], pushed[1], 1);
 	}
 }

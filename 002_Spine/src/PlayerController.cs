@@ -466,7 +466,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		knockback_left += (amount*sign)/10.0f;
 		if (knockback_left > 0)
 			knockback_left = -knockback_left;
-		knockback_loss *= sign;
+		knockback_loss = Mathf.Abs(knockback_loss) * sign;
 	}
 	
 	
