@@ -1,0 +1,111 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class J19_Achievements : GameTest
+{
+	readonly List<string> _log = new List<string>();
+
+	/// <summary>AchievementsManager is a static singleton listening on the static EventManager: a test starts with none.</summary>
+	public J19_Achievements()
+	{
+		FieldInfo field = typeof(AchievementsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+		IEventListener old = (IEventListener)field.GetValue(null);
+		for (int t = 0; old != null && t < (int)EventManager.EType.COUNT; t++)
+			EventManager.UnRegisterListener(old, (EventManager.EType)t);
+		field.SetValue(null, null);
+		Application.logMessageReceived += OnLog;
+	}
+
+	public override void Dispose()
+	{
+		Application.logMessageReceived -= OnLog;
+		base.Dispose();
+	}
+
+	void OnLog(string condition, string stackTrace, LogType type)
+	{
+		if (type == LogType.Exception && stackTrace.Contains("Achievement"))
+			_log.Add(condition + stackTrace);
+	}
+
+	static string[] Plates()
+	{
+		return Object.FindObjectsOfType<AchievementPlate>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
+	}
+
+	static AchievementsManager.AchievementDefinition Ach(string id)
+	{
+		return AchievementsManager.instance.GetAchievementById(id);
+	}
+
+	static void StartLevel(string id)
+	{
+		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
+		StepUntil(() => Level.current != null && Level.current.initialized);
+		EngineLoop.Step(5);
+		// The player skips the level's opening story.
+		Object.FindObjectOfType<StoryReader>().Skip();
+	}
+
+	[Fact]
+	public void J19_AchievementsCountUnlockAndShowTheirPlatesOneAtATime()
+	{
+		Boot();
+		// A stampede on a train level.
+		StartLevel("lvl_train1_1");
+		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
+		Assert.True(Ach("ach_cows_train").IsAchieved());
+		Assert.Equal(new[] { "ach_cows_train" }, Plates());
+		Assert.Equal(1f, Time.timeScale);
+		StepUntil(() => Plates().Length == 0, 120);
+
+		// Shop unlocks on the map: the second plate waits for the first.
+		Transitioner.load_campaign_screen();
+		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
+		PersistantData.Data.gold = 5000;
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_shotgun"]);
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_powerup_frenzy"]);
+		Assert.True(Ach("ach_shotgun_unlock").IsAchieved());
+		Assert.True(Ach("ach_frenzy_unlock").IsAchieved());
+		Assert.Equal(1, Ach("ach_weapons_all_unlock").progress);
+		Assert.False(Ach("ach_weapons_all_unlock").IsAchieved());
+		Assert.Equal(new[] { "ach_shotgun_unlock" }, Plates());
+		EngineLoop.Step(60);
+		Assert.Equal(new[] { "ach_shotgun_unlock" }, Plates());
+		StepUntil(() => Plates().SequenceEqual(new[] { "ach_frenzy_unlock" }), 60);
+		Assert.Equal("Achievement", Audio.LastSound);
+
+		// Progress is saved with the profile.
+		PersistantData.Data.Save();
+		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
+		Assert.Contains("{\"key\":\"ach_shotgun_unlock\",\"value\":1}", json);
+		Assert.Empty(_log);
+	}
+
+	[Fact]
+	public void J19_OnlyATrainStampedeCountsAndTheEndScreenClearsThePlates()
+	{
+		Boot();
+		StartLevel("lvl_swamp_1");
+		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
+		Assert.Equal(0, Ach("ach_cows_train").progress);
+		Assert.Empty(Plates());
+
+		// A maxed weapon and an unlock: one plate shown, one waiting; the end screen drops both.
+		Transitioner.load_campaign_screen();
+		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
+		PersistantData.Data.gold = 5000;
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["upgrade_dual_pistols_2"]);
+		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_gatling"]);
+		Assert.True(Ach("ach_dual_pistols_all").IsAchieved());
+		Assert.Equal(1, Ach("ach_weapons_all").progress);
+		Assert.True(Ach("ach_gatling_unlock").IsAchieved());
+		Assert.Equal(new[] { "ach_dual_pistols_all" }, Plates());
+		EventManager.PostEvent(EventManager.EType.SCORE_SCREEN_APPEAR);
+		EngineLoop.Step(120);
+		Assert.Empty(Plates());
+		Assert.Empty(_log);
+	}
+}
