@@ -74,7 +74,7 @@ public abstract class Enemy : LevelObject, IShooter {
 	/// With weight 10 and a buff of 0.5, coins get weight 15, and the cast truncates any fraction.
 	/// </summary>
 	private void InitializeDropData() {
-		_dropList = new List<DropOption>(definition.drop_options);
+		_dropList = definition.drop_options.ConvertAll(o => new DropOption { item = o.item, amount = o.amount, weight = o.weight });
 		foreach (DropOption opt in _dropList) {
 			if (opt.item == "coins") {
 				opt.weight += (int)(opt.weight * PlayerController.Player.buffs[CostumeBuffDefinition.Type.GOLD_DROP_CHANCE]);
@@ -188,10 +188,8 @@ public abstract class Enemy : LevelObject, IShooter {
 		if (stun_left > 0) return 0;
 		if (under_knockback_effect) return 0;
 		if (status[ModifierType.can_move] <= 0) return 0;
-		// move_speed is a percentage, so a value of 100 leaves raw_speed unchanged and 50 halves
-		// it.
-		float speed = raw_speed * (0.01f * status[ModifierType.move_speed]);
-		return base.TryMove(speed, plow_through);
+		// The brains already scale raw_speed by status.moveSpeed (the move_speed percentage).
+		return base.TryMove(raw_speed, plow_through);
 	}
 	
 	/// <summary>
@@ -771,7 +769,7 @@ public abstract class Enemy : LevelObject, IShooter {
 		if (caught_offscreen > 5) {
 			despawn();
 		}
-		if (offscreen_amount > Definitions.game.despawnDistance) {
+		else if (offscreen_amount > Definitions.game.despawnDistance) {
 			despawn();
 		}
 	}

@@ -50,6 +50,8 @@ public class NapoleonBowels2AI : AI
 
         napoleonBowels.skeletonAnimation.AnimationState.SetAnimation(10, "flyingGrowing", true);
         napoleonBowels.skeletonAnimation.skeleton.flipX = true;
+        napoleonBowels.skeletonAnimation.state.Event += SpineEvent;
+        napoleonBowels.skeletonAnimation.state.Complete += SpineAnimationComplete;
 
         var numAttacks = napoleonBowels.my_attacks.Length;
 

@@ -63,9 +63,7 @@ public class SpineEnemy : Enemy
 			return 0;
 		}
 
-		// The move_speed status is a percentage, e.g. 150 multiplies raw speed by 1.5.
-		float speed = raw_speed * (0.01f * status[ModifierType.move_speed]);
-		return base.TryMove(speed, plow_through);
+		return base.TryMove(raw_speed, plow_through);
 	}
 
 	protected override void execute_outcome(OutcomeDefinition outcome)

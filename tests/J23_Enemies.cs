@@ -1,0 +1,194 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class J23_Enemies : GameTest
+{
+	readonly List<string> _exceptions = new List<string>();
+
+	public J23_Enemies()
+	{
+		Application.logMessageReceived += OnLog;
+	}
+
+	public override void Dispose()
+	{
+		Application.logMessageReceived -= OnLog;
+		base.Dispose();
+	}
+
+	void OnLog(string message, string stack, LogType type)
+	{
+		if (type == LogType.Exception)
+			_exceptions.Add(message + "\n" + stack);
+	}
+
+	/// <summary>Boot, the first level from the map, its story skipped and the objectives closed.</summary>
+	static void StartLevel(bool waves)
+	{
+		Application.LoadLevel(Scenes.First);
+		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
+		EngineLoop.Step(5);
+		UnityEngine.Random.InitState(23);
+		// The first latch's tutorial (shake them off) seen on the map already.
+		GlobalEventManager.Events.enemyAttachedToPlayer(null);
+		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
+		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == "lvl_train1_1"));
+		StepUntil(() => Level.current != null && Level.current.initialized);
+		Level.current.disable_spawns = !waves;
+		EngineLoop.Step(2);
+		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
+		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
+		EngineLoop.Step();
+	}
+
+	/// <summary>As SpawnPoint.spawn_single does: the definition's prefab on the tray, then the definition.</summary>
+	static Enemy Spawn(string id, float x)
+	{
+		EnemyDefinition def = Definitions.enemy(id);
+		GameObject obj = Level.current.instantiate_to_tray(ResourceManager.get_resource(def.prefab_id, ResType.prefab) as GameObject, x, 0);
+		Enemy enemy = obj.GetComponentInChildren<Enemy>();
+		enemy.inherit_definition(def);
+		return enemy;
+	}
+
+	/// <summary>Frames with the player kept alive (bosses hit harder than her ten points).</summary>
+	static void Play(int frames)
+	{
+		typeof(PlayerController).GetField("real_max_health", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(PlayerController.Player, 1000);
+		for (int i = 0; i < frames; i++)
+		{
+			EngineLoop.Step();
+			PlayerController.Player.currentHealth = PlayerController.Player.maxHealth;
+		}
+	}
+
+	/// <summary>Raised where the playing animation would raise it.</summary>
+	static void RaiseSpineEvent(SpineEnemy enemy, string name)
+	{
+		Spine.AnimationState state = enemy.skeletonAnimation.AnimationState;
+		Enumerable.Range(0, 11).Select(t => state.GetCurrent(t)).First(t => t != null).RaiseEvent(name, 1);
+	}
+
+	static void Kill(Enemy enemy)
+	{
+		for (int i = 0; i < 40 && enemy && !enemy.died; i++)
+		{
+			enemy.ReceiveDamage(new GenericDamage(PlayerController.Player.transform.position, 200));
+			Play(2);
+		}
+	}
+
+	[Fact]
+	public void J23_WaveEnemiesApproachHitAndDieForGoldAndKills()
+	{
+		StartLevel(true);
+		var killed = new List<EnemyDefinition>();
+		GlobalEventManager.Events.enemyKilled += d => killed.Add(d);
+
+		// train1_1_a triggers 2 s in: its enemies come from off screen.
+		StepUntil(() => Level.current.list_active_enemies.Length > 0, 90);
+		Enemy enemy = Level.current.list_active_enemies[0];
+		float start = enemy.distance_to_player;
+		Assert.True(start > 20);
+		Assert.Equal(Level.current.list_active_enemies.Sum(e => e.definition.danger_level), Level.current.danger_level);
+		int damage = PersistantData.Data.current.totalDamage;
+		for (int i = 0; i < 600 && PersistantData.Data.current.totalDamage == damage; i++)
+			Play(1);
+		Assert.True(enemy.distance_to_player < 5);
+		Assert.True(PersistantData.Data.current.totalDamage > damage);
+
+		int danger = Level.current.danger_level, gold = PersistantData.Data.gold;
+		Kill(enemy);
+		Assert.True(enemy.died);
+		Assert.Equal(danger - enemy.definition.danger_level, Level.current.danger_level);
+		Assert.True(PersistantData.Data.gold > gold);
+		Assert.Equal(1, PersistantData.Data.current.allKills);
+		Assert.Equal(1, PersistantData.Data.current.killsPerEnemy[enemy.definition.stats_id]);
+		Assert.Equal(new[] { enemy.definition }, killed);
+		Assert.Empty(_exceptions);
+	}
+
+	// Each enemy class from its definition, spawned 25 to the right of the player: what it must do.
+	// a: comes closer; h: hits the player (damage or knockback); s: brings other enemies; d: dies to damage with gold and a
+	// kill counted; m: turns into the named enemy; l: launched as a spawn attack or SpecialSpawner does;
+	// e: its animation raises the named Spine event now and then.
+	static readonly (string id, string does)[] Classes =
+	{
+		("skeleton_enemy", "a h d"),     // SkeletonEnemy, SimpleAI
+		("skunkman", "a h d"),           // SpineEnemy, SimpleSpineAI
+		("bruiser", "a h d"),            // Bruiser, BruiserAI
+		("babuska_1", "a d"),            // SpineEnemy, BabuskaAI: explodes (and dies) once close
+		("bartender", "e:Projectile h d"),            // SpineEnemy, BartenderAI
+		("bigfoot_boss", "a h d"),       // Bigfoot, BigfootAI
+		("coyote", "a h d"),             // Coyote, PuppyAI: sits, then explodes
+		("lincoln_boss", "a h d"),       // EnemyLincoln, LincolnAI
+		("napoleon", "a h d"),           // SpineEnemy, NapoleonAI
+		("napoleon_bowels", "m:napoleon_2"), // NapoleonBowelsAI: grows into Napoleon
+		("napoleon_bowels_2", "m:napoleon_2"), // NapoleonBowels2AI
+		("queen", "h d"),                // Queen, QueenAI
+		("rasputin", "e:spawnBabuska a s d"),           // SpineEnemy, RasputinAI: summons babuskas
+		("bat", "a h d"),                // Bat, SwarmAI: latches on and bites
+		("killer_bunny", "a h d"),       // KillerBunny, SwarmAI
+		("raccoon", "l a h d"),            // Raccoon
+		("voodoochick", "h d"),          // SpineEnemy, VoodooAI: casts from afar
+		("vampire_cowboy_crawler", "a h d"), // Zonbi, ZonbiAI
+		("buffalo_bill_charger", "a h d"),   // GenericEnemy, ZonbiAI
+		("vampire_cowboy", "a h d"),     // Vampire, SimpleAI
+		("vampire_cowboy_coffin", "a m:vampire_cowboy"), // GenericEnemy: breaks open
+		("curse_orb", "d"),              // Orb
+	};
+
+	[Fact]
+	public void J23_EachEnemyClassApproachesAttacksAndDiesOrMorphs()
+	{
+		StartLevel(false);
+		var failures = new List<string>();
+		foreach (var (id, does) in Classes)
+		{
+			var flags = does.Split(' ');
+			Enemy enemy = Spawn(id, 25);
+			if (flags.Contains("l"))
+				enemy.Invoke("launched", 0.05f);
+			int kills = PersistantData.Data.current.allKills, gold = PersistantData.Data.gold;
+			int damage = PersistantData.Data.current.totalDamage;
+			string spineEvent = flags.FirstOrDefault(f => f.StartsWith("e:"));
+			float closest = 25;
+			bool hit = false;
+			PlayerController.Player.knockback_left = 0;
+			var others = new HashSet<string>();
+			for (int i = 0; i < 300 && enemy && !enemy.died; i++)
+			{
+				Play(1);
+				if (spineEvent != null && enemy && i % 30 == 29)
+					RaiseSpineEvent((SpineEnemy)enemy, spineEvent.Substring(2));
+				if (enemy)
+					closest = Mathf.Min(closest, enemy.distance_to_player);
+				hit |= PlayerController.Player.knockback_left != 0 || PersistantData.Data.current.totalDamage > damage;
+				foreach (Enemy other in Object.FindObjectsOfType<Enemy>())
+					if (other.definition.id != id)
+						others.Add(other.definition.id);
+			}
+			string morph = flags.FirstOrDefault(f => f.StartsWith("m:"));
+			if (flags.Contains("a") && closest > 15)
+				failures.Add(id + " did not approach (" + closest + ")");
+			if (flags.Contains("h") && !hit)
+				failures.Add(id + " did not hit the player");
+			if (flags.Contains("s") && others.Count == 0)
+				failures.Add(id + " brought no others");
+
+			if (morph == null || enemy)
+				Kill(enemy);
+			if (morph != null && !Object.FindObjectsOfType<Enemy>().Any(e => e.definition.id == morph.Substring(2)))
+				failures.Add(id + " did not turn into " + morph);
+			if (flags.Contains("d") && (PersistantData.Data.current.allKills == kills || PersistantData.Data.gold == gold))
+				failures.Add(id + " did not die for gold and a kill");
+			foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
+				Object.Destroy(e.gameObject);
+			EngineLoop.Step();
+		}
+		Assert.True(failures.Count == 0, string.Join("; ", failures));
+		Assert.Empty(_exceptions);
+	}
+}
