@@ -191,4 +191,61 @@ public class J23_Enemies : GameTest
 		Assert.True(failures.Count == 0, string.Join("; ", failures));
 		Assert.Empty(_exceptions);
 	}
+
+	[Fact]
+	public void J23_DamageTypesDropWeightsStragglersAlliesAndSpawnsOnDeath()
+	{
+		StartLevel(false);
+		Enemy skeleton = Spawn("skeleton_enemy", 25);
+		Play(2);
+
+		// A damage modifier counts only against a type the enemy has (skeletons are "Regular").
+		var versusOther = new GenericDamage(Vector3.zero, 10);
+		versusOther.add_modifier("Boss", 1000);
+		skeleton.ReceiveDamage(versusOther);
+		Assert.InRange(skeleton.hit_points, 17, 23);
+		var versusRegular = new GenericDamage(Vector3.zero, 2);
+		versusRegular.add_modifier("Regular", 300);
+		int hp = skeleton.hit_points;
+		skeleton.ReceiveDamage(versusRegular);
+		Assert.InRange(hp - skeleton.hit_points, 4, 7);
+
+		// The player's gold-drop buff raises each enemy's coin weight, not the definition's.
+		PlayerController.Player.buffs[CostumeBuffDefinition.Type.GOLD_DROP_CHANCE] = 0.5f;
+		Spawn("skeleton_enemy", 30);
+		Spawn("skeleton_enemy", 35);
+		Assert.Equal(30, Definitions.enemy("skeleton_enemy").drop_options.Single(o => o.item == "coins").weight);
+		foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
+			Object.Destroy(e.gameObject);
+		Play(1);
+		Level.current.danger_level = 0;
+
+		// A straggler frozen off screen behind the player, then pushed past the despawn distance,
+		// leaves once: its danger level is taken off once.
+		Enemy straggler = Spawn("skeleton_enemy", -45);
+		Play(2);
+		straggler.receive_freeze(20);
+		var caught = typeof(Enemy).GetField("caught_offscreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		StepUntil(() => (int)caught.GetValue(straggler) == 5, 300);
+		straggler.transform.position = new Vector3(-120, 0, 0);
+		Play(35);
+		Assert.False(straggler);
+		Assert.Equal(0, Level.current.danger_level);
+
+		// The allied skeleton, beside the player, cuts down the enemies that come at her.
+		Enemy ally = Spawn("skeleton_ally", 5);
+		Enemy foe = Spawn("skeleton_enemy", 30);
+		for (int i = 0; i < 450 && foe.hit_points == foe.definition.hit_points; i++)
+			Play(1);
+		Assert.True(foe.hit_points < foe.definition.hit_points);
+
+		// A vampire's SpecialSpawner may let a crawler out when it dies.
+		Enemy vampire = Spawn("vampire_cowboy", 20);
+		vampire.GetComponent<SpecialSpawner>().trigger_chance = 100;
+		Play(2);
+		Kill(vampire);
+		Play(5);
+		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "vampire_cowboy_crawler" && !e.died);
+		Assert.Empty(_exceptions);
+	}
 }
