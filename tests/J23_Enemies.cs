@@ -246,6 +246,14 @@ public class J23_Enemies : GameTest
 		Kill(vampire);
 		Play(5);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "vampire_cowboy_crawler" && !e.died);
+
+		// A Summoner placed in the level brings its enemy in its spawn mode, then leaves.
+		Summoner summoner = new GameObject("Summoner").AddComponent<Summoner>();
+		summoner.summon_what = "raccoon";
+		summoner.transform.position = new Vector3(15, 0, 0);
+		Play(2);
+		Assert.False(summoner);
+		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
 		Assert.Empty(_exceptions);
 	}
 }
