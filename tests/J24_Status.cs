@@ -12,6 +12,7 @@ public class J24_Status : GameTest
 		Application.LoadLevel(Scenes.First);
 		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
 		EngineLoop.Step(5);
+		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
 		UnityEngine.Random.InitState(24);
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == "lvl_train1_1"));
 		StepUntil(() => Level.current != null && Level.current.initialized);
