@@ -14,13 +14,18 @@ public class J01_Start : GameTest
 		Assert.False(TransitInProgress);
 
 		// Definitions (XML and JSON), locales and the profile are loaded.
-		Assert.NotEmpty(Definitions.all_weapons);
-		Assert.NotEmpty(Definitions.all_enemies);
-		Assert.NotEmpty(Definitions.all_bullets);
-		Assert.NotEmpty(Definitions.all_effects);
+		// As many as the files hold, with their values.
+		Assert.Equal(5, Definitions.all_weapons.Count);
+		Assert.Equal(27, Definitions.all_enemies.Count);
+		Assert.Equal(10, Definitions.all_bullets.Count);
+		Assert.Equal(10, Definitions.all_effects.Count);
+		Assert.Equal(38, Definitions.shop.items.Count);
+		Assert.Equal(6, Definitions.allLevels.Count);
+		Assert.Equal(30, Definitions.enemy("skeleton_enemy").hit_points);
+		Assert.Equal("enemies/skeleton_enemy", Definitions.enemy("skeleton_enemy").prefab_id);
+		Assert.Equal(400, Definitions.allLevels["lvl_train1_1"].length);
 		Assert.NotNull(Definitions.modifier("kick_stun"));
 		Assert.NotNull(Definitions.game);
-		Assert.NotEmpty(Definitions.shop.items);
 		Assert.NotEmpty(Definitions.powers.definitions);
 		Assert.NotEmpty(Definitions.costumes.costumes);
 		Assert.NotNull(Definitions.missions);
