@@ -123,7 +123,10 @@ public class J22_Bullets : GameTest
 		Assert.Equal(4, target.hits);
 		Assert.Equal(40f, target.damageTaken);
 
-		// A semi-guided shell marks the player's place, waits, arcs there and blasts the player.
+		// A semi-guided shell marks the player's place, waits, arcs there and blasts the player and
+		// what stands within its radius, sparing what stands beyond.
+		TestTarget near = TestTarget.Place(x + 4f);
+		TestTarget beyond = TestTarget.Place(x - 20f);
 		Transform launcher = new GameObject("Launcher").transform;
 		launcher.position = new Vector3(x + 30f, 5f, 0f);
 		int health = player.currentHealth;
@@ -134,6 +137,8 @@ public class J22_Bullets : GameTest
 		Assert.Equal(health, player.currentHealth);
 		StepUntil(() => GameObject.Find("target_indicator(Clone)") == null, 120);
 		Assert.True(player.currentHealth < health);
+		Assert.Equal(1, near.hits);
+		Assert.Equal(0, beyond.hits);
 
 		// A freezing bolt freezes the enemy it hits for its freeze time.
 		Enemy bat = Level.current.instantiate_to_tray(Resources.Load<GameObject>("enemies/bat"), x + 15f).GetComponent<Enemy>();
