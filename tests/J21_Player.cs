@@ -47,7 +47,7 @@ public class J21_Player : GameTest
 		right.OnPointerUp(null);
 		Assert.InRange(player.transform.position.x, 0.9f, 1.1f);
 
-		// Fire held: the pistols hit what stands ahead; a clip of 12 ends in a reload.
+		// The fire button held: the pistols hit what stands ahead; a clip of 12 ends in a reload.
 		Weapon pistols = player.currentWeapon;
 		Assert.Equal("dual_pistols", pistols.definition.id);
 		int ammo = pistols.current_ammo_count;
@@ -55,9 +55,9 @@ public class J21_Player : GameTest
 		GlobalEventManager.Events.weaponReloading += w => reloads++;
 		TestTarget target = TestTarget.Place(player.transform.position.x + 10f);
 		EngineLoop.Step(2);
-		Input.SetKey(KeyCode.Z, true);
+		Button("Button:Shoot").OnPointerDown(null);
 		StepUntil(() => reloads == 1, 200);
-		Input.SetKey(KeyCode.Z, false);
+		Button("Button:Shoot").OnPointerUp(null);
 		EngineLoop.Step(2);
 		Assert.Equal(ammo - 12, pistols.current_ammo_count);
 		Assert.Equal(ammo - 12, PersistantData.Data.weapons["dual_pistols"].ammo);
@@ -65,17 +65,18 @@ public class J21_Player : GameTest
 		Assert.Equal(12, target.hits);
 		Assert.Equal(12, PersistantData.Data.current.weaponUsed["dual_pistols"]);
 
-		// Switch to the gatling; held fire heats it until it overheats and stops.
-		Hold(KeyCode.Q, 1);
+		// The switch button takes the gatling; held fire heats it until it overheats and stops.
+		Button("Button:ChangeWeapon").OnPointerDown(null);
+		Button("Button:ChangeWeapon").OnPointerUp(null);
 		Weapon gatling = player.currentWeapon;
 		Assert.Equal("gatling", gatling.definition.id);
 		int overheats = 0;
 		GlobalEventManager.Events.weaponOverheated += () => overheats++;
 		target.damageTaken = 0;
 		target.hits = 0;
-		Input.SetKey(KeyCode.Z, true);
+		Button("Button:Shoot").OnPointerDown(null);
 		StepUntil(() => overheats == 1, 200);
-		Input.SetKey(KeyCode.Z, false);
+		Button("Button:Shoot").OnPointerUp(null);
 		EngineLoop.Step(2);
 		Assert.True(gatling.overheated);
 		Assert.False(gatling.is_firing);
