@@ -27,8 +27,10 @@ public static class Program
 		}
 		// A few frames more: the map's Start and its first coroutines run.
 		EngineLoop.Step(10);
+		Console.WriteLine("[start] definitions loaded: " + Definitions.all_weapons.Count + " weapons, " + Definitions.all_enemies.Count + " enemies, "
+			+ Definitions.all_bullets.Count + " bullets, " + Definitions.shop.items.Count + " shop items, " + Definitions.allLevels.Count + " levels");
 		PersistantData profile = PersistantData.Data;
-		Console.WriteLine("[start] map screen is up: location " + profile.selectedLocation + ", mode " + profile.gameMode + ", gold " + profile.gold + ", gems " + profile.gems
+		Console.WriteLine("[start] map screen is up; profile loaded: location " + profile.selectedLocation + ", mode " + profile.gameMode + ", gold " + profile.gold + ", gems " + profile.gems
 			+ "; profile in " + Application.persistentDataPath);
 		return 0;
 	}
