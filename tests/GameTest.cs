@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Base of the job tests: a clean engine (EngineLoop.Reset), a fresh profile folder, the start's
-/// scene table, and the Transitioner's static transit state cleared. Boot() starts the first scene
+/// scene table, and the game's statics as a new start of the program has them (ResetStatics). Boot() starts the first scene
 /// and steps until the map screen is up. ScenesLoaded lists the scenes loaded since the constructor.
 /// </summary>
 public abstract class GameTest : IDisposable
@@ -19,7 +19,7 @@ public abstract class GameTest : IDisposable
 		PersistentPath = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = PersistentPath;
 		Scenes.Register();
-		ResetTransitioner();
+		ResetStatics();
 		SceneManager.sceneLoaded += OnSceneLoaded;
 	}
 
@@ -47,15 +47,59 @@ public abstract class GameTest : IDisposable
 		EngineLoop.Step(5);
 	}
 
-	/// <summary>Boots, runs beforeLoad (profile set up on the map), starts the level item as the map does
-	/// (Campaign.LoadLevel) and steps until the level has started.</summary>
-	protected void LoadLevel(string levelId, Action beforeLoad = null)
+	/// <summary>Boots, runs beforeLoad (profile set up on the map), then StartLevelFromMap.</summary>
+	protected void LoadLevel(string levelId, Action beforeLoad = null, bool holdBackSpawns = false)
 	{
 		Boot();
 		beforeLoad?.Invoke();
+		StartLevelFromMap(levelId, holdBackSpawns);
+	}
+
+	/// <summary>From the map, starts the level item as the map does (Campaign.LoadLevel) and steps until
+	/// the level has started; holdBackSpawns keeps the level's own waves back from its first frames.</summary>
+	protected static void StartLevelFromMap(string levelId, bool holdBackSpawns = false)
+	{
 		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == levelId));
 		StepUntil(() => Level.current != null && Level.current.initialized);
+		if (holdBackSpawns)
+		{
+			Level.current.disable_spawns = true;
+		}
 		EngineLoop.Step(2);
+	}
+
+	/// <summary>Closes the start story, if any, and the Start objective screen, as the player's taps do.</summary>
+	protected static void StartPlay()
+	{
+		StoryReader reader = HUDController.HUD.storyReader;
+		if (reader.gameObject.activeInHierarchy)
+		{
+			reader.buttonSkip.onClick.Invoke();
+		}
+		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
+		EngineLoop.Step(2);
+	}
+
+	/// <summary>Every tutorial step marked seen in the profile, so no hint stops the play.</summary>
+	protected static void MarkTutorialsSeen()
+	{
+		PersistantData.Data.tutorialSteps = (TutorialStep)~0;
+	}
+
+	/// <summary>The hint Jane shows on the first map at the first run, closed as the player's tap does.</summary>
+	protected static void CloseFirstMapHint()
+	{
+		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
+	}
+
+	/// <summary>As SpawnPoint.spawn_single does: the definition's prefab on the level's tray at x, then the definition.</summary>
+	protected static Enemy Spawn(string enemyId, float x)
+	{
+		EnemyDefinition definition = Definitions.enemy(enemyId);
+		GameObject spawned = Level.current.instantiate_to_tray(ResourceManager.get_resource(definition.prefab_id, ResType.prefab) as GameObject, x, 0);
+		Enemy enemy = spawned.GetComponentInChildren<Enemy>();
+		enemy.inherit_definition(definition);
+		return enemy;
 	}
 
 	/// <summary>Steps frames until the condition holds; fails the test after maxFrames.</summary>
@@ -76,6 +120,23 @@ public abstract class GameTest : IDisposable
 	protected static bool TransitInProgress
 	{
 		get { return (bool)typeof(Transitioner).GetProperty("transit_in_progress", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
+	}
+
+	/// <summary>
+	/// The statics a new start of the program has clean: the definitions (the shop catalogue keeps what
+	/// was bought in its lists) load afresh; the static event lists are empty and the achievements and
+	/// tutorial managers not yet made, so no listener is left from an earlier test's level; the settings
+	/// store not yet read; and the Transitioner with no transit and an empty load log.
+	/// </summary>
+	protected static void ResetStatics()
+	{
+		const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+		typeof(Definitions).GetField("_inited", flags).SetValue(null, false);
+		typeof(EventManager).GetField("init", flags).SetValue(null, false);
+		typeof(AchievementsManager).GetField("_instance", flags).SetValue(null, null);
+		typeof(TutorialManager).GetField("instance", flags).SetValue(null, null);
+		Persistence.varsLoaded = false;
+		ResetTransitioner();
 	}
 
 	/// <summary>The Transitioner keeps its transit flag and load log in statics; a test starts with none.</summary>

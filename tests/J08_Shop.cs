@@ -1,27 +1,9 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 public class J08_Shop : GameTest
 {
-	public J08_Shop()
-	{
-		FreshStart();
-	}
-
-	/// <summary>
-	/// The statics a new start of the program has clean: the catalogue (it keeps what was bought in
-	/// its lists) loads afresh, and no achievement listener is left from an earlier test's level.
-	/// </summary>
-	internal static void FreshStart()
-	{
-		const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-		typeof(Definitions).GetField("_inited", flags).SetValue(null, false);
-		typeof(AchievementsManager).GetField("_instance", flags).SetValue(null, null);
-		typeof(EventManager).GetField("init", flags).SetValue(null, false);
-	}
-
 	internal static ShopView Shop()
 	{
 		return Object.FindObjectOfType<CampaignController>().shopView;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +7,7 @@ public class J09_RealMoney : GameTest
 
 	public J09_RealMoney()
 	{
-		Fresh();
+		GoogleIABEventListener.RestoreList = null;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
@@ -18,13 +17,6 @@ public class J09_RealMoney : GameTest
 		GoogleIAB.answerNextPurchasePaidForTest = false;
 		GoogleIABEventListener.RestoreList = null;
 		base.Dispose();
-	}
-
-	/// <summary>What a new start of the program has: the catalogue loaded afresh, no inventory yet.</summary>
-	static void Fresh()
-	{
-		J08_Shop.FreshStart();
-		GoogleIABEventListener.RestoreList = null;
 	}
 
 	void BootToGoldTab()
@@ -85,9 +77,9 @@ public class J09_RealMoney : GameTest
 		// A new install: no profile, a fresh start; the first press of Restore restores.
 		EngineLoop.Reset();
 		Directory.Delete(PersistentPath, true);
-		Fresh();
+		ResetStatics();
+		GoogleIABEventListener.RestoreList = null;
 		Scenes.Register();
-		typeof(GameTest).GetMethod("ResetTransitioner", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		_dialogs.Clear();
 		BootToGoldTab();
 		Assert.True(GameDefinitions.AdsAllowed());

@@ -6,11 +6,6 @@ public class J10_Costumes : GameTest
 {
 	readonly List<string> _notes = new List<string>();
 
-	public J10_Costumes()
-	{
-		J08_Shop.FreshStart();
-	}
-
 	void BootToCostumes()
 	{
 		Boot();

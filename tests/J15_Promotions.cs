@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,17 +6,6 @@ using Object = UnityEngine.Object;
 
 public class J15_Promotions : GameTest
 {
-	/// <summary>
-	/// A fresh start: no achievements manager left listening from an earlier test's level (its
-	/// unlock plates are not the promotion's business).
-	/// </summary>
-	public J15_Promotions()
-	{
-		const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-		typeof(AchievementsManager).GetField("_instance", flags).SetValue(null, null);
-		typeof(EventManager).GetField("init", flags).SetValue(null, false);
-	}
-
 	static PromotionView Promotion()
 	{
 		return GameObject.Find("DialogService").GetComponent<DialogService>().promotionView;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -7,14 +6,8 @@ public class J19_Achievements : GameTest
 {
 	readonly List<string> _log = new List<string>();
 
-	/// <summary>AchievementsManager is a static singleton listening on the static EventManager: a test starts with none.</summary>
 	public J19_Achievements()
 	{
-		FieldInfo field = typeof(AchievementsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		IEventListener old = (IEventListener)field.GetValue(null);
-		for (int t = 0; old != null && t < (int)EventManager.EType.COUNT; t++)
-			EventManager.UnRegisterListener(old, (EventManager.EType)t);
-		field.SetValue(null, null);
 		Application.logMessageReceived += OnLog;
 	}
 

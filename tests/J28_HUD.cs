@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -118,8 +117,6 @@ public class J28_HUD : GameTest
 	[Fact]
 	public void J28_SurvivalShowsTheScoreAndRetryRestartsTheLevel()
 	{
-		// The achievements manager hooks the event hub once per process; a test's hub is new.
-		typeof(AchievementsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		LoadLevel("lvl_train1_survival", () => { J20_Level.TutorialsSeen(); PersistantData.Data.gameMode = GameMode.SURVIVAL; });
 		J20_Level.StartPlay();
 		HUDController hud = HUDController.HUD;

@@ -1,23 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 public class J32_LevelTutorial : GameTest
 {
-	/// <summary>
-	/// As a new start of the program: the static event lists empty and the tutorial manager (and the
-	/// achievements manager) not yet made, so the level's Setup registers them afresh.
-	/// </summary>
-	public J32_LevelTutorial()
-	{
-		const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-		typeof(EventManager).GetField("init", flags).SetValue(null, false);
-		typeof(TutorialManager).GetField("instance", flags).SetValue(null, null);
-		typeof(AchievementsManager).GetField("_instance", flags).SetValue(null, null);
-	}
-
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; objectives closed.</summary>
 	static void PlayLevel(string id)
 	{

@@ -21,7 +21,6 @@ public class J36_Audio : GameTest
 	[Fact]
 	public void J36_MapAndLevelMusicPausedAndResumedByTheHUD()
 	{
-		Persistence.varsLoaded = false; // the old store's volumes, if an earlier test loaded it, would win
 		Boot();
 		Assert.Equal(2, Audio.MusicTrack);
 		Assert.True(Audio.MusicPlaying);
