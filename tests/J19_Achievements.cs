@@ -33,21 +33,12 @@ public class J19_Achievements : GameTest
 		return AchievementsManager.instance.GetAchievementById(id);
 	}
 
-	static void StartLevel(string id)
-	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		EngineLoop.Step(5);
-		// The player skips the level's opening story.
-		Object.FindObjectOfType<StoryReader>().Skip();
-	}
-
 	[Fact]
 	public void J19_AchievementsCountUnlockAndShowTheirPlatesOneAtATime()
 	{
-		Boot();
 		// A stampede on a train level.
-		StartLevel("lvl_train1_1");
+		LoadLevel("lvl_train1_1");
+		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.True(Ach("ach_cows_train").IsAchieved());
 		Assert.Equal(new[] { "ach_cows_train" }, Plates());
@@ -80,8 +71,8 @@ public class J19_Achievements : GameTest
 	[Fact]
 	public void J19_OnlyATrainStampedeCountsAndTheEndScreenClearsThePlates()
 	{
-		Boot();
-		StartLevel("lvl_swamp_1");
+		LoadLevel("lvl_swamp_1");
+		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.Equal(0, Ach("ach_cows_train").progress);
 		Assert.Empty(Plates());

@@ -11,23 +11,6 @@ public class J20_Level : GameTest
 		GameObject.Find(button).GetComponent<EventTrigger>().OnPointerDown(null);
 	}
 
-	internal static void TutorialsSeen()
-	{
-		PersistantData.Data.tutorialSteps = (TutorialStep)~0;
-	}
-
-	/// <summary>Closes the start story, if any, and the Start objective screen, as the player's taps do.</summary>
-	internal static void StartPlay()
-	{
-		StoryReader reader = HUDController.HUD.storyReader;
-		if (reader.gameObject.activeInHierarchy)
-		{
-			reader.buttonSkip.onClick.Invoke();
-		}
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step(2);
-	}
-
 	static void MovePlayerTo(float x)
 	{
 		Transform player = PlayerController.Player.transform;
@@ -40,7 +23,7 @@ public class J20_Level : GameTest
 	{
 		var errors = new System.Collections.Generic.List<string>();
 		Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m); };
-		LoadLevel("lvl_train1_1", TutorialsSeen);
+		LoadLevel("lvl_train1_1", MarkTutorialsSeen);
 		Level level = Level.current;
 		LevelDescriptor descriptor = Definitions.allLevels["lvl_train1_1"];
 		Assert.Same(descriptor, level.levelDescriptor);
@@ -85,15 +68,14 @@ public class J20_Level : GameTest
 	[Fact]
 	public void J20_FinalizeAndVictoryTriggersEndTheLevelAndStragglersDespawn()
 	{
-		LoadLevel("lvl_train1_1_hard", TutorialsSeen);
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen);
 		Level level = Level.current;
 		StartPlay();
 		MovePlayerTo(10f);
 
 		// An enemy left far behind the player is despawned by the straggler check.
 		MovePlayerTo(100f);
-		Enemy straggler = level.instantiate_to_tray(Resources.Load<GameObject>("enemies/skeleton_enemy"), 20f).GetComponent<Enemy>();
-		straggler.inherit_definition(Definitions.enemy("skeleton_enemy"));
+		Enemy straggler = Spawn("skeleton_enemy", 20f);
 		EngineLoop.Step(70);
 		Assert.True(straggler == null || straggler.died);
 

@@ -23,15 +23,14 @@ public class J21_Player : GameTest
 	{
 		LoadLevel("lvl_train1_1_hard", () =>
 		{
-			J20_Level.TutorialsSeen();
+			MarkTutorialsSeen();
 			PersistantData.Data.weapons["gatling"].unlocked = true;
 			PersistantData.Data.weapons["gatling"].level = 1;
 			PersistantData.Data.weapons["gatling"].ammo = 150;
 			PersistantData.Data.selectedWeapons[1] = "gatling";
 			PersistantData.Data.weapons["shotgun"].unlocked = true;
-		});
-		J20_Level.StartPlay();
-		Level.current.disable_spawns = true;
+		}, holdBackSpawns: true);
+		StartPlay();
 	}
 
 	[Fact]

@@ -47,13 +47,6 @@ public class TestTarget : LevelObject
 
 public class J22_Bullets : GameTest
 {
-	void StartLevel()
-	{
-		LoadLevel("lvl_train1_1_hard", J20_Level.TutorialsSeen);
-		J20_Level.StartPlay();
-		Level.current.disable_spawns = true;
-	}
-
 	static Bullet Fire(string bulletId, int damage)
 	{
 		PlayerController player = PlayerController.Player;
@@ -63,7 +56,8 @@ public class J22_Bullets : GameTest
 	[Fact]
 	public void J22_HitscanFromThePoolAndProjectilesHitTheirTargets()
 	{
-		StartLevel();
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen, holdBackSpawns: true);
+		StartPlay();
 		float x = PlayerController.Player.transform.position.x;
 		TestTarget target = TestTarget.Place(x + 10f);
 		TestTarget far = TestTarget.Place(x + 100f);
@@ -111,7 +105,8 @@ public class J22_Bullets : GameTest
 	[Fact]
 	public void J22_ClusterSemiGuidedAndFreezingKinds()
 	{
-		StartLevel();
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen, holdBackSpawns: true);
+		StartPlay();
 		PlayerController player = PlayerController.Player;
 		float x = player.transform.position.x;
 		TestTarget target = TestTarget.Place(x + 10f);

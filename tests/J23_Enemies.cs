@@ -25,32 +25,16 @@ public class J23_Enemies : GameTest
 	}
 
 	/// <summary>Boot, the first level from the map, its story skipped and the objectives closed.</summary>
-	static void StartLevel(bool waves)
+	void StartLevel(bool waves)
 	{
-		Application.LoadLevel(Scenes.First);
-		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
-		EngineLoop.Step(5);
-		UnityEngine.Random.InitState(23);
-		// The first latch's tutorial (shake them off) seen on the map already.
-		GlobalEventManager.Events.enemyAttachedToPlayer(null);
-		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == "lvl_train1_1"));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = !waves;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step();
-	}
-
-	/// <summary>As SpawnPoint.spawn_single does: the definition's prefab on the tray, then the definition.</summary>
-	static Enemy Spawn(string id, float x)
-	{
-		EnemyDefinition def = Definitions.enemy(id);
-		GameObject obj = Level.current.instantiate_to_tray(ResourceManager.get_resource(def.prefab_id, ResType.prefab) as GameObject, x, 0);
-		Enemy enemy = obj.GetComponentInChildren<Enemy>();
-		enemy.inherit_definition(def);
-		return enemy;
+		LoadLevel("lvl_train1_1", () =>
+		{
+			UnityEngine.Random.InitState(23);
+			// The first latch's tutorial (shake them off) seen on the map already.
+			GlobalEventManager.Events.enemyAttachedToPlayer(null);
+			CloseFirstMapHint();
+		}, holdBackSpawns: !waves);
+		StartPlay();
 	}
 
 	/// <summary>Frames with the player kept alive (bosses hit harder than her ten points).</summary>

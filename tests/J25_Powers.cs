@@ -6,18 +6,6 @@ using Object = UnityEngine.Object;
 
 public class J25_Powers : GameTest
 {
-	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void PlayLevel(string id)
-	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step(2);
-	}
-
 	static void Press(PowerButtonView button)
 	{
 		button.GetComponent<EventTrigger>().OnPointerDown(null);
@@ -32,11 +20,10 @@ public class J25_Powers : GameTest
 		foreach (var id in powers)
 			PersistantData.Data.powers[id].unlocked = true;
 		PersistantData.Data.selectedPowers = powers.ToList();
-		PlayLevel("lvl_swamp_1");
+		StartLevelFromMap("lvl_swamp_1", holdBackSpawns: true);
+		StartPlay();
 		var hud = HUDController.HUD;
-		var skeleton = Definitions.enemy("skeleton_enemy");
-		var enemy = Level.current.instantiate_to_tray(Resources.Load<GameObject>(skeleton.prefab_id), 12f).GetComponent<Enemy>();
-		enemy.inherit_definition(skeleton);
+		var enemy = Spawn("skeleton_enemy", 12f);
 
 		// Stampede: the herd runs over the enemy ahead; the button counts down its cooldown.
 		Press(hud.powerButton1);

@@ -6,29 +6,10 @@ using Object = UnityEngine.Object;
 public class J26_Pickups : GameTest
 {
 	/// <summary>Level started with its story skipped and objectives closed; the waves held back.</summary>
-	static void StartLevel()
+	void StartLevel()
 	{
-		Application.LoadLevel(Scenes.First);
-		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
-		EngineLoop.Step(5);
-		UnityEngine.Random.InitState(26);
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == "lvl_train1_1"));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step();
-	}
-
-	/// <summary>As SpawnPoint.spawn_single does.</summary>
-	static Enemy Spawn(string id, float x)
-	{
-		EnemyDefinition def = Definitions.enemy(id);
-		GameObject obj = Level.current.instantiate_to_tray(ResourceManager.get_resource(def.prefab_id, ResType.prefab) as GameObject, x, 0);
-		Enemy enemy = obj.GetComponentInChildren<Enemy>();
-		enemy.inherit_definition(def);
-		return enemy;
+		LoadLevel("lvl_train1_1", () => UnityEngine.Random.InitState(26), holdBackSpawns: true);
+		StartPlay();
 	}
 
 	static void Shoot(Enemy enemy, int damage)

@@ -10,11 +10,8 @@ public class J27_Streaks : GameTest
 	/// <summary>From the map, the level as the loadout starts it; its own spawns off; objectives closed.</summary>
 	void PlayLevel(string id)
 	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
-		EngineLoop.Step(2);
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
+		StartLevelFromMap(id, holdBackSpawns: true);
+		StartPlay();
 		GlobalEventManager.Events.streakChanged += c => _counter = c;
 		GlobalEventManager.Events.streakMilestoneEntered += m => _milestones++;
 		GlobalEventManager.Events.requestNotification += (m, i, p) => _notification = m;
@@ -23,9 +20,7 @@ public class J27_Streaks : GameTest
 	/// <summary>An enemy spawned ahead of the player, beyond reach of its drops, and shot dead.</summary>
 	static void Kill(string enemyId)
 	{
-		var def = Definitions.enemy(enemyId);
-		var enemy = Level.current.instantiate_to_tray(Resources.Load<GameObject>(def.prefab_id), 40f).GetComponent<Enemy>();
-		enemy.inherit_definition(def);
+		Enemy enemy = Spawn(enemyId, 40f);
 		EngineLoop.Step(2);
 		enemy.ReceiveDamage(new GenericDamage(enemy.transform.position, 10000, string.Empty), 1f);
 		Assert.True(enemy.died);

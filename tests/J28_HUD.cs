@@ -27,9 +27,8 @@ public class J28_HUD : GameTest
 	[Fact]
 	public void J28_HUDShowsHealthGoldAmmoReloadAndMessages()
 	{
-		LoadLevel("lvl_train1_1_hard", J20_Level.TutorialsSeen);
-		J20_Level.StartPlay();
-		Level.current.disable_spawns = true;
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen, holdBackSpawns: true);
+		StartPlay();
 		HUDController hud = HUDController.HUD;
 		PlayerController player = PlayerController.Player;
 		EngineLoop.Step(30);
@@ -83,8 +82,8 @@ public class J28_HUD : GameTest
 	[Fact]
 	public void J28_PauseMenuConfirmsRetryMenuAndShopThroughDialogs()
 	{
-		LoadLevel("lvl_train1_1_hard", J20_Level.TutorialsSeen);
-		J20_Level.StartPlay();
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen);
+		StartPlay();
 		HUDController hud = HUDController.HUD;
 
 		Press("Button:Pause");
@@ -117,8 +116,8 @@ public class J28_HUD : GameTest
 	[Fact]
 	public void J28_SurvivalShowsTheScoreAndRetryRestartsTheLevel()
 	{
-		LoadLevel("lvl_train1_survival", () => { J20_Level.TutorialsSeen(); PersistantData.Data.gameMode = GameMode.SURVIVAL; });
-		J20_Level.StartPlay();
+		LoadLevel("lvl_train1_survival", () => { MarkTutorialsSeen(); PersistantData.Data.gameMode = GameMode.SURVIVAL; });
+		StartPlay();
 		HUDController hud = HUDController.HUD;
 		Assert.Equal("SCORE:", hud.timerLabel.text);
 

@@ -4,18 +4,6 @@ using Xunit;
 
 public class J29_Win : GameTest
 {
-	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void PlayLevel(string id)
-	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step(2);
-	}
-
 	/// <summary>The player walks onto the victory trigger; the end story is read to its end; the End screen waits for its tap.</summary>
 	static ObjectiveScreenView ReachTheEnd()
 	{
@@ -43,7 +31,8 @@ public class J29_Win : GameTest
 		Boot();
 		int gold = PersistantData.Data.gold;
 		int ammo = PersistantData.Data.weapons["dual_pistols"].ammo;
-		PlayLevel("lvl_train1_1");
+		StartLevelFromMap("lvl_train1_1", holdBackSpawns: true);
+		StartPlay();
 		var end = ReachTheEnd();
 
 		// Complete the level and take no more than 3 damage: two stars of three.
@@ -74,7 +63,8 @@ public class J29_Win : GameTest
 		Boot();
 		for (int run = 1; run <= 2; run++)
 		{
-			PlayLevel("lvl_train1_1");
+			StartLevelFromMap("lvl_train1_1", holdBackSpawns: true);
+			StartPlay();
 			if (run == 2)
 			{
 				// While a boss is on deck the victory trigger does nothing.

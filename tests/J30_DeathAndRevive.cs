@@ -11,18 +11,6 @@ public class J30_DeathAndRevive : GameTest
 		base.Dispose();
 	}
 
-	/// <summary>From the map, the level as the loadout starts it; its own spawns off; start story and objectives closed.</summary>
-	static void PlayLevel(string id)
-	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step(2);
-	}
-
 	static void Die()
 	{
 		var player = PlayerController.Player;
@@ -36,7 +24,8 @@ public class J30_DeathAndRevive : GameTest
 	{
 		Boot();
 		Advertisement.ready = true;
-		PlayLevel("lvl_swamp_1");
+		StartLevelFromMap("lvl_swamp_1", holdBackSpawns: true);
+		StartPlay();
 		var hud = HUDController.HUD;
 		var revive = hud.reviveScreen;
 
@@ -66,7 +55,8 @@ public class J30_DeathAndRevive : GameTest
 	{
 		Boot();
 		Advertisement.ready = false;
-		PlayLevel("lvl_swamp_1");
+		StartLevelFromMap("lvl_swamp_1", holdBackSpawns: true);
+		StartPlay();
 		var revive = HUDController.HUD.reviveScreen;
 		int offers = 0;
 		GlobalEventManager.Events.requestPromotion += (item, link) => offers++;

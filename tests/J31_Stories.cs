@@ -9,11 +9,8 @@ public class J31_Stories : GameTest
 	/// <summary>From the map, the level as the loadout starts it, up to its first frames.</summary>
 	void PlayLevel(string id)
 	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = true;
 		GlobalEventManager.Events.storyClosed += () => _closed++;
-		EngineLoop.Step(2);
+		StartLevelFromMap(id, holdBackSpawns: true);
 	}
 
 	static string ShownSlide(StoryReader reader)

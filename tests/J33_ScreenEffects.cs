@@ -6,9 +6,8 @@ public class J33_ScreenEffects : GameTest
 	[Fact]
 	public void J33_ScreenShakesBloodiesAndFadesToBlack()
 	{
-		LoadLevel("lvl_train1_1_hard", J20_Level.TutorialsSeen);
-		J20_Level.StartPlay();
-		Level.current.disable_spawns = true;
+		LoadLevel("lvl_train1_1_hard", MarkTutorialsSeen, holdBackSpawns: true);
+		StartPlay();
 		PlayerController player = PlayerController.Player;
 		GameObject camera = GameObject.Find("Main Camera");
 		CustomOverlay overlay = camera.GetComponent<CustomOverlay>();

@@ -4,15 +4,6 @@ using Xunit;
 
 public class J36_Audio : GameTest
 {
-	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel); its start story skipped.</summary>
-	void LoadFirstLevel()
-	{
-		Campaign.LoadLevel(Campaign.instance.levels[0]);
-		StepUntil(() => GameObject.Find("StoryReader") != null);
-		GameObject.Find("StoryReader").GetComponent<StoryReader>().buttonSkip.onClick.Invoke();
-		EngineLoop.Step(2);
-	}
-
 	static void Press(string button)
 	{
 		GameObject.Find(button).GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current));
@@ -28,7 +19,8 @@ public class J36_Audio : GameTest
 		Assert.Equal(Definitions.game.defalutMusicVolume / 1000f, Audio.MusicVolume);
 		Assert.Equal(Definitions.game.defaultSoundVolume / 1000f, Audio.SoundVolume);
 
-		LoadFirstLevel();
+		StartLevelFromMap(Campaign.instance.levels[0].levelID);
+		StartPlay();
 		Assert.Equal(Level.current.levelDescriptor.musicID, Audio.MusicTrack);
 		Assert.True(Audio.MusicPlaying);
 

@@ -3,15 +3,6 @@ using Xunit;
 
 public class J37_Input : GameTest
 {
-	/// <summary>The map's first level, loaded the way the level button does (Campaign.LoadLevel); its start story skipped.</summary>
-	void LoadFirstLevel()
-	{
-		Campaign.LoadLevel(Campaign.instance.levels[0]);
-		StepUntil(() => GameObject.Find("StoryReader") != null);
-		GameObject.Find("StoryReader").GetComponent<StoryReader>().buttonSkip.onClick.Invoke();
-		EngineLoop.Step(2);
-	}
-
 	static Touch Finger(TouchPhase phase, float x, float dx = 0f)
 	{
 		return new Touch { fingerId = 0, phase = phase, position = new Vector2(x, 100f), deltaPosition = new Vector2(dx, 0f), deltaTime = 0.08f };
@@ -47,7 +38,8 @@ public class J37_Input : GameTest
 	public void J37_KeyboardFireAndArrowsReachThePlayer()
 	{
 		Boot();
-		LoadFirstLevel();
+		StartLevelFromMap(Campaign.instance.levels[0].levelID);
+		StartPlay();
 		PlayerController player = PlayerController.Player;
 		Weapon weapon = player.currentWeapon;
 		int ammo = weapon.current_ammo_count;
