@@ -6,12 +6,15 @@ using Xunit;
 /// <summary>
 /// Base of the job tests: a clean engine (EngineLoop.Reset), a fresh profile folder, the start's
 /// scene table, and the game's statics as a new start of the program has them (ResetStatics). Boot() starts the first scene
-/// and steps until the map screen is up. ScenesLoaded lists the scenes loaded since the constructor.
+/// and steps until the map screen is up. ScenesLoaded lists the scenes loaded since the constructor,
+/// LoggedMessages the messages logged.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
 	protected readonly string PersistentPath;
 	protected readonly List<string> ScenesLoaded = new List<string>();
+	/// <summary>Every message logged since the constructor; an exception as "EXCEPTION " + message + stack trace.</summary>
+	protected readonly List<string> LoggedMessages = new List<string>();
 
 	protected GameTest()
 	{
@@ -21,10 +24,12 @@ public abstract class GameTest : IDisposable
 		Scenes.Register();
 		ResetStatics();
 		SceneManager.sceneLoaded += OnSceneLoaded;
+		Application.logMessageReceived += OnLogMessage;
 	}
 
 	public virtual void Dispose()
 	{
+		Application.logMessageReceived -= OnLogMessage;
 		SceneManager.sceneLoaded -= OnSceneLoaded;
 		EngineLoop.Reset();
 		ResetTransitioner();
@@ -37,6 +42,17 @@ public abstract class GameTest : IDisposable
 	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
 		ScenesLoaded.Add(scene.name);
+	}
+
+	void OnLogMessage(string condition, string stackTrace, LogType type)
+	{
+		LoggedMessages.Add(type == LogType.Exception ? "EXCEPTION " + condition + stackTrace : condition);
+	}
+
+	/// <summary>The exceptions among LoggedMessages.</summary>
+	protected IEnumerable<string> LoggedExceptions
+	{
+		get { return LoggedMessages.Where(message => message.StartsWith("EXCEPTION ")); }
 	}
 
 	/// <summary>Loads the first scene and steps until "campaign_screen" is loaded, then a few frames more.</summary>

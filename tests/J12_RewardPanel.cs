@@ -5,23 +5,10 @@ using Object = UnityEngine.Object;
 
 public class J12_RewardPanel : GameTest
 {
-	readonly List<string> _log = new List<string>();
-
-	public J12_RewardPanel()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
 	public override void Dispose()
 	{
-		Application.logMessageReceived -= OnLog;
 		Advertisement.result = ShowResult.Finished;
 		base.Dispose();
-	}
-
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		_log.Add(type == LogType.Exception ? "EXCEPTION " + condition + stackTrace : condition);
 	}
 
 	static DialogService Dialogs
@@ -57,7 +44,7 @@ public class J12_RewardPanel : GameTest
 		Assert.True(view.buttonVideo.gameObject.activeSelf);
 		Assert.Equal("50", CardAmount(view));
 		view.buttonVideo.onClick.Invoke();
-		Assert.Contains(_log, l => l.StartsWith("Unity Ads: ad 'rewardedVideo' shown"));
+		Assert.Contains(LoggedMessages, l => l.StartsWith("Unity Ads: ad 'rewardedVideo' shown"));
 		Assert.Equal("100", CardAmount(view));
 		Assert.False(view.buttonVideo.gameObject.activeSelf);
 		view.buttonClose.onClick.Invoke();
@@ -76,7 +63,7 @@ public class J12_RewardPanel : GameTest
 		Assert.Equal("100", CardAmount(view));
 		view.buttonClose.onClick.Invoke();
 		Assert.Equal(gold + 200, PersistantData.Data.gold);
-		Assert.DoesNotContain(_log, l => l.StartsWith("EXCEPTION"));
+		Assert.DoesNotContain(LoggedMessages, l => l.StartsWith("EXCEPTION"));
 	}
 
 	[Fact]

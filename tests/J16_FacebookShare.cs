@@ -5,23 +5,10 @@ using Object = UnityEngine.Object;
 
 public class J16_FacebookShare : GameTest
 {
-	readonly List<string> _log = new List<string>();
-
-	public J16_FacebookShare()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
 	public override void Dispose()
 	{
-		Application.logMessageReceived -= OnLog;
 		FB.cancelNextShareForTest = false;
 		base.Dispose();
-	}
-
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		_log.Add(type == LogType.Exception ? "EXCEPTION " + condition + stackTrace : condition);
 	}
 
 	static DialogService Dialogs
@@ -58,14 +45,14 @@ public class J16_FacebookShare : GameTest
 		Assert.True(share.gameObject.activeSelf);
 
 		share.buttonShare.onClick.Invoke();
-		Assert.Contains(_log, l => l.StartsWith("Facebook stand-in: share link") && l.EndsWith("shared"));
+		Assert.Contains(LoggedMessages, l => l.StartsWith("Facebook stand-in: share link") && l.EndsWith("shared"));
 		Assert.False(share.gameObject.activeSelf);
 		Assert.False(Dialogs.dialogView.gameObject.activeSelf);
 		RewardView rewards = Dialogs.rewardView;
 		Assert.Equal(RewardView.State.Claim, rewards.state);
 		rewards.buttonClose.onClick.Invoke();
 		Assert.Equal(gold + 100, PersistantData.Data.gold);
-		Assert.DoesNotContain(_log, l => l.StartsWith("EXCEPTION"));
+		Assert.DoesNotContain(LoggedMessages, l => l.StartsWith("EXCEPTION"));
 	}
 
 	[Fact]
@@ -96,7 +83,7 @@ public class J16_FacebookShare : GameTest
 		// Like page: the gold category's card opens the page and pays its gold once.
 		ShopTab(ShopCategory.Gold);
 		Object.FindObjectsOfType<ShopCard>().Single(c => c.id == "fb_like").buttonBuy.onClick.Invoke();
-		Assert.Contains("Application.OpenURL: https://m.facebook.com/ExampleGamePage/", _log);
+		Assert.Contains("Application.OpenURL: https://m.facebook.com/ExampleGamePage/", LoggedMessages);
 		Assert.Equal(gold + 100, PersistantData.Data.gold);
 		Assert.Equal("You won 100 gold!", Dialogs.dialogView.labelMessage.text);
 		EngineLoop.Step(60);

@@ -4,25 +4,6 @@ using Object = UnityEngine.Object;
 
 public class J19_Achievements : GameTest
 {
-	readonly List<string> _log = new List<string>();
-
-	public J19_Achievements()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
-	public override void Dispose()
-	{
-		Application.logMessageReceived -= OnLog;
-		base.Dispose();
-	}
-
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		if (type == LogType.Exception && stackTrace.Contains("Achievement"))
-			_log.Add(condition + stackTrace);
-	}
-
 	static string[] Plates()
 	{
 		return Object.FindObjectsOfType<AchievementPlate>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
@@ -65,7 +46,7 @@ public class J19_Achievements : GameTest
 		PersistantData.Data.Save();
 		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
 		Assert.Contains("{\"key\":\"ach_shotgun_unlock\",\"value\":1}", json);
-		Assert.Empty(_log);
+		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
 
 	[Fact]
@@ -90,6 +71,6 @@ public class J19_Achievements : GameTest
 		EventManager.PostEvent(EventManager.EType.SCORE_SCREEN_APPEAR);
 		EngineLoop.Step(120);
 		Assert.Empty(Plates());
-		Assert.Empty(_log);
+		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
 }

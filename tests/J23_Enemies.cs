@@ -5,25 +5,6 @@ using Object = UnityEngine.Object;
 
 public class J23_Enemies : GameTest
 {
-	readonly List<string> _exceptions = new List<string>();
-
-	public J23_Enemies()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
-	public override void Dispose()
-	{
-		Application.logMessageReceived -= OnLog;
-		base.Dispose();
-	}
-
-	void OnLog(string message, string stack, LogType type)
-	{
-		if (type == LogType.Exception)
-			_exceptions.Add(message + "\n" + stack);
-	}
-
 	/// <summary>Boot, the first level from the map, its story skipped and the objectives closed.</summary>
 	void StartLevel(bool waves)
 	{
@@ -91,7 +72,7 @@ public class J23_Enemies : GameTest
 		Assert.Equal(1, PersistantData.Data.current.allKills);
 		Assert.Equal(1, PersistantData.Data.current.killsPerEnemy[enemy.definition.stats_id]);
 		Assert.Equal(new[] { enemy.definition }, killed);
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 
 	// Each enemy class from its definition, spawned 25 to the right of the player: what it must do.
@@ -173,7 +154,7 @@ public class J23_Enemies : GameTest
 			EngineLoop.Step();
 		}
 		Assert.True(failures.Count == 0, string.Join("; ", failures));
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 
 	[Fact]
@@ -238,6 +219,6 @@ public class J23_Enemies : GameTest
 		Play(2);
 		Assert.False(summoner);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 }

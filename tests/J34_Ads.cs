@@ -4,29 +4,16 @@ using Xunit;
 
 public class J34_Ads : GameTest
 {
-	readonly List<string> _log = new List<string>();
-
-	public J34_Ads()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
 	public override void Dispose()
 	{
-		Application.logMessageReceived -= OnLog;
 		Advertisement.ready = true;
 		Advertisement.result = ShowResult.Finished;
 		base.Dispose();
 	}
 
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		_log.Add(condition);
-	}
-
 	int Shown(string placement)
 	{
-		return _log.Count(l => l.StartsWith("Unity Ads: ad '" + placement + "' shown"));
+		return LoggedMessages.Count(l => l.StartsWith("Unity Ads: ad '" + placement + "' shown"));
 	}
 
 	void ReloadMap()
@@ -105,10 +92,10 @@ public class J34_Ads : GameTest
 		int videoFailed = 0;
 		ads.onVideoFailedToDisplay += () => videoFailed++;
 
-		_log.Clear();
+		LoggedMessages.Clear();
 		ads.ShowInterstitial(AdsProvider.LocationDefault);
-		int cached = _log.FindIndex(l => l.StartsWith("ADS::fyber stand-in::no interstitial to cache"));
-		int shown = _log.FindIndex(l => l.StartsWith("Unity Ads: ad 'video' shown"));
+		int cached = LoggedMessages.FindIndex(l => l.StartsWith("ADS::fyber stand-in::no interstitial to cache"));
+		int shown = LoggedMessages.FindIndex(l => l.StartsWith("Unity Ads: ad 'video' shown"));
 		Assert.True(cached >= 0 && shown > cached);
 		ads.ShowInterstitial(AdsProvider.LocationDefault);
 		Assert.Equal(2, Shown("video"));

@@ -5,24 +5,6 @@ public class J35_Analytics : GameTest
 {
 	const string ReportPost = "WebRequest: post to http://errors.example/errorreport.php failed";
 
-	readonly List<string> _log = new List<string>();
-
-	public J35_Analytics()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
-	public override void Dispose()
-	{
-		Application.logMessageReceived -= OnLog;
-		base.Dispose();
-	}
-
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		_log.Add(condition);
-	}
-
 	/// <summary>A script that fails on every frame, always at the same place.</summary>
 	class FailingScript : MonoBehaviour
 	{
@@ -63,10 +45,10 @@ public class J35_Analytics : GameTest
 		Assert.True(session.goldEnd >= 130);
 		Assert.Equal(1, PersistantData.Data.levels[level].completed);
 		// Flurry events reach the Android bridge; the Unity Analytics event carries the session.
-		Assert.Contains("flurry log LevelStarted_" + level, _log);
-		Assert.Contains("flurry log LevelCompleted_" + level, _log);
-		Assert.Contains(_log, l => l.StartsWith("Android Java call norvinor.JaneActivity.flurryLogEvent(LevelCompleted_" + level + ")"));
-		string analytics = _log.Single(l => l.StartsWith("Analytics event LevelCompleteData"));
+		Assert.Contains("flurry log LevelStarted_" + level, LoggedMessages);
+		Assert.Contains("flurry log LevelCompleted_" + level, LoggedMessages);
+		Assert.Contains(LoggedMessages, l => l.StartsWith("Android Java call norvinor.JaneActivity.flurryLogEvent(LevelCompleted_" + level + ")"));
+		string analytics = LoggedMessages.Single(l => l.StartsWith("Analytics event LevelCompleteData"));
 		Assert.Contains("levelName=" + level, analytics);
 		Assert.Contains("status=STATUS_SUCCESS", analytics);
 		Assert.Contains("goldEnd=" + session.goldEnd, analytics);
@@ -79,16 +61,16 @@ public class J35_Analytics : GameTest
 		GameObject faulty = new GameObject("Faulty");
 		faulty.AddComponent<FailingScript>();
 		EngineLoop.Step(5);
-		Assert.Equal(5, _log.Count(l => l.Contains("failing every frame")));
-		Assert.Equal(1, _log.Count(l => l.StartsWith(ReportPost)));
+		Assert.Equal(5, LoggedMessages.Count(l => l.Contains("failing every frame")));
+		Assert.Equal(1, LoggedMessages.Count(l => l.StartsWith(ReportPost)));
 
 		faulty.AddComponent<OtherFailingScript>();
 		EngineLoop.Step(3);
-		Assert.Equal(2, _log.Count(l => l.StartsWith(ReportPost)));
+		Assert.Equal(2, LoggedMessages.Count(l => l.StartsWith(ReportPost)));
 
 		// Other log types are not reported.
 		Debug.LogError("an error, not an exception");
 		EngineLoop.Step(2);
-		Assert.Equal(2, _log.Count(l => l.StartsWith(ReportPost)));
+		Assert.Equal(2, LoggedMessages.Count(l => l.StartsWith(ReportPost)));
 	}
 }
