@@ -63,6 +63,15 @@ public abstract class GameTest : IDisposable
 		EngineLoop.Step(5);
 	}
 
+	/// <summary>Back to the map the way the game goes there (Transitioner.load_campaign_screen, through "transit"), a few frames on.</summary>
+	protected static void ReloadMap()
+	{
+		Transitioner.load_campaign_screen();
+		StepUntil(() => EngineLoop.LoadedScene == "transit");
+		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
+		EngineLoop.Step(5);
+	}
+
 	/// <summary>Boots, runs beforeLoad (profile set up on the map), then StartLevelFromMap.</summary>
 	protected void LoadLevel(string levelId, Action beforeLoad = null, bool holdBackSpawns = false)
 	{

@@ -14,14 +14,6 @@ public class J11_DailyReward : GameTest
 		return Object.FindObjectOfType<CampaignController>().dailyRewardView;
 	}
 
-	static void ReloadMap()
-	{
-		Transitioner.load_campaign_screen();
-		StepUntil(() => EngineLoop.LoadedScene == "transit");
-		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
-		EngineLoop.Step(5);
-	}
-
 	/// <summary>Gold, gems, Jane's scraps and the ammo of every weapon, in one sum per kind.</summary>
 	static int[] Wealth()
 	{

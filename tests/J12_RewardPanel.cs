@@ -63,7 +63,7 @@ public class J12_RewardPanel : GameTest
 		Assert.Equal("100", CardAmount(view));
 		view.buttonClose.onClick.Invoke();
 		Assert.Equal(gold + 200, PersistantData.Data.gold);
-		Assert.DoesNotContain(LoggedMessages, l => l.StartsWith("EXCEPTION"));
+		Assert.Empty(LoggedExceptions);
 	}
 
 	[Fact]

@@ -52,7 +52,7 @@ public class J16_FacebookShare : GameTest
 		Assert.Equal(RewardView.State.Claim, rewards.state);
 		rewards.buttonClose.onClick.Invoke();
 		Assert.Equal(gold + 100, PersistantData.Data.gold);
-		Assert.DoesNotContain(LoggedMessages, l => l.StartsWith("EXCEPTION"));
+		Assert.Empty(LoggedExceptions);
 	}
 
 	[Fact]

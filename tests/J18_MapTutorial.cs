@@ -27,14 +27,6 @@ public class J18_MapTutorial : GameTest
 		return ((TutorialStep)steps).Has(step);
 	}
 
-	static void ReloadMap()
-	{
-		Transitioner.load_campaign_screen();
-		StepUntil(() => EngineLoop.LoadedScene == "transit");
-		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
-		EngineLoop.Step(5);
-	}
-
 	[Fact]
 	public void J18_FirstRunHintShowsOnTheFirstMapAndIsSaved()
 	{

@@ -16,14 +16,6 @@ public class J34_Ads : GameTest
 		return LoggedMessages.Count(l => l.StartsWith("Unity Ads: ad '" + placement + "' shown"));
 	}
 
-	void ReloadMap()
-	{
-		Transitioner.load_campaign_screen();
-		StepUntil(() => EngineLoop.LoadedScene == "transit");
-		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
-		EngineLoop.Step(3);
-	}
-
 	[Fact]
 	public void J34_InterstitialsFollowTheBundledRulesAndRemoveAdsStopsThem()
 	{
