@@ -111,10 +111,16 @@ public abstract class GameTest : IDisposable
 		PersistantData.Data.tutorialSteps = (TutorialStep)~0;
 	}
 
+	/// <summary>The scene's dialog service (dialogs, rewards, promotions, Jane's hints).</summary>
+	protected static DialogService Dialogs
+	{
+		get { return GameObject.Find("DialogService").GetComponent<DialogService>(); }
+	}
+
 	/// <summary>The hint Jane shows on the first map at the first run, closed as the player's tap does.</summary>
 	protected static void CloseFirstMapHint()
 	{
-		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
+		Dialogs.janeDialogView.buttonConfirm.onClick.Invoke();
 	}
 
 	/// <summary>As SpawnPoint.spawn_single does: the definition's prefab on the level's tray at x, then the definition.</summary>

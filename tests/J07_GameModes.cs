@@ -11,11 +11,6 @@ public class J07_GameModes : GameTest
 		return Object.FindObjectOfType<CampaignController>().toggles.First(t => t.mode == mode);
 	}
 
-	static DialogService Dialogs()
-	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>();
-	}
-
 	static string[] ListedLevels()
 	{
 		EngineLoop.Step(20);
@@ -33,7 +28,7 @@ public class J07_GameModes : GameTest
 
 		// Survival explains that the first location must be finished.
 		Toggle(GameMode.SURVIVAL).blockButton.onClick.Invoke();
-		var dialog = Dialogs().dialogView;
+		var dialog = Dialogs.dialogView;
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal(DialogView.Type.Confirm, dialog.type);
 		Assert.Contains("complete first location", dialog.labelMessage.text);
@@ -43,7 +38,7 @@ public class J07_GameModes : GameTest
 		PersistantData.Data.gold = 3500;
 		Toggle(GameMode.HARD).blockButton.onClick.Invoke();
 		EngineLoop.Step(2);
-		var card = Dialogs().promotionView.scrollRect.content.GetComponentInChildren<ShopCard>();
+		var card = Dialogs.promotionView.scrollRect.content.GetComponentInChildren<ShopCard>();
 		Assert.Equal("unlock_hard_mode", card.id);
 		card.buttonBuy.onClick.Invoke();
 		Assert.True(PersistantData.Data.hardModeUnlocked);
@@ -80,7 +75,7 @@ public class J07_GameModes : GameTest
 		PersistantData.Data.gold = 2999;
 		Toggle(GameMode.HARD).blockButton.onClick.Invoke();
 		EngineLoop.Step(2);
-		var card = Dialogs().promotionView.scrollRect.content.GetComponentInChildren<ShopCard>();
+		var card = Dialogs.promotionView.scrollRect.content.GetComponentInChildren<ShopCard>();
 		Assert.Equal(ShopCard.State.Inactive, card.state);
 		card.buttonBuy.onClick.Invoke();
 		Assert.Equal("Cancel", Audio.LastSound);

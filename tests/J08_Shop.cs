@@ -102,7 +102,7 @@ public class J08_Shop : GameTest
 		Assert.Equal(0, PersistantData.Data.gems);
 		Assert.Equal("0", Shop().hardCurrencyCount.text);
 		// The pack is claimed from the reward panel: five scraps for every costume.
-		var rewardView = GameObject.Find("DialogService").GetComponent<DialogService>().rewardView;
+		var rewardView = Dialogs.rewardView;
 		Assert.Equal(RewardView.State.Claim, rewardView.state);
 		rewardView.buttonClose.onClick.Invoke();
 		Assert.All(PersistantData.Data.costumes.Values, c => Assert.Equal(5, c.scraps));

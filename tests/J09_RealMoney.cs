@@ -40,7 +40,7 @@ public class J09_RealMoney : GameTest
 		// The billing stand-in answers unpaid: the purchase fails cleanly and grants nothing.
 		Buy("gold_coins", false);
 		Assert.Equal(new[] { "Contacting Store", "Purchase Failed" }, _dialogs);
-		var dialog = GameObject.Find("DialogService").GetComponent<DialogService>().dialogView;
+		var dialog = Dialogs.dialogView;
 		Assert.Equal(DialogView.Type.Confirm, dialog.type);
 		Assert.Equal("Purchase Failed", dialog.labelMessage.text);
 		Assert.Equal(200, PersistantData.Data.gold);

@@ -34,7 +34,7 @@ public class J11_DailyReward : GameTest
 			EngineLoop.Step(3);
 		}
 		daily.buttonClaim.onClick.Invoke();
-		var rewardView = GameObject.Find("DialogService").GetComponent<DialogService>().rewardView;
+		var rewardView = Dialogs.rewardView;
 		Assert.Equal(RewardView.State.Claim, rewardView.state);
 		rewardView.buttonClose.onClick.Invoke();
 	}

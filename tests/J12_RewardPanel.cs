@@ -11,11 +11,6 @@ public class J12_RewardPanel : GameTest
 		base.Dispose();
 	}
 
-	static DialogService Dialogs
-	{
-		get { return GameObject.Find("DialogService").GetComponent<DialogService>(); }
-	}
-
 	/// <summary>A level's end offers its gold reward, doubling allowed, on the reward panel.</summary>
 	static RewardView OfferGold(int amount)
 	{

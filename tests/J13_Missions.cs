@@ -41,7 +41,7 @@ public class J13_Missions : GameTest
 
 		int gold = PersistantData.Data.gold;
 		cards[0].buttonClaim.onClick.Invoke();
-		var rewardView = GameObject.Find("DialogService").GetComponent<DialogService>().rewardView;
+		var rewardView = Dialogs.rewardView;
 		Assert.Equal(RewardView.State.Claim, rewardView.state);
 		rewardView.buttonClose.onClick.Invoke();
 

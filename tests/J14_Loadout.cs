@@ -46,7 +46,7 @@ public class J14_Loadout : GameTest
 
 	static DialogView Dialog()
 	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>().dialogView;
+		return Dialogs.dialogView;
 	}
 
 	[Fact]
@@ -89,7 +89,7 @@ public class J14_Loadout : GameTest
 		Click(weapons["dual_pistols"]);
 		Assert.Equal(new string[] { null, null, null }, PersistantData.Data.selectedWeapons);
 		Click(weapons["launcher"]);
-		var promotion = GameObject.Find("DialogService").GetComponent<DialogService>().promotionView;
+		var promotion = Dialogs.promotionView;
 		Assert.True(promotion.gameObject.activeSelf);
 		Assert.Equal("launcher", promotion.scrollRect.content.GetComponentInChildren<ShopCard>().definition.itemContents[0].target);
 

@@ -8,7 +8,7 @@ public class J15_Promotions : GameTest
 {
 	static PromotionView Promotion()
 	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>().promotionView;
+		return Dialogs.promotionView;
 	}
 
 	static ShopCard[] Cards()

@@ -11,11 +11,6 @@ public class J16_FacebookShare : GameTest
 		base.Dispose();
 	}
 
-	static DialogService Dialogs
-	{
-		get { return GameObject.Find("DialogService").GetComponent<DialogService>(); }
-	}
-
 	/// <summary>Opens the shop on a category's tab and waits for its cards.</summary>
 	static void ShopTab(ShopCategory category)
 	{

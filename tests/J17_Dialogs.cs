@@ -5,17 +5,12 @@ using Object = UnityEngine.Object;
 
 public class J17_Dialogs : GameTest
 {
-	static DialogService Service()
-	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>();
-	}
-
 	[Fact]
 	public void J17_DialogsConfirmCancelAndBlockNotificationsQueueSupportOpens()
 	{
 		Boot();
-		Service().janeDialogView.buttonConfirm.onClick.Invoke();
-		var dialog = Service().dialogView;
+		CloseFirstMapHint();
+		var dialog = Dialogs.dialogView;
 		int confirmed = 0;
 
 		// Block: no buttons; it stays until removed, and removal drops its callback.
@@ -46,7 +41,7 @@ public class J17_Dialogs : GameTest
 
 		// Notifications show one at a time for their duration, in unscaled time (also while paused),
 		// the progress bar filling to its target; they are no dialog.
-		var note = Service().notificationView;
+		var note = Dialogs.notificationView;
 		Time.timeScale = 0f;
 		GlobalEventManager.Events.requestNotification("one", UIResourceManager.Resources.ui["badge"], 0.5f);
 		GlobalEventManager.Events.requestNotification("two", null, 0f);
@@ -66,17 +61,17 @@ public class J17_Dialogs : GameTest
 
 		// The support panel opens on request and closes with its button.
 		GlobalEventManager.Events.requestSupportView();
-		Assert.True(Service().supportView.gameObject.activeSelf);
+		Assert.True(Dialogs.supportView.gameObject.activeSelf);
 		Assert.True(DialogService.IsDialogShowing);
-		Service().supportView.buttonClose.onClick.Invoke();
-		Assert.False(Service().supportView.gameObject.activeSelf);
+		Dialogs.supportView.buttonClose.onClick.Invoke();
+		Assert.False(Dialogs.supportView.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void J17_TheServiceOutlivesTheSceneAndItsCopyStandsDown()
 	{
 		Boot();
-		var service = Service();
+		var service = Dialogs;
 		var oldMap = Object.FindObjectOfType<CampaignController>();
 		Transitioner.load_campaign_screen();
 		StepUntil(() => Object.FindObjectOfType<CampaignController>() != null && Object.FindObjectOfType<CampaignController>() != oldMap);

@@ -7,7 +7,7 @@ public class J18_MapTutorial : GameTest
 {
 	static JaneDialogView Jane
 	{
-		get { return GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView; }
+		get { return Dialogs.janeDialogView; }
 	}
 
 	static CampaignController Map

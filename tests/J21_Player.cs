@@ -119,7 +119,7 @@ public class J21_Player : GameTest
 		// A latched enemy is shaken off with the shake damage: the first time by Jane's hint (it
 		// pauses until confirmed, then shakes), after that by the kick button, which kicks no more.
 		Enemy first = Latch(x);
-		JaneDialogView jane = GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView;
+		JaneDialogView jane = Dialogs.janeDialogView;
 		Assert.True(jane.gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		jane.buttonConfirm.onClick.Invoke();

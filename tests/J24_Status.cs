@@ -59,7 +59,7 @@ public class J24_Status : GameTest
 	{
 		StartLevel();
 		PlayerController player = PlayerController.Player;
-		var jane = GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView;
+		var jane = Dialogs.janeDialogView;
 
 		// swarm_latch (stack mode none): the first latched bat adds a level of -20 % speed and
 		// brings the shake tutorial, whose confirm shakes it off.

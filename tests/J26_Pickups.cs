@@ -21,7 +21,7 @@ public class J26_Pickups : GameTest
 	/// start a tutorial hint may pop up: the player taps it away).</summary>
 	static void Collect()
 	{
-		var jane = GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView;
+		var jane = Dialogs.janeDialogView;
 		EngineLoop.Step(45);
 		foreach (Pickup pickup in Object.FindObjectsOfType<Pickup>())
 		{

@@ -16,7 +16,7 @@ public class J28_HUD : GameTest
 
 	static DialogView Dialog()
 	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>().dialogView;
+		return Dialogs.dialogView;
 	}
 
 	static string[] Messages()

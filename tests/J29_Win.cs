@@ -22,7 +22,7 @@ public class J29_Win : GameTest
 
 	static RewardView RewardView()
 	{
-		return GameObject.Find("DialogService").GetComponent<DialogService>().rewardView;
+		return Dialogs.rewardView;
 	}
 
 	[Fact]
