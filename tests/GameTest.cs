@@ -5,9 +5,9 @@ using Xunit;
 
 /// <summary>
 /// Base of the job tests: a clean engine (EngineLoop.Reset), a fresh profile folder, the start's
-/// scene table, and the game's statics as a new start of the program has them (ResetStatics). Boot() starts the first scene
-/// and steps until the map screen is up. ScenesLoaded lists the scenes loaded since the constructor,
-/// LoggedMessages the messages logged.
+/// scene table, and the game's statics as a new start of the program has them (ResetStatics).
+/// Boot() starts the first scene and steps until the map screen is up. ScenesLoaded lists the scenes
+/// loaded since the constructor, LoggedMessages the messages logged.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
