@@ -7,7 +7,7 @@ public class J18_MapTutorial : GameTest
 {
 	static JaneDialogView Jane
 	{
-		get { return GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView; }
+		get { return Dialogs.janeDialogView; }
 	}
 
 	static CampaignController Map
@@ -25,14 +25,6 @@ public class J18_MapTutorial : GameTest
 		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
 		int steps = int.Parse(System.Text.RegularExpressions.Regex.Match(json, "\"tutorialSteps\":(\\d+)").Groups[1].Value);
 		return ((TutorialStep)steps).Has(step);
-	}
-
-	static void ReloadMap()
-	{
-		Transitioner.load_campaign_screen();
-		StepUntil(() => EngineLoop.LoadedScene == "transit");
-		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
-		EngineLoop.Step(5);
 	}
 
 	[Fact]

@@ -1,35 +1,9 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 public class J19_Achievements : GameTest
 {
-	readonly List<string> _log = new List<string>();
-
-	/// <summary>AchievementsManager is a static singleton listening on the static EventManager: a test starts with none.</summary>
-	public J19_Achievements()
-	{
-		FieldInfo field = typeof(AchievementsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		IEventListener old = (IEventListener)field.GetValue(null);
-		for (int t = 0; old != null && t < (int)EventManager.EType.COUNT; t++)
-			EventManager.UnRegisterListener(old, (EventManager.EType)t);
-		field.SetValue(null, null);
-		Application.logMessageReceived += OnLog;
-	}
-
-	public override void Dispose()
-	{
-		Application.logMessageReceived -= OnLog;
-		base.Dispose();
-	}
-
-	void OnLog(string condition, string stackTrace, LogType type)
-	{
-		if (type == LogType.Exception && stackTrace.Contains("Achievement"))
-			_log.Add(condition + stackTrace);
-	}
-
 	static string[] Plates()
 	{
 		return Object.FindObjectsOfType<AchievementPlate>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
@@ -40,21 +14,12 @@ public class J19_Achievements : GameTest
 		return AchievementsManager.instance.GetAchievementById(id);
 	}
 
-	static void StartLevel(string id)
-	{
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == id));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		EngineLoop.Step(5);
-		// The player skips the level's opening story.
-		Object.FindObjectOfType<StoryReader>().Skip();
-	}
-
 	[Fact]
 	public void J19_AchievementsCountUnlockAndShowTheirPlatesOneAtATime()
 	{
-		Boot();
 		// A stampede on a train level.
-		StartLevel("lvl_train1_1");
+		LoadLevel("lvl_train1_1");
+		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.True(Ach("ach_cows_train").IsAchieved());
 		Assert.Equal(new[] { "ach_cows_train" }, Plates());
@@ -81,14 +46,14 @@ public class J19_Achievements : GameTest
 		PersistantData.Data.Save();
 		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
 		Assert.Contains("{\"key\":\"ach_shotgun_unlock\",\"value\":1}", json);
-		Assert.Empty(_log);
+		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
 
 	[Fact]
 	public void J19_OnlyATrainStampedeCountsAndTheEndScreenClearsThePlates()
 	{
-		Boot();
-		StartLevel("lvl_swamp_1");
+		LoadLevel("lvl_swamp_1");
+		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.Equal(0, Ach("ach_cows_train").progress);
 		Assert.Empty(Plates());
@@ -106,6 +71,6 @@ public class J19_Achievements : GameTest
 		EventManager.PostEvent(EventManager.EType.SCORE_SCREEN_APPEAR);
 		EngineLoop.Step(120);
 		Assert.Empty(Plates());
-		Assert.Empty(_log);
+		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
 }

@@ -23,15 +23,14 @@ public class J21_Player : GameTest
 	{
 		LoadLevel("lvl_train1_1_hard", () =>
 		{
-			J20_Level.TutorialsSeen();
+			MarkTutorialsSeen();
 			PersistantData.Data.weapons["gatling"].unlocked = true;
 			PersistantData.Data.weapons["gatling"].level = 1;
 			PersistantData.Data.weapons["gatling"].ammo = 150;
 			PersistantData.Data.selectedWeapons[1] = "gatling";
 			PersistantData.Data.weapons["shotgun"].unlocked = true;
-		});
-		J20_Level.StartPlay();
-		Level.current.disable_spawns = true;
+		}, holdBackSpawns: true);
+		StartPlay();
 	}
 
 	[Fact]
@@ -121,7 +120,7 @@ public class J21_Player : GameTest
 		// A latched enemy is shaken off with the shake damage: the first time by Jane's hint (it
 		// pauses until confirmed, then shakes), after that by the kick button, which kicks no more.
 		Enemy first = Latch(x);
-		JaneDialogView jane = GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView;
+		JaneDialogView jane = Dialogs.janeDialogView;
 		Assert.True(jane.gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		jane.buttonConfirm.onClick.Invoke();

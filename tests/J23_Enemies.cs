@@ -5,52 +5,17 @@ using Object = UnityEngine.Object;
 
 public class J23_Enemies : GameTest
 {
-	readonly List<string> _exceptions = new List<string>();
-
-	public J23_Enemies()
-	{
-		Application.logMessageReceived += OnLog;
-	}
-
-	public override void Dispose()
-	{
-		Application.logMessageReceived -= OnLog;
-		base.Dispose();
-	}
-
-	void OnLog(string message, string stack, LogType type)
-	{
-		if (type == LogType.Exception)
-			_exceptions.Add(message + "\n" + stack);
-	}
-
 	/// <summary>Boot, the first level from the map, its story skipped and the objectives closed.</summary>
-	static void StartLevel(bool waves)
+	void StartLevel(bool waves)
 	{
-		Application.LoadLevel(Scenes.First);
-		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen);
-		EngineLoop.Step(5);
-		UnityEngine.Random.InitState(23);
-		// The first latch's tutorial (shake them off) seen on the map already.
-		GlobalEventManager.Events.enemyAttachedToPlayer(null);
-		GameObject.Find("DialogService").GetComponent<DialogService>().janeDialogView.buttonConfirm.onClick.Invoke();
-		Campaign.LoadLevel(Campaign.instance.levels.Find(l => l.levelID == "lvl_train1_1"));
-		StepUntil(() => Level.current != null && Level.current.initialized);
-		Level.current.disable_spawns = !waves;
-		EngineLoop.Step(2);
-		HUDController.HUD.storyReader.buttonSkip.onClick.Invoke();
-		HUDController.HUD.objectiveScreen.maskTrigger.OnPointerDown(null);
-		EngineLoop.Step();
-	}
-
-	/// <summary>As SpawnPoint.spawn_single does: the definition's prefab on the tray, then the definition.</summary>
-	static Enemy Spawn(string id, float x)
-	{
-		EnemyDefinition def = Definitions.enemy(id);
-		GameObject obj = Level.current.instantiate_to_tray(ResourceManager.get_resource(def.prefab_id, ResType.prefab) as GameObject, x, 0);
-		Enemy enemy = obj.GetComponentInChildren<Enemy>();
-		enemy.inherit_definition(def);
-		return enemy;
+		LoadLevel("lvl_train1_1", () =>
+		{
+			UnityEngine.Random.InitState(23);
+			// The first latch's tutorial (shake them off) seen on the map already.
+			GlobalEventManager.Events.enemyAttachedToPlayer(null);
+			CloseFirstMapHint();
+		}, holdBackSpawns: !waves);
+		StartPlay();
 	}
 
 	/// <summary>Frames with the player kept alive (bosses hit harder than her ten points).</summary>
@@ -107,7 +72,7 @@ public class J23_Enemies : GameTest
 		Assert.Equal(1, PersistantData.Data.current.allKills);
 		Assert.Equal(1, PersistantData.Data.current.killsPerEnemy[enemy.definition.stats_id]);
 		Assert.Equal(new[] { enemy.definition }, killed);
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 
 	// Each enemy class from its definition, spawned 25 to the right of the player: what it must do.
@@ -189,7 +154,7 @@ public class J23_Enemies : GameTest
 			EngineLoop.Step();
 		}
 		Assert.True(failures.Count == 0, string.Join("; ", failures));
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 
 	[Fact]
@@ -254,6 +219,6 @@ public class J23_Enemies : GameTest
 		Play(2);
 		Assert.False(summoner);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
-		Assert.Empty(_exceptions);
+		Assert.Empty(LoggedExceptions);
 	}
 }
