@@ -118,8 +118,10 @@ public class J28_HUD : GameTest
 	[Fact]
 	public void J28_SurvivalShowsTheScoreAndRetryRestartsTheLevel()
 	{
-		// The achievements manager hooks the event hub once per process; a test's hub is new.
+		// The achievements manager hooks the event hub once per process; a test's hub is new. The
+		// old manager leaves the static EventManager with it (else two managers show each plate).
 		typeof(AchievementsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(EventManager).GetField("init", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		LoadLevel("lvl_train1_survival", () => { J20_Level.TutorialsSeen(); PersistantData.Data.gameMode = GameMode.SURVIVAL; });
 		J20_Level.StartPlay();
 		HUDController hud = HUDController.HUD;
