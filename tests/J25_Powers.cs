@@ -30,7 +30,11 @@ public class J25_Powers : GameTest
 		Boot();
 		string[] powers = { "stampede", "raining_bulls", "frenzy" };
 		foreach (var id in powers)
+		{
+			// Owned as the shop's unlock leaves a power (a locked one is at level -1).
 			PersistantData.Data.powers[id].unlocked = true;
+			PersistantData.Data.powers[id].level = 0;
+		}
 		PersistantData.Data.selectedPowers = powers.ToList();
 		PlayLevel("lvl_swamp_1");
 		var hud = HUDController.HUD;

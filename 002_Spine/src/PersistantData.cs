@@ -624,7 +624,7 @@ public class PersistantData
 				if (def == null || weapons.ContainsKey(def.id))
 					continue;
 				bool owned = def.levels != null && def.levels.Length > 0 && def.levels[0].upgrade_cost == 0;
-				var w = new WeaponData() { id = def.id, unlocked = owned, ammo = owned ? def.starting_ammo : 0 };
+				var w = new WeaponData() { id = def.id, unlocked = owned, level = owned ? 0 : -1, ammo = owned ? def.starting_ammo : 0 };
 				allWeapons.Add(w);
 				weapons[w.id] = w;
 				if (owned)
@@ -643,7 +643,7 @@ public class PersistantData
 				if (def == null || powers.ContainsKey(def.id))
 					continue;
 				bool owned = def.levels.Count > 0 && def.levels[0].upgradeCost == 0;
-				var p = new PowerData() { id = def.id, unlocked = owned };
+				var p = new PowerData() { id = def.id, unlocked = owned, level = owned ? 0 : -1 };
 				allPowers.Add(p);
 				powers[p.id] = p;
 				if (owned)
