@@ -43,6 +43,16 @@ public class J08_Shop : GameTest
 		return Shop().content.GetComponentsInChildren<ShopCard>().Any(c => c.id == id);
 	}
 
+	/// <summary>The program started again on the same profile: engine, catalogue and transit fresh, then the map.</summary>
+	void Restart()
+	{
+		EngineLoop.Reset();
+		FreshStart();
+		Scenes.Register();
+		typeof(GameTest).GetMethod("ResetTransitioner", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		Boot();
+	}
+
 	[Fact]
 	public void J08_BuyShopItemWithGold()
 	{
@@ -69,6 +79,28 @@ public class J08_Shop : GameTest
 		Card("ammo_dual_pistols").buttonBuy.onClick.Invoke();
 		Assert.Equal(pistolAmmo + 50, PersistantData.Data.weapons["dual_pistols"].ammo);
 		Assert.Equal("1450", Shop().currencyCount.text);
+	}
+
+	[Fact]
+	public void J08_UnlocksStartTheUpgradeChainsAndStayBoughtAfterARestart()
+	{
+		Boot();
+		PersistantData.Data.gold = 2000;
+		// A locked power or weapon offers its unlock (to level 0), not yet its first upgrade.
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Powers);
+		Assert.Equal("0/2", Card("unlock_powerup_frenzy").itemLevel.text);
+		Assert.False(Shown("upgrade_powerup_frenzy_1"));
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		Card("unlock_shotgun").buttonBuy.onClick.Invoke();
+		Card("upgrade_shotgun_1").buttonBuy.onClick.Invoke();
+
+		// After a restart the owned weapon's unlock is not offered again; its level and next upgrade stay.
+		Restart();
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		Assert.Equal("2/3", Card("upgrade_shotgun_2").itemLevel.text);
+		Assert.False(Shown("unlock_shotgun"));
+		Assert.Equal(1, PersistantData.Data.weapons["shotgun"].level);
+		Assert.Equal(800, PersistantData.Data.gold);
 	}
 
 	[Fact]
