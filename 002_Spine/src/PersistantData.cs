@@ -51,6 +51,9 @@ public class PersistantData
 	{
 		public string id;
 		public bool unlocked;
+		/// <summary>
+		/// -1 while locked (the shop's upgrade chains start with the unlock, to level 0).
+		/// </summary>
 		public int level;
 		public int ammo;
 
@@ -84,6 +87,9 @@ public class PersistantData
 	{
 		public string id;
 		public bool unlocked;
+		/// <summary>
+		/// -1 while locked (the shop's upgrade chains start with the unlock, to level 0).
+		/// </summary>
 		public int level;
 		public int used;
 
