@@ -29,9 +29,8 @@ public class J08_Shop : GameTest
 	void Restart()
 	{
 		EngineLoop.Reset();
-		FreshStart();
+		ResetStatics();
 		Scenes.Register();
-		typeof(GameTest).GetMethod("ResetTransitioner", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		Boot();
 	}
 
