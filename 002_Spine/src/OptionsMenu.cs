@@ -125,9 +125,9 @@ public class OptionsMenu : MonoBehaviour
 	
 	public void unlockAll()
 	{
-		// Unlocks every weapon and power and hard mode in the current profile.
-		foreach (PersistantData.WeaponData w in PersistantData.Data.weapons.Values) w.unlocked = true;
-		foreach (PersistantData.PowerData p in PersistantData.Data.powers.Values) p.unlocked = true;
+		// Unlocks every weapon and power (at level 0 at least) and hard mode in the current profile.
+		foreach (PersistantData.WeaponData w in PersistantData.Data.weapons.Values) { w.unlocked = true; w.level = Mathf.Max(w.level, 0); }
+		foreach (PersistantData.PowerData p in PersistantData.Data.powers.Values) { p.unlocked = true; p.level = Mathf.Max(p.level, 0); }
 		PersistantData.Data.hardModeUnlocked = true;
 		PersistantData.Data.Save();
 	}
