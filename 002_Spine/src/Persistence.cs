@@ -133,7 +133,7 @@ public static class Persistence
 	}
 
 	/// <summary>
-	/// Writes the profile back, one key=value line each, to the file IO.read_file reads.
+	/// Writes the profile back, one key=value line each, to the file IO.read_file reads (IO.path_of).
 	/// </summary>
 	static public void serialize_now()
 	{
@@ -141,7 +141,7 @@ public static class Persistence
 		List<string> lines = new List<string>();
 		foreach (var item in vars.contents)
 			lines.Add(item.Key + "=" + item.Value);
-		System.IO.File.WriteAllLines(System.IO.Path.Combine(Application.persistentDataPath, _profile + ".txt"), lines.ToArray());
+		System.IO.File.WriteAllLines(IO.path_of(_profile), lines.ToArray());
 		vars.on_serialized();
 	}
 
