@@ -160,16 +160,6 @@ namespace UnityEngine
 			_gameObject.SendMessage(methodName, value, options);
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			_gameObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			_gameObject.BroadcastMessage(methodName, parameter);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			_gameObject.BroadcastMessage(methodName, options);
@@ -185,20 +175,6 @@ namespace UnityEngine
 			_gameObject.SendMessageUpwards(methodName);
 		}
 
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			_gameObject.SendMessageUpwards(methodName, value);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			_gameObject.SendMessageUpwards(methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			_gameObject.SendMessageUpwards(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component

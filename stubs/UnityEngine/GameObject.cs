@@ -326,16 +326,6 @@ namespace UnityEngine
 			EngineLoop.Send(this, methodName, value, true, options);
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			EngineLoop.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			EngineLoop.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			EngineLoop.Broadcast(this, methodName, null, false, options);
@@ -349,21 +339,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName)
 		{
 			EngineLoop.Upwards(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			EngineLoop.Upwards(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			EngineLoop.Upwards(this, methodName, null, false, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			EngineLoop.Upwards(this, methodName, value, true, options);
 		}
 
 		// Finding
