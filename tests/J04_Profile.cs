@@ -77,7 +77,7 @@ public class J04_Profile : GameTest
 		Boot();
 
 		PersistantData data = PersistantData.Data;
-		Assert.Equal(Definitions.game.startGold, data.gold);
+		Assert.Equal(0, data.gold);
 		Assert.Equal(Definitions.game.defaultCostumeName, data.selectedCostume);
 		Assert.Equal(0, data.costumes[Definitions.game.defaultCostumeName].level);
 		Assert.Equal(-1, data.costumes["Nurse"].level);

@@ -52,11 +52,10 @@ public class J18_MapTutorial : GameTest
 		for (int i = 0; i < 10; i++)
 			GlobalEventManager.Events.enemyKilled(Definitions.enemy("skeleton_enemy"));
 		Assert.Equal(new[] { TutorialStep.Mission }, PersistantData.Data._stepQueue);
-		Jane.buttonConfirm.onClick.Invoke();
-
-		// Today's reward taken; gold for the shotgun: the next map suggests a weapon upgrade first.
-		PersistantData.Data.dailyRewardDay = (int)(DateTime.Today.Ticks / TimeSpan.TicksPerDay);
+		// Gold for the shotgun, earned while the hint is up; today's reward taken: the next map suggests a weapon upgrade first.
 		PersistantData.Data.gold = 500;
+		Jane.buttonConfirm.onClick.Invoke();
+		PersistantData.Data.dailyRewardDay = (int)(DateTime.Today.Ticks / TimeSpan.TicksPerDay);
 		ReloadMap();
 		Assert.True(Jane.gameObject.activeSelf);
 		Assert.StartsWith("let's make you bang harder", Jane.dialogMessage.text);

@@ -33,9 +33,6 @@ public class GameDefinitions
 
 	public string	defaultCostumeName			= "Jane";
 
-	public int		startGold					= 0;
-	public int		startGems					= 0;
-
 	public int defaultSoundVolume				= 900;
 	public int defalutMusicVolume				= 600;
 

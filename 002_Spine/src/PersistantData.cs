@@ -546,8 +546,6 @@ public class PersistantData
 			data = new PersistantData();
 			if (Definitions.game != null)
 			{
-				data._gold = Definitions.game.startGold;
-				data._gems = Definitions.game.startGems;
 				data.selectedCostume = Definitions.game.defaultCostumeName;
 			}
 		}
