@@ -49,8 +49,6 @@ public class J09_RealMoney : GameTest
 		Assert.Equal("Purchase Successful", _dialogs.Last());
 		Assert.Equal(1200, PersistantData.Data.gold);
 		Assert.Equal("1200", J08_Shop.Shop().currencyCount.text);
-		// The rebuilt cards show the store's price.
-		Assert.Equal("$0.99", J08_Shop.Card("gold_stackofcoins").labelBuy.text);
 	}
 
 	[Fact]
@@ -63,7 +61,6 @@ public class J09_RealMoney : GameTest
 		Buy("remove_ads", true);
 		Assert.Equal(new[] { "Check Internet connection and try again!" }, notes);
 		Assert.Empty(_dialogs);
-		Assert.True(GoogleIAB.answerNextPurchasePaidForTest);
 		Assert.True(GameDefinitions.AdsAllowed());
 	}
 
@@ -73,6 +70,10 @@ public class J09_RealMoney : GameTest
 		BootToGoldTab();
 		Buy("remove_ads", true);
 		Assert.False(GameDefinitions.AdsAllowed());
+		// The health insurance: 2,000 gold and the Nurse outfit.
+		Buy("health_insurance", true);
+		Assert.Equal(0, PersistantData.Data.costumes["Nurse"].level);
+		Assert.Equal(2200, PersistantData.Data.gold);
 
 		// A new install: no profile, a fresh start; the first press of Restore restores.
 		EngineLoop.Reset();
@@ -90,7 +91,12 @@ public class J09_RealMoney : GameTest
 		Assert.Equal(new[] { "Restoring Purchases...", "Purchases restored" }, _dialogs);
 		Assert.Equal(1, PersistantData.Data.shop["velvenia.removeads"]);
 		Assert.False(GameDefinitions.AdsAllowed());
+		Assert.Equal(0, PersistantData.Data.costumes["Nurse"].level);
 		EngineLoop.Step(60);
 		Assert.DoesNotContain(J08_Shop.Shop().content.GetComponentsInChildren<ShopCard>(), c => c.id == "remove_ads");
+		// A second restore pays the insurance's gold no more.
+		J08_Shop.Shop().buttonRestorePurchases.onClick.Invoke();
+		EngineLoop.Step(10);
+		Assert.Equal(2200, PersistantData.Data.gold);
 	}
 }

@@ -338,6 +338,8 @@ public class ShopController : MonoBehaviour, SolmeLin.ISubscribable {
 
                 case ShopItemDefinition.ItemContent.Action.UNLOCK_COSTUME:
                     PersistantData.Data.shop[c.target] = 1;
+                    costume = PersistantData.Data.costumes[Definitions.costumes.costumes[c.value].id];
+                    costume.level = Mathf.Max(costume.level, 0);
                     break;
 
                 case ShopItemDefinition.ItemContent.Action.GIVE_COSTUME_SCRAPS:
