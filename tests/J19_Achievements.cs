@@ -17,18 +17,8 @@ public class J19_Achievements : GameTest
 	[Fact]
 	public void J19_AchievementsCountUnlockAndShowTheirPlatesOneAtATime()
 	{
-		// A stampede on a train level.
-		LoadLevel("lvl_train1_1");
-		StartPlay();
-		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
-		Assert.True(Ach("ach_cows_train").IsAchieved());
-		Assert.Equal(new[] { "ach_cows_train" }, Plates());
-		Assert.Equal(1f, Time.timeScale);
-		StepUntil(() => Plates().Length == 0, 120);
-
-		// Shop unlocks on the map: the second plate waits for the first.
-		Transitioner.load_campaign_screen();
-		StepUntil(() => EngineLoop.LoadedScene == "campaign_screen");
+		// Shop unlocks on the first map, before any level: the second plate waits for the first.
+		Boot();
 		PersistantData.Data.gold = 5000;
 		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_shotgun"]);
 		GlobalEventManager.Events.requestBuy(Definitions.shop.idToItem["unlock_powerup_frenzy"]);
@@ -41,11 +31,18 @@ public class J19_Achievements : GameTest
 		Assert.Equal(new[] { "ach_shotgun_unlock" }, Plates());
 		StepUntil(() => Plates().SequenceEqual(new[] { "ach_frenzy_unlock" }), 60);
 		Assert.Equal("Achievement", Audio.LastSound);
-
-		// Progress is saved with the profile.
-		PersistantData.Data.Save();
+		// The purchase saved the progress with the profile.
 		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
 		Assert.Contains("{\"key\":\"ach_shotgun_unlock\",\"value\":1}", json);
+		StepUntil(() => Plates().Length == 0, 120);
+
+		// A stampede on a train level.
+		StartLevelFromMap("lvl_train1_1");
+		StartPlay();
+		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
+		Assert.True(Ach("ach_cows_train").IsAchieved());
+		Assert.Equal(new[] { "ach_cows_train" }, Plates());
+		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
 

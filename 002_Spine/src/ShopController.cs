@@ -459,6 +459,7 @@ public class ShopController : MonoBehaviour, SolmeLin.ISubscribable {
     private void Start() {
         // Subscribe to game events.
         Subscribe();
+        AchievementsManager.Init();
 
         // Create card packs for costumes
         if (costumePackAll == null)
