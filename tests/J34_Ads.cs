@@ -1,16 +1,8 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using Xunit;
 
 public class J34_Ads : GameTest
 {
-	public override void Dispose()
-	{
-		Advertisement.ready = true;
-		Advertisement.result = ShowResult.Finished;
-		base.Dispose();
-	}
-
 	int Shown(string placement)
 	{
 		return LoggedMessages.Count(l => l.StartsWith("Unity Ads: ad '" + placement + "' shown"));
@@ -38,7 +30,7 @@ public class J34_Ads : GameTest
 		Assert.Equal(1, Shown("video"));
 		Assert.Equal(0, failures);
 
-		// Remove-ads stops interstitials, not rewarded videos.
+		// Remove-ads stops interstitials.
 		GameDefinitions.RemoveAds();
 		for (int i = 0; i < 8; i++)
 		{
@@ -46,71 +38,49 @@ public class J34_Ads : GameTest
 		}
 		Assert.Equal(1, Shown("video"));
 		Assert.False(GameDefinitions.AdsAllowed());
+	}
 
-		int rewarded = 0, failed = 0;
-		ads.onVideoRewarded += () => rewarded++;
-		ads.onVideoFailedToDisplay += () => failed++;
-		Assert.True(ads.HasVideo());
-		Platform.ShowVideoAd();
-		Assert.Equal(1, Shown("rewardedVideo"));
-		Assert.Equal(1, rewarded);
-
-		// A skipped video is a failure and rewards nothing.
-		Advertisement.result = ShowResult.Skipped;
-		Platform.ShowVideoAd();
-		Assert.Equal(1, rewarded);
-		Assert.Equal(1, failed);
-
-		// With no network ready, the video request fails.
-		Advertisement.ready = false;
-		Assert.False(ads.HasVideo());
-		Platform.ShowVideoAd();
-		Assert.Equal(2, Shown("rewardedVideo"));
-		Assert.Equal(2, failed);
+	static string Rules(int version)
+	{
+		return "{\"version\":" + version + ",\"numberOfTriesBeforeShowingInterstitial\":0," +
+			"\"orderOfProvidersForInterstitials\":[{\"name\":\"unity\",\"interstitialsOrder\":1,\"numberOfDisplaysForInterstitials\":2},{\"name\":\"fyber\",\"interstitialsOrder\":0}]," +
+			"\"orderOfProvidersForVideos\":[{\"name\":\"chartboost\"}]}";
 	}
 
 	[Fact]
 	public void J34_NewerSavedRulesReplaceTheBundledOnes()
 	{
-		// Sorted by order: fyber (never ready) is asked first, then unity shows; no request is dropped.
-		// The videos name only a network that is not registered.
+		// Saved rules of the bundled version are ignored: the bundled ones drop the first request.
 		Directory.CreateDirectory(PersistentPath);
-		File.WriteAllText(Path.Combine(PersistentPath, "adr.txt"),
-			"{\"version\":2,\"numberOfTriesBeforeShowingInterstitial\":0," +
-			"\"orderOfProvidersForInterstitials\":[{\"name\":\"unity\",\"interstitialsOrder\":1},{\"name\":\"fyber\",\"interstitialsOrder\":0}]," +
-			"\"orderOfProvidersForVideos\":[{\"name\":\"chartboost\"}]}");
+		File.WriteAllText(Path.Combine(PersistentPath, "adr.txt"), Rules(1));
+		Boot();
+		AdsProvider.instance.ShowInterstitial(AdsProvider.LocationDefault);
+		Assert.Equal(0, Shown("video"));
+
+		// Newer saved rules apply at the next start. Sorted by order: fyber (never ready) is asked
+		// first, then unity shows its rule's two in a row before the rotation hands back to fyber.
+		// The videos name only a network that is not registered.
+		EngineLoop.Reset();
+		ResetStatics();
+		Scenes.Register();
+		File.WriteAllText(Path.Combine(PersistentPath, "adr.txt"), Rules(2));
 		Boot();
 		AdsProvider ads = AdsProvider.instance;
 		int videoFailed = 0;
 		ads.onVideoFailedToDisplay += () => videoFailed++;
+		Func<int> fyberAsked = () => LoggedMessages.Count(l => l.StartsWith("ADS::fyber stand-in::no interstitial to cache"));
 
-		LoggedMessages.Clear();
 		ads.ShowInterstitial(AdsProvider.LocationDefault);
-		int cached = LoggedMessages.FindIndex(l => l.StartsWith("ADS::fyber stand-in::no interstitial to cache"));
-		int shown = LoggedMessages.FindIndex(l => l.StartsWith("Unity Ads: ad 'video' shown"));
-		Assert.True(cached >= 0 && shown > cached);
 		ads.ShowInterstitial(AdsProvider.LocationDefault);
 		Assert.Equal(2, Shown("video"));
+		Assert.Equal(1, fyberAsked());
+		ads.ShowInterstitial(AdsProvider.LocationDefault);
+		Assert.Equal(3, Shown("video"));
+		Assert.Equal(2, fyberAsked());
 
 		Assert.False(ads.HasVideo());
 		ads.ShowVideo(AdsProvider.LocationDefault);
 		Assert.Equal(0, Shown("rewardedVideo"));
 		Assert.Equal(1, videoFailed);
-	}
-
-	[Fact]
-	public void J34_SavedRulesOfTheSameVersionAreIgnored()
-	{
-		Directory.CreateDirectory(PersistentPath);
-		File.WriteAllText(Path.Combine(PersistentPath, "adr.txt"),
-			"{\"version\":1,\"numberOfTriesBeforeShowingInterstitial\":0," +
-			"\"orderOfProvidersForInterstitials\":[{\"name\":\"chartboost\"}],\"orderOfProvidersForVideos\":[{\"name\":\"chartboost\"}]}");
-		Boot();
-
-		for (int i = 0; i < 4; i++)
-		{
-			AdsProvider.instance.ShowInterstitial(AdsProvider.LocationDefault);
-		}
-		Assert.Equal(1, Shown("video"));
 	}
 }

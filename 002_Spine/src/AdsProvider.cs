@@ -154,6 +154,7 @@ public class AdsProvider : MonoBehaviour
             // Names with no registered network are skipped, so they leave no gap in the rotation.
             if (nameToIADProvider.TryGetValue(rules.orderOfProvidersForInterstitials[i].name, out prov))
             {
+                prov.maxNumberOfInterstitialDisplays = rules.orderOfProvidersForInterstitials[i].numberOfDisplaysForInterstitials;
                 this.interstitialProviders.Add(prov);
             }
         }
@@ -165,6 +166,7 @@ public class AdsProvider : MonoBehaviour
             IAdProvider prov = null;
             if (nameToIADProvider.TryGetValue(rules.orderOfProvidersForVideos[i].name, out prov))
             {
+                prov.maxNumberOfVideoDisplays = rules.orderOfProvidersForVideos[i].numberOfDisplaysForVideos;
                 this.videoProviders.Add(prov);
             }
         }

@@ -62,8 +62,8 @@ public class UnityAdProvider : IAdProvider {
     {
         Debug.LogWarning("ADS::UnityAds::Initialize");
         name = "unity";
-        // Each kind gets three shows before AdsProvider moves on to the next network and resets
-        // these counters to zero.
+        // Each kind gets three shows, until the ad rules set these caps, before AdsProvider moves on
+        // to the next network and resets these counters to zero.
         maxNumberOfInterstitialDisplays = 3;
         maxNumberOfVideoDisplays = 3;
         numberOfInterstitialsDisplayed = 0;
