@@ -43,12 +43,12 @@ public class J09_RealMoney : GameTest
 		var dialog = Dialogs.dialogView;
 		Assert.Equal(DialogView.Type.Confirm, dialog.type);
 		Assert.Equal("Purchase Failed", dialog.labelMessage.text);
-		Assert.Equal(200, PersistantData.Data.gold);
+		Assert.Equal(0, PersistantData.Data.gold);
 
 		Buy("gold_coins", true);
 		Assert.Equal("Purchase Successful", _dialogs.Last());
-		Assert.Equal(1200, PersistantData.Data.gold);
-		Assert.Equal("1200", J08_Shop.Shop().currencyCount.text);
+		Assert.Equal(1000, PersistantData.Data.gold);
+		Assert.Equal("1000", J08_Shop.Shop().currencyCount.text);
 	}
 
 	[Fact]
@@ -73,7 +73,7 @@ public class J09_RealMoney : GameTest
 		// The health insurance: 2,000 gold and the Nurse outfit.
 		Buy("health_insurance", true);
 		Assert.Equal(0, PersistantData.Data.costumes["Nurse"].level);
-		Assert.Equal(2200, PersistantData.Data.gold);
+		Assert.Equal(2000, PersistantData.Data.gold);
 
 		// A new install: no profile, a fresh start; the first press of Restore restores.
 		EngineLoop.Reset();
@@ -97,6 +97,6 @@ public class J09_RealMoney : GameTest
 		// A second restore pays the insurance's gold no more.
 		J08_Shop.Shop().buttonRestorePurchases.onClick.Invoke();
 		EngineLoop.Step(10);
-		Assert.Equal(2200, PersistantData.Data.gold);
+		Assert.Equal(2000, PersistantData.Data.gold);
 	}
 }
