@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -6,13 +7,18 @@ using UnityEngine.SceneManagement;
 // The start: plays Unity's part for the game (scene table and frame loop).
 public static class Program
 {
-	const int MaxFrames = 600;
+	const int MaxFrames = 900;
 
 	public static int Main(string[] args)
 	{
 		Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
 		Scenes.Register();
-		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[start] scene loaded: " + scene.name + " (frame " + Time.frameCount + ")");
+		List<string> route = new List<string>();
+		SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			route.Add(scene.name);
+			Console.WriteLine("[start] scene loaded: " + scene.name + " (frame " + Time.frameCount + ")");
+		};
 		Application.LoadLevel(Scenes.First);
 
 		int frame = 0;
@@ -29,6 +35,7 @@ public static class Program
 		EngineLoop.Step(10);
 		Console.WriteLine("[start] definitions loaded: " + Definitions.all_weapons.Count + " weapons, " + Definitions.all_enemies.Count + " enemies, "
 			+ Definitions.all_bullets.Count + " bullets, " + Definitions.shop.items.Count + " shop items, " + Definitions.allLevels.Count + " levels");
+		Console.WriteLine("[start] route: " + string.Join(" -> ", route));
 		PersistantData profile = PersistantData.Data;
 		Console.WriteLine("[start] map screen is up; profile loaded: location " + profile.selectedLocation + ", mode " + profile.gameMode + ", gold " + profile.gold + ", gems " + profile.gems
 			+ "; profile in " + Application.persistentDataPath);

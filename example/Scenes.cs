@@ -8,15 +8,19 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-	/// <summary>The first scene of the build (index 0); the code never loads it by name.</summary>
-	public const string First = "loader";
+	/// <summary>The first scene of the build (index 0, the splash); the code never loads it by name.</summary>
+	public const string First = "splash";
+
+	/// <summary>The boot scene the splash opens (SplashManager.next_scene).</summary>
+	public const string Loader = "loader";
 
 	/// <summary>The first screen the boot opens (Loader.first_level_to_load).</summary>
 	public const string FirstScreen = "campaign_screen";
 
 	public static void Register()
 	{
-		EngineLoop.RegisterScene(First, BuildLoader);
+		EngineLoop.RegisterScene(First, BuildSplash);
+		EngineLoop.RegisterScene(Loader, BuildLoader);
 		EngineLoop.RegisterScene("transit", BuildTransit);
 		EngineLoop.RegisterScene("campaign_screen", BuildCampaignScreen);
 		EngineLoop.RegisterScene(Campaign.LEVEL_SCENE, BuildLevel);
@@ -25,7 +29,23 @@ public static class Scenes
 		EngineLoop.SetExecutionOrder(typeof(MovementButtonView), 100);
 	}
 
-	// The first scene: the event hub wakes first (ShopItems waits for its persistentDataLoaded),
+	// The first scene: the splash screens (blank placeholders, hidden until their turn) one after
+	// the other, then the loader.
+	static void BuildSplash()
+	{
+		SplashManager splash = new GameObject("SplashManager").AddComponent<SplashManager>();
+		splash.next_scene = Loader;
+		splash.activation_sequence = new SplashScreen[2];
+		for (int i = 0; i < splash.activation_sequence.Length; i++)
+		{
+			GameObject screen = new GameObject("SplashScreen" + i);
+			screen.AddComponent<MeshRenderer>();
+			splash.activation_sequence[i] = screen.AddComponent<SplashScreen>();
+			screen.SetActive(false);
+		}
+	}
+
+	// The loader: the event hub wakes first (ShopItems waits for its persistentDataLoaded),
 	// then the boot, and the services that live across scenes.
 	static void BuildLoader()
 	{

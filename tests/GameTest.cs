@@ -6,8 +6,8 @@ using Xunit;
 /// <summary>
 /// Base of the job tests: a clean engine (EngineLoop.Reset), a fresh profile folder, the start's
 /// scene table, and the game's statics as a new start of the program has them (ResetStatics).
-/// Boot() starts the first scene and steps until the map screen is up. ScenesLoaded lists the scenes
-/// loaded since the constructor, LoggedMessages the messages logged.
+/// Boot() starts the loader (the scene the splash opens) and steps until the map screen is up.
+/// ScenesLoaded lists the scenes loaded since the constructor, LoggedMessages the messages logged.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -55,10 +55,10 @@ public abstract class GameTest : IDisposable
 		get { return LoggedMessages.Where(message => message.StartsWith("EXCEPTION ")); }
 	}
 
-	/// <summary>Loads the first scene and steps until "campaign_screen" is loaded, then a few frames more.</summary>
+	/// <summary>Loads the loader and steps until "campaign_screen" is loaded, then a few frames more.</summary>
 	protected void Boot(int maxFrames = 300)
 	{
-		Application.LoadLevel(Scenes.First);
+		Application.LoadLevel(Scenes.Loader);
 		StepUntil(() => EngineLoop.LoadedScene == Scenes.FirstScreen, maxFrames);
 		EngineLoop.Step(5);
 	}

@@ -8,8 +8,8 @@ public class J01_Start : GameTest
 	{
 		Boot();
 
-		// The first scene's Loader went through "transit" to the first screen.
-		Assert.Equal(new[] { Scenes.First, "transit", "campaign_screen" }, ScenesLoaded);
+		// The loader scene's Loader went through "transit" to the first screen.
+		Assert.Equal(new[] { Scenes.Loader, "transit", "campaign_screen" }, ScenesLoaded);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<CampaignController>());
 		Assert.False(TransitInProgress);
 

@@ -6,25 +6,11 @@ public class J03_Splash : GameTest
 	[Fact]
 	public void J03_SplashScreensFadeInStayFadeOutThenNextSceneLoads()
 	{
-		SplashScreen[] screens = new SplashScreen[2];
-		EngineLoop.RegisterScene("j03_splash", () =>
-		{
-			SplashManager manager = new GameObject("SplashManager").AddComponent<SplashManager>();
-			manager.next_scene = "j03_next";
-			manager.fade_duration = 0.5f;
-			manager.stay_duration = 1f;
-			for (int i = 0; i < screens.Length; i++)
-			{
-				GameObject go = new GameObject("Splash" + i);
-				go.AddComponent<MeshRenderer>();
-				screens[i] = go.AddComponent<SplashScreen>();
-				go.SetActive(false);
-			}
-			manager.activation_sequence = screens;
-		});
-		EngineLoop.RegisterScene("j03_next", () => new GameObject("Next"));
-		Application.LoadLevel("j03_splash");
+		// The build's first scene, as the start opens it.
+		Application.LoadLevel(Scenes.First);
 		EngineLoop.Step();
+		SplashScreen[] screens = UnityEngine.Object.FindObjectOfType<SplashManager>().activation_sequence;
+		Assert.Equal(2, screens.Length);
 
 		// The first screen fades in, stays opaque, fades out; the second waits.
 		List<float> alphas = new List<float>();
@@ -42,10 +28,10 @@ public class J03_Splash : GameTest
 		Assert.True(alphas.Last() < 0.1f, "fade out");
 		Assert.True(alphas.Zip(alphas.Skip(1), (a, b) => b >= a - 1e-4f).Take(peak).All(x => x), "alpha rises while fading in");
 
-		// Then the second screen, then the next scene.
+		// Then the second screen, then the loader.
 		Assert.True(screens[1].gameObject.activeSelf);
-		StepUntil(() => EngineLoop.LoadedScene == "j03_next", 200);
+		StepUntil(() => EngineLoop.LoadedScene == Scenes.Loader, 200);
 		Assert.True(screens[1] == null, "the last screen is gone");
-		Assert.Equal(new[] { "j03_splash", "j03_next" }, ScenesLoaded);
+		Assert.Equal(new[] { Scenes.First, Scenes.Loader }, ScenesLoaded);
 	}
 }
