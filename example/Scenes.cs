@@ -122,6 +122,8 @@ public static class Scenes
 		Child<LocationLabelView>(map, "LocationLabel").gameObject.AddComponent<Text>();
 		Child<LocationIconView>(map, "LocationIcon");
 		Child<RequestMissionScreenButtonView>(map, "Button:Missions");
+		// The support button's onClick, as the scene wires it, asks for the support panel.
+		Child<Button>(map, "Button:Support").onClick.AddListener(() => GlobalEventManager.Events.requestSupportView());
 
 		ShopView shop = Child<ShopView>(map, "ShopView", false);
 		shop.cardPrefab = Card<ShopCard>(prefabs, "ShopCard");

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -59,8 +60,8 @@ public class J17_Dialogs : GameTest
 		Assert.False(note.gameObject.activeSelf);
 		Time.timeScale = 1f;
 
-		// The support panel opens on request and closes with its button.
-		GlobalEventManager.Events.requestSupportView();
+		// The map's support button opens the support panel; its close button hides it.
+		GameObject.Find("Button:Support").GetComponent<Button>().onClick.Invoke();
 		Assert.True(Dialogs.supportView.gameObject.activeSelf);
 		Assert.True(DialogService.IsDialogShowing);
 		Dialogs.supportView.buttonClose.onClick.Invoke();
