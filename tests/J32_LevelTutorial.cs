@@ -36,6 +36,14 @@ public class J32_LevelTutorial : GameTest
 		EngineLoop.Step(2);
 		Assert.Equal(2, Hints("tut_kick_dog").Length);
 
+		// A skeleton killed comes apart: its head drops, kickable, with the kick-head hint above it.
+		var skeleton = SpawnAhead("skeleton_enemy");
+		skeleton.ReceiveDamage(new GenericDamage(PlayerController.Player.transform.position, 1000));
+		StepUntil(() => skeleton.died);
+		EngineLoop.Step(3);
+		var head = Object.FindObjectsOfType<ProjectileChunk>().Single(c => c.gameObject.layer == 26);
+		Assert.Equal(head.gameObject, Hints("tut_kick_head").Single().theParent);
+
 		// A latched enemy (posted as SwarmAI posts it) points at the kick button, once.
 		var bat = SpawnAhead("bat");
 		EventManager.PostEvent(EventManager.EType.ENEMY_ATTACHED_TO_PLAYER, bat);
@@ -48,6 +56,7 @@ public class J32_LevelTutorial : GameTest
 		PersistantData.LoadProfile(string.Empty);
 		Assert.True(PersistantData.Data.tutorial.useKick);
 		Assert.Equal(3, PersistantData.Data.tutorial.dogsKicked);
+		Assert.Equal(1, PersistantData.Data.tutorial.headsKicked);
 		StartLevelFromMap("lvl_train1_1_hard", holdBackSpawns: true);
 		StartPlay();
 		EventManager.PostEvent(EventManager.EType.ENEMY_ATTACHED_TO_PLAYER, SpawnAhead("coyote"));
