@@ -111,6 +111,14 @@ public abstract class GameTest : IDisposable
 		PersistantData.Data.tutorialSteps = (TutorialStep)~0;
 	}
 
+	/// <summary>The power owned as the shop's unlock leaves it (level 0), and equipped (a new profile owns none).</summary>
+	protected static void OwnPower(string id)
+	{
+		PersistantData.Data.powers[id].unlocked = true;
+		PersistantData.Data.powers[id].level = 0;
+		PersistantData.Data.AddPowerId(id);
+	}
+
 	/// <summary>The scene's dialog service (dialogs, rewards, promotions, Jane's hints).</summary>
 	protected static DialogService Dialogs
 	{

@@ -19,7 +19,7 @@ public class J01_Start : GameTest
 		Assert.Equal(27, Definitions.all_enemies.Count);
 		Assert.Equal(10, Definitions.all_bullets.Count);
 		Assert.Equal(10, Definitions.all_effects.Count);
-		Assert.Equal(38, Definitions.shop.items.Count);
+		Assert.Equal(39, Definitions.shop.items.Count);
 		Assert.Equal(6, Definitions.allLevels.Count);
 		Assert.Equal(30, Definitions.enemy("skeleton_enemy").hit_points);
 		Assert.Equal("enemies/skeleton_enemy", Definitions.enemy("skeleton_enemy").prefab_id);

@@ -9,8 +9,8 @@ public class J14_Loadout : GameTest
 	int _levelStarts;
 
 	/// <summary>
-	/// Map up with four weapons owned, with ammo but the shotgun, TRAIN1 open and its first level
-	/// clicked: the loadout screen opens instead of the level.
+	/// Map up with four weapons owned, with ammo but the shotgun, and the stampede, TRAIN1 open and its
+	/// first level clicked: the loadout screen opens instead of the level.
 	/// </summary>
 	EquipmentSelectionScreen OpenLoadout()
 	{
@@ -23,6 +23,7 @@ public class J14_Loadout : GameTest
 			data.weapons[id].ammo = 10;
 		}
 		data.weapons["shotgun"].ammo = 0;
+		OwnPower("stampede");
 		data.selectedWeapons[0] = "dual_pistols";
 		data.selectedWeapons[1] = null;
 		data.selectedWeapons[2] = null;
@@ -93,7 +94,7 @@ public class J14_Loadout : GameTest
 		Assert.True(promotion.gameObject.activeSelf);
 		Assert.Equal("launcher", promotion.scrollRect.content.GetComponentInChildren<ShopCard>().definition.itemContents[0].target);
 
-		// Powers fill their own slots: the free stampede comes equipped; a tap clears it, the next refills it.
+		// Powers fill their own slots: the owned stampede comes equipped; a tap clears it, the next refills it.
 		var power = screen.selectButtonsPowers["stampede"];
 		Assert.Equal(EquipmentSelectButton.State.Selected, power.state);
 		Click(power);

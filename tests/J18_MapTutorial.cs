@@ -64,6 +64,13 @@ public class J18_MapTutorial : GameTest
 		Assert.True(Map.shopView.gameObject.activeSelf);
 		Assert.True(Saved(TutorialStep.UpgradeWeapon));
 
+		// Then, with no power owned (a new profile has none), the power hint, which opens the shop's powers.
+		ReloadMap();
+		Assert.StartsWith("no shame in using enhancements", Jane.dialogMessage.text);
+		Jane.buttonConfirm.onClick.Invoke();
+		Assert.True(Map.shopView.gameObject.activeSelf && Map.shopView.togglePowers.isOn);
+		Assert.True(Saved(TutorialStep.UpgradePower));
+
 		// Then the queued mission hint, which opens the missions.
 		ReloadMap();
 		Assert.StartsWith("hard working deputies", Jane.dialogMessage.text);

@@ -18,7 +18,7 @@ public class J19_Achievements : GameTest
 	public void J19_AchievementsCountUnlockAndShowTheirPlatesOneAtATime()
 	{
 		// A stampede on a train level.
-		LoadLevel("lvl_train1_1");
+		LoadLevel("lvl_train1_1", () => OwnPower("stampede"));
 		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.True(Ach("ach_cows_train").IsAchieved());
@@ -52,7 +52,7 @@ public class J19_Achievements : GameTest
 	[Fact]
 	public void J19_OnlyATrainStampedeCountsAndTheEndScreenClearsThePlates()
 	{
-		LoadLevel("lvl_swamp_1");
+		LoadLevel("lvl_swamp_1", () => OwnPower("stampede"));
 		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.Equal(0, Ach("ach_cows_train").progress);
