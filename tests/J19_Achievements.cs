@@ -37,6 +37,7 @@ public class J19_Achievements : GameTest
 		StepUntil(() => Plates().Length == 0, 120);
 
 		// A stampede on a train level.
+		OwnPower("stampede");
 		StartLevelFromMap("lvl_train1_1");
 		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
@@ -49,7 +50,7 @@ public class J19_Achievements : GameTest
 	[Fact]
 	public void J19_OnlyATrainStampedeCountsAndTheEndScreenClearsThePlates()
 	{
-		LoadLevel("lvl_swamp_1");
+		LoadLevel("lvl_swamp_1", () => OwnPower("stampede"));
 		StartPlay();
 		GlobalEventManager.Events.requestPowerUse(PersistantData.Data.powers["stampede"]);
 		Assert.Equal(0, Ach("ach_cows_train").progress);
