@@ -104,14 +104,15 @@ public class J04_Profile : GameTest
 		Audio.update_music_volume();
 
 		Assert.True(Persistence.varsLoaded);
-		Assert.Equal(0.25f, Audio.SoundVolume);
-		// A value that is no number reads as 0.
-		Assert.Equal(0f, Audio.MusicVolume);
+		AudioSource[] sources = GameObject.Find("Audio").GetComponents<AudioSource>();
+		Assert.Equal(0.25f, sources[0].volume);
+		// A value that is no number reads as 0: the music source (the last) is silent.
+		Assert.Equal(0f, sources.Last().volume);
 
 		// A profile never saved is an empty store.
 		Persistence.select_profile("NEW");
 		Audio.update_sound_volume();
 		Assert.True(Persistence.varsLoaded);
-		Assert.Equal(0f, Audio.SoundVolume);
+		Assert.Equal(0f, sources[0].volume);
 	}
 }

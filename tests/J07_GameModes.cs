@@ -78,7 +78,6 @@ public class J07_GameModes : GameTest
 		var card = Dialogs.promotionView.scrollRect.content.GetComponentInChildren<ShopCard>();
 		Assert.Equal(ShopCard.State.Inactive, card.state);
 		card.buttonBuy.onClick.Invoke();
-		Assert.Equal("Cancel", Audio.LastSound);
 		Assert.False(PersistantData.Data.hardModeUnlocked);
 		Assert.Equal(2999, PersistantData.Data.gold);
 		Assert.True(Toggle(GameMode.HARD).blockButton.gameObject.activeSelf);

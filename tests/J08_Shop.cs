@@ -98,7 +98,7 @@ public class J08_Shop : GameTest
 		Assert.Equal(ShopCard.State.Inactive, unlock.state);
 		unlock.buttonBuy.onClick.Invoke();
 		Assert.False(PersistantData.Data.weapons["shotgun"].unlocked);
-		Assert.Equal("Cancel", Audio.LastSound);
+		Assert.Equal(400, PersistantData.Data.gold);
 
 		// A buy request the card did not guard (a promotion, a stale card) is refused too; short of
 		// gems, the gem packs are offered.

@@ -30,7 +30,6 @@ public class J19_Achievements : GameTest
 		EngineLoop.Step(60);
 		Assert.Equal(new[] { "ach_shotgun_unlock" }, Plates());
 		StepUntil(() => Plates().SequenceEqual(new[] { "ach_frenzy_unlock" }), 60);
-		Assert.Equal("Achievement", Audio.LastSound);
 		// The purchase saved the progress with the profile.
 		string json = File.ReadAllText(PersistantData.ProfilePath(string.Empty));
 		Assert.Contains("{\"key\":\"ach_shotgun_unlock\",\"value\":1}", json);

@@ -22,16 +22,12 @@ public static class Audio
 	static readonly Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
 
 	/// <summary>The music track last started, or -1.</summary>
-	public static int MusicTrack { get; private set; } = -1;
-	public static bool MusicPlaying { get; private set; }
-	public static bool MusicPaused { get; private set; }
-	public static bool AmbientsPaused { get; private set; }
-	/// <summary>The ambient families that are on (paused ones included).</summary>
-	public static ICollection<string> AmbientFamilies { get { return _ambients.Keys; } }
-	/// <summary>The id of the last sound effect played.</summary>
-	public static string LastSound { get; private set; }
-	public static float SoundVolume { get; private set; } = 1f;
-	public static float MusicVolume { get; private set; } = 1f;
+	static int MusicTrack = -1;
+	static bool MusicPlaying;
+	static bool MusicPaused;
+	static bool AmbientsPaused;
+	static float SoundVolume = 1f;
+	static float MusicVolume = 1f;
 
 	public static void play(string id)
 	{
@@ -207,7 +203,6 @@ public static class Audio
 		string substitute;
 		if (_substitutes.TryGetValue(id, out substitute))
 			id = substitute;
-		LastSound = id;
 		return clip("audio/sfx/" + id);
 	}
 
