@@ -18,11 +18,6 @@ public class HUDButtonView : StateableActor
 	public Image icon;
 	public Image visualImage;
 
-	/// <summary>
-	/// Scale curve of the press pulse; when not set the HUD's pulseCurve is used.
-	/// </summary>
-	public AnimationCurve pulseCurve;
-
 	private HUDButtonPulseState _pulseState;
 	private bool _triggersHooked;
 
@@ -86,16 +81,12 @@ public class HUDButtonView : StateableActor
 		}
 		if (_pulseState == null)
 		{
-			AnimationCurve curve = pulseCurve;
-			if (curve == null && HUDController.HUD != null)
-			{
-				curve = HUDController.HUD.pulseCurve;
-			}
-			if (curve == null)
+			// The press pulse follows the HUD's scale curve.
+			if (HUDController.HUD == null || HUDController.HUD.pulseCurve == null)
 			{
 				return;
 			}
-			_pulseState = new HUDButtonPulseState(this, curve);
+			_pulseState = new HUDButtonPulseState(this, HUDController.HUD.pulseCurve);
 		}
 		SetToState(_pulseState);
 	}
