@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,12 +12,7 @@ public static class Program
 	{
 		Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
 		Scenes.Register();
-		List<string> route = new List<string>();
-		SceneManager.sceneLoaded += (scene, mode) =>
-		{
-			route.Add(scene.name);
-			Console.WriteLine("[start] scene loaded: " + scene.name + " (frame " + Time.frameCount + ")");
-		};
+		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[start] scene loaded: " + scene.name + " (frame " + Time.frameCount + ")");
 		Application.LoadLevel(Scenes.First);
 
 		int frame = 0;
@@ -35,7 +29,6 @@ public static class Program
 		EngineLoop.Step(10);
 		Console.WriteLine("[start] definitions loaded: " + Definitions.all_weapons.Count + " weapons, " + Definitions.all_enemies.Count + " enemies, "
 			+ Definitions.all_bullets.Count + " bullets, " + Definitions.shop.items.Count + " shop items, " + Definitions.allLevels.Count + " levels");
-		Console.WriteLine("[start] route: " + string.Join(" -> ", route));
 		PersistantData profile = PersistantData.Data;
 		Console.WriteLine("[start] map screen is up; profile loaded: location " + profile.selectedLocation + ", mode " + profile.gameMode + ", gold " + profile.gold + ", gems " + profile.gems
 			+ "; profile in " + Application.persistentDataPath);
