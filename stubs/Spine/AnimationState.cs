@@ -39,27 +39,6 @@ namespace Spine
 			return entry;
 		}
 
-		/// <summary>
-		/// Queues the animation after the last entry of the track; on an empty track it starts at
-		/// once. Behind a looping entry it starts once that entry has played for delay seconds.
-		/// </summary>
-		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-		{
-			TrackEntry last = GetCurrent(trackIndex);
-			if (last == null)
-			{
-				TrackEntry first = SetAnimation(trackIndex, animationName, loop);
-				first.Delay = delay;
-				return first;
-			}
-			while (last.next != null)
-			{
-				last = last.next;
-			}
-			last.next = new TrackEntry(this, trackIndex, animationName, loop, delay);
-			return last.next;
-		}
-
 		public TrackEntry GetCurrent(int trackIndex)
 		{
 			TrackEntry entry;
@@ -222,20 +201,12 @@ namespace Spine
 		/// For tests: raises the Spine event named name on this entry, as the animation would at a
 		/// keyed event (AnimationState.RaiseEvent).
 		/// </summary>
-		public void RaiseEvent(string name, int intValue = 0, float floatValue = 0f, string stringValue = null)
+		public void RaiseEvent(string name, int intValue = 0)
 		{
 			EventData data = new EventData(name);
 			data.Int = intValue;
 			Spine.Event e = new Spine.Event(TrackTime, data);
-			e.floatValue = floatValue;
-			e.stringValue = stringValue;
 			state.RaiseEvent(this, e);
-		}
-
-		/// <summary>For tests: completes this entry as the animation would (AnimationState.RaiseComplete).</summary>
-		public void RaiseComplete()
-		{
-			state.RaiseComplete(this);
 		}
 
 		internal void OnStart()
@@ -268,11 +239,6 @@ namespace Spine
 			{
 				Event(this, e);
 			}
-		}
-
-		public override string ToString()
-		{
-			return animation.name;
 		}
 	}
 }

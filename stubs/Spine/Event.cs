@@ -15,14 +15,10 @@ namespace Spine
 	public class Event
 	{
 		public EventData data;
-		public float time;
 		public int intValue;
-		public float floatValue;
-		public string stringValue;
 
 		public Event(float time, EventData data)
 		{
-			this.time = time;
 			this.data = data;
 			intValue = data.Int;
 		}
@@ -30,11 +26,6 @@ namespace Spine
 		public EventData Data
 		{
 			get { return data; }
-		}
-
-		public override string ToString()
-		{
-			return data.name;
 		}
 	}
 }

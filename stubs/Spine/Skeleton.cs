@@ -19,11 +19,6 @@ namespace Spine
 	{
 		public BoneData data;
 
-		public Bone(BoneData data)
-		{
-			this.data = data;
-		}
-
 		public BoneData Data
 		{
 			get { return data; }
@@ -33,10 +28,5 @@ namespace Spine
 	public class BoneData
 	{
 		public string name;
-
-		public BoneData(string name)
-		{
-			this.name = name;
-		}
 	}
 }

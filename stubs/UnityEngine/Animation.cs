@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationBlendMode { Additive = 1 }
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	/// <summary>No clip data exists (it is art): a clip is known by its name and lasts one second.</summary>
 	public class AnimationClip : Object
@@ -180,46 +180,20 @@ namespace UnityEngine
 		}
 	}
 
-	public struct AnimatorStateInfo
-	{
-		private string m_Name;
-
-		internal AnimatorStateInfo(string name)
-		{
-			m_Name = name;
-		}
-
-		public bool IsName(string name)
-		{
-			return m_Name == name;
-		}
-	}
-
-	/// <summary>Parameters and the state last played, kept as set; no controller runs.</summary>
+	/// <summary>Bool parameters and triggers, kept as set; no controller runs.</summary>
 	public class Animator : Behaviour
 	{
 		private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-		private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-		private string m_State = string.Empty;
 
 		/// <summary>A trigger stays set (GetBool reads it) since no controller consumes it.</summary>
 		public void SetTrigger(string name) { m_Bools[name] = true; }
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
 		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
-		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
-		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
+		public void SetInteger(string name, int value) { }
+		public void SetFloat(string name, float value) { }
 
 		public void Play(string stateName)
 		{
-			m_State = stateName;
-		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo(m_State);
 		}
 	}
 }

@@ -1,25 +1,18 @@
 // Stand-in for the Unity engine: Application (an Android device build; scenes load through EngineLoop).
-using System;
 using System.IO;
 
 namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
 		WebGLPlayer = 17,
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2,
 	}
 
@@ -42,11 +35,6 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isPlaying
-		{
-			get { return true; }
-		}
-
 		/// <summary>The profile folder. Settable by the start and the tests; defaults to "persistent" under the current directory.</summary>
 		public static string persistentDataPath
 		{
@@ -60,11 +48,6 @@ namespace UnityEngine
 				return _persistentDataPath;
 			}
 			set { _persistentDataPath = value; }
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
 		}
 
 		public static int targetFrameRate { get; set; } = -1;
@@ -95,11 +78,6 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename)
 		{
 			Debug.Log("Application.CaptureScreenshot: " + filename);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
 		}
 
 		internal static void ReportLog(string condition, string stackTrace, LogType type)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip and AudioListener (play state kept, no sound).
+// Stand-in for the Unity engine: AudioSource and AudioClip (play state kept, no sound).
 namespace UnityEngine
 {
 	/// <summary>No sound data exists (it is art): a clip lasts one second.</summary>
@@ -10,12 +10,6 @@ namespace UnityEngine
 		}
 	}
 
-	public static class AudioListener
-	{
-		public static float volume = 1f;
-		public static bool pause;
-	}
-
 	/// <summary>Play state only: a clip that does not loop stops playing when Time.time passes its end.</summary>
 	public class AudioSource : Behaviour
 	{
@@ -23,7 +17,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 
 		private bool m_Playing;
 		private bool m_Paused;
@@ -55,12 +48,6 @@ namespace UnityEngine
 		public bool isPlaying
 		{
 			get { Advance(); return m_Playing && !m_Paused; }
-		}
-
-		public float time
-		{
-			get { Advance(); return m_Time; }
-			set { Advance(); m_Time = value; }
 		}
 
 		public void Play()

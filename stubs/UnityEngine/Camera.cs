@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Camera (orthographic screen/world maths, nothing drawn) and Screen.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public static class Screen
@@ -19,40 +17,7 @@ namespace UnityEngine
 	/// <summary>Maps screen pixels to the world as an orthographic camera at its position looking along +z.</summary>
 	public class Camera : Behaviour
 	{
-		private static readonly List<Camera> s_Cameras = new List<Camera>();
-
 		public float orthographicSize = 5f;
-
-		public Camera()
-		{
-			s_Cameras.Add(this);
-		}
-
-		/// <summary>The first enabled, active camera tagged MainCamera, else the first enabled, active camera.</summary>
-		public static Camera main
-		{
-			get
-			{
-				s_Cameras.RemoveAll(c => c == null);
-				Camera first = null;
-				foreach (Camera c in s_Cameras)
-				{
-					if (!c.enabled || !c.gameObject.activeInHierarchy)
-					{
-						continue;
-					}
-					if (c.gameObject.tag == "MainCamera")
-					{
-						return c;
-					}
-					if (first == null)
-					{
-						first = c;
-					}
-				}
-				return first;
-			}
-		}
 
 		private float unitsPerPixel
 		{

@@ -25,15 +25,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Bounds bounds
-		{
-			get
-			{
-				Shape s = WorldShape();
-				return new Bounds(s.center, s.sphere ? Vector3.one * (2f * s.radius) : s.half * 2f);
-			}
-		}
-
 		// The shape in world space: a sphere, or a box given by its half size.
 		internal struct Shape
 		{
@@ -70,10 +61,9 @@ namespace UnityEngine
 		}
 
 		// Where a ray (unit direction) enters the shape; a ray starting inside does not hit.
-		internal static bool Cast(Shape s, Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
+		internal static bool Cast(Shape s, Vector3 origin, Vector3 dir, out float distance)
 		{
 			distance = 0f;
-			normal = Vector3.zero;
 			if (s.sphere)
 			{
 				Vector3 m = origin - s.center;
@@ -85,7 +75,6 @@ namespace UnityEngine
 				if (disc < 0f)
 					return false;
 				distance = -b - (float)Math.Sqrt(disc);
-				normal = (origin + dir * distance - s.center).normalized;
 				return true;
 			}
 			float near = float.NegativeInfinity;
@@ -124,8 +113,6 @@ namespace UnityEngine
 			if (axis < 0 || near < 0f)
 				return false;
 			distance = near;
-			float sign = (axis == 0 ? dir.x : axis == 1 ? dir.y : dir.z) > 0f ? -1f : 1f;
-			normal = axis == 0 ? new Vector3(sign, 0f, 0f) : axis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
 			return true;
 		}
 	}

@@ -40,17 +40,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return _gameObject.tag == tag;
-		}
-
 		public T GetComponent<T>()
 		{
 			return _gameObject.GetComponent<T>();
@@ -61,21 +50,6 @@ namespace UnityEngine
 			return _gameObject.GetComponent(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return _gameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return _gameObject.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return _gameObject.GetComponents(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return _gameObject.GetComponentInChildren<T>();
@@ -84,11 +58,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return _gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return _gameObject.GetComponentInChildren(type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -109,11 +78,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return _gameObject.GetComponentInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return _gameObject.GetComponentsInParent<T>();
 		}
 
 		// Unity 4 shortcuts
@@ -150,19 +114,9 @@ namespace UnityEngine
 			_gameObject.SendMessage(methodName, value);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			_gameObject.SendMessage(methodName, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			_gameObject.BroadcastMessage(methodName, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)

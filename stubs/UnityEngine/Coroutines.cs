@@ -38,8 +38,6 @@ namespace UnityEngine
 		}
 
 		internal MonoBehaviour _owner;
-		internal IEnumerator _root;
-		internal string _methodName;
 		internal Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal bool _done;
 		internal Wait _wait;

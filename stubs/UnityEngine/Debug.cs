@@ -6,7 +6,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4,
@@ -60,27 +59,12 @@ namespace UnityEngine
 			Write(LogType.Log, Text(message), "");
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, Text(message), "");
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, Text(message), "");
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			Write(LogType.Warning, Text(message), "");
-		}
-
 		public static void LogError(object message)
-		{
-			Write(LogType.Error, Text(message), Environment.StackTrace);
-		}
-
-		public static void LogError(object message, Object context)
 		{
 			Write(LogType.Error, Text(message), Environment.StackTrace);
 		}
@@ -106,11 +90,6 @@ namespace UnityEngine
 			return string.Join("\n", lines);
 		}
 
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
-		}
-
 		public static void LogFormat(string format, params object[] args)
 		{
 			Write(LogType.Log, string.Format(format, args), "");
@@ -121,32 +100,7 @@ namespace UnityEngine
 			Write(LogType.Warning, string.Format(format, args), "");
 		}
 
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Write(LogType.Error, string.Format(format, args), Environment.StackTrace);
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
 		{
 		}
 	}

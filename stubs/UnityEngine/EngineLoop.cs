@@ -152,7 +152,6 @@ namespace UnityEngine
 				}
 			}
 			_loadedScene = sceneName;
-			Time.LevelLoaded();
 			Action build;
 			if (_scenes.TryGetValue(sceneName, out build))
 			{
@@ -363,7 +362,7 @@ namespace UnityEngine
 			}
 			if (!active)
 			{
-				StopCoroutines(mb, null, null, null);
+				StopCoroutines(mb);
 			}
 		}
 
@@ -395,7 +394,7 @@ namespace UnityEngine
 				IEnumerator routine = Call(mb, "Start") as IEnumerator;
 				if (routine != null)
 				{
-					StartCoroutine(mb, routine, null);
+					StartCoroutine(mb, routine);
 				}
 			}
 		}
@@ -614,18 +613,6 @@ namespace UnityEngine
 			_invokes.RemoveAll(i => i.cancelled);
 		}
 
-		internal static bool HasInvoke(MonoBehaviour mb, string method)
-		{
-			foreach (Invocation inv in _invokes)
-			{
-				if (!inv.cancelled && inv.owner == (object)mb && (method == null || inv.method == method))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		static void RunInvokes()
 		{
 			for (int i = 0; i < _invokes.Count; i++)
@@ -664,32 +651,7 @@ namespace UnityEngine
 
 		// Coroutines
 
-		internal static IEnumerator CallForCoroutine(MonoBehaviour mb, string methodName, object value)
-		{
-			for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				foreach (MethodInfo m in t.GetMethods(Declared))
-				{
-					if (m.Name != methodName || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-					{
-						continue;
-					}
-					ParameterInfo[] ps = m.GetParameters();
-					object arg;
-					if (ps.Length == 0)
-					{
-						return (IEnumerator)m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, null, null);
-					}
-					if (ps.Length == 1 && TryConvertArg(value, value != null, ps[0].ParameterType, out arg))
-					{
-						return (IEnumerator)m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, new object[] { arg }, null);
-					}
-				}
-			}
-			return null;
-		}
-
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -703,8 +665,6 @@ namespace UnityEngine
 			}
 			Coroutine co = new Coroutine();
 			co._owner = mb;
-			co._root = routine;
-			co._methodName = methodName;
 			co._stack.Push(routine);
 			_coroutines.Add(co);
 			Advance(co);
@@ -822,19 +782,15 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, Coroutine routine, IEnumerator enumerator, string methodName)
+		internal static void StopCoroutines(MonoBehaviour mb)
 		{
-			bool all = routine == null && enumerator == null && methodName == null;
 			foreach (Coroutine co in _coroutines.ToArray())
 			{
 				if (co._owner != (object)mb)
 				{
 					continue;
 				}
-				if (all || co == routine || (enumerator != null && co._root == enumerator) || (methodName != null && co._methodName == methodName))
-				{
-					Finish(co);
-				}
+				Finish(co);
 			}
 		}
 
@@ -980,12 +936,12 @@ namespace UnityEngine
 		{
 			RemoveRef(_behaviours, mb);
 			CancelInvokes(mb, null);
-			StopCoroutines(mb, null, null, null);
+			StopCoroutines(mb);
 		}
 
 		// Instantiate
 
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original)
 		{
 			if (!Object.IsAlive(original))
 			{
@@ -1010,20 +966,8 @@ namespace UnityEngine
 			{
 				clone = Cloning.CloneTree(source, map);
 				clone.name = source.name + "(Clone)";
-				if (parent != null)
-				{
-					clone._transform.SetParent(parent, worldPositionStays);
-				}
-				else if (!position.HasValue)
-				{
-					clone._transform.position = source._transform.position;
-					clone._transform.rotation = source._transform.rotation;
-				}
-				if (position.HasValue)
-				{
-					clone._transform.position = position.Value;
-					clone._transform.rotation = rotation.Value;
-				}
+				clone._transform.position = source._transform.position;
+				clone._transform.rotation = source._transform.rotation;
 				Cloning.CopyComponents(map);
 			}
 			finally

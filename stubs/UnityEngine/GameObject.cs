@@ -28,14 +28,6 @@ namespace UnityEngine
 			EngineLoop.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return _transform; }
@@ -105,11 +97,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		// Components
 
 		public T AddComponent<T>() where T : Component
@@ -165,19 +152,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in _components)
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					list.Add(c);
-				}
-			}
-			return list.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentInChildren<T>(false);
@@ -188,18 +162,6 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			Collect(this, list, true, includeInactive);
 			return list.Count > 0 ? list[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					return c;
-				}
-			}
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -236,19 +198,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			List<T> list = new List<T>();
-			for (Transform t = _transform; t != null; t = t._parent)
-			{
-				if (t._gameObject.activeInHierarchy || (t._gameObject.isTemplate && t._gameObject.ActiveSelfChain()))
-				{
-					Collect(t._gameObject, list, false, false);
-				}
-			}
-			return list.ToArray();
 		}
 
 		/// <summary>A prefab template is never in the scene; queries on it treat it as active by its own flags.</summary>
@@ -372,30 +321,6 @@ namespace UnityEngine
 				t = t._parent;
 			}
 			return true;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.LiveObjects())
-			{
-				if (go.activeInHierarchy && go.tag == tag)
-				{
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		H = 104,
 		P = 112,
@@ -31,22 +30,19 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>
-	/// Input is state: tests call SetKey, SetMouseButton, mousePosition and SetTouches.
-	/// GetKeyDown/GetKeyUp (and the mouse's Down/Up) are true until the end of the frame that follows the change.
+	/// Input is state: tests call SetKey, mousePosition and SetTouches.
+	/// GetKeyDown (and the mouse's Down) is true until the end of the frame that follows the change.
 	/// </summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
 		static readonly bool[] _mouseHeld = new bool[3];
 		static readonly bool[] _mouseDown = new bool[3];
-		static readonly bool[] _mouseUp = new bool[3];
 		static Touch[] _touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; set; }
@@ -58,24 +54,10 @@ namespace UnityEngine
 			{
 				_down.Add(key);
 			}
-			else if (!down && _held.Remove(key))
+			else if (!down)
 			{
-				_up.Add(key);
+				_held.Remove(key);
 			}
-		}
-
-		/// <summary>Test driver: presses (true) or releases (false) a mouse button (0 left, 1 right, 2 middle).</summary>
-		public static void SetMouseButton(int button, bool down)
-		{
-			if (down && !_mouseHeld[button])
-			{
-				_mouseDown[button] = true;
-			}
-			else if (!down && _mouseHeld[button])
-			{
-				_mouseUp[button] = true;
-			}
-			_mouseHeld[button] = down;
 		}
 
 		/// <summary>Test driver: the touches of the coming frames (none when called without arguments).</summary>
@@ -94,11 +76,6 @@ namespace UnityEngine
 			return _down.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return _up.Contains(key);
-		}
-
 		public static bool GetMouseButton(int button)
 		{
 			return _mouseHeld[button];
@@ -107,11 +84,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button)
 		{
 			return _mouseDown[button];
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return _mouseUp[button];
 		}
 
 		public static int touchCount
@@ -132,11 +104,9 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			_down.Clear();
-			_up.Clear();
 			for (int i = 0; i < 3; i++)
 			{
 				_mouseDown[i] = false;
-				_mouseUp[i] = false;
 			}
 		}
 

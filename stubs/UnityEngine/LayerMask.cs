@@ -18,42 +18,12 @@ namespace UnityEngine
 			{ 20, "Player" },
 		};
 
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask;
-			mask.m_Mask = intVal;
-			return mask;
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			foreach (KeyValuePair<int, string> pair in s_Names)
 				if (pair.Value == layerName)
 					return pair.Key;
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			string name;
-			return s_Names.TryGetValue(layer, out name) ? name : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.Rendering
 {
-	public enum GraphicsDeviceType { Null = 4, OpenGLES2 = 8, OpenGLES3 = 11 }
+	public enum GraphicsDeviceType { Null = 4 }
 }
 
 namespace UnityEngine
@@ -13,22 +13,18 @@ namespace UnityEngine
 	{
 		public WWW(string url)
 		{
-			this.url = url;
 			Debug.Log("WWW " + url + ": " + error);
 		}
 
 		public WWW(string url, byte[] postData) : this(url) { }
 
-		public string url { get; private set; }
-		public bool isDone { get { return true; } }
 		public string error { get { return "no network in the stand-in"; } }
 		public string text { get { return string.Empty; } }
-		public byte[] bytes { get { return new byte[0]; } }
 
 		public void Dispose() { }
 	}
 
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+	public enum DeviceType { Handheld = 1 }
 
 	/// <summary>A fixed description of the stand-in device.</summary>
 	public static class SystemInfo

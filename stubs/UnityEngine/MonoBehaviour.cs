@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: MonoBehaviour (Invoke, coroutines).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -31,60 +30,14 @@ namespace UnityEngine
 			EngineLoop.CancelInvokes(this, methodName);
 		}
 
-		public bool IsInvoking()
-		{
-			return EngineLoop.HasInvoke(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.HasInvoke(this, methodName);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return EngineLoop.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = EngineLoop.CallForCoroutine(this, methodName, value);
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return EngineLoop.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.StopCoroutines(this, routine, null, null);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutines(this, null, routine, null);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			EngineLoop.StopCoroutines(this, null, null, methodName);
+			return EngineLoop.StartCoroutine(this, routine);
 		}
 
 		public void StopAllCoroutines()
 		{
-			EngineLoop.StopCoroutines(this, null, null, null);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
+			EngineLoop.StopCoroutines(this);
 		}
 	}
 }

@@ -132,32 +132,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return EngineLoop.Clone(original, null, false, null, null);
+			return EngineLoop.Clone(original);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)EngineLoop.Clone(original, null, false, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)EngineLoop.Clone(original, parent, false, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)EngineLoop.Clone(original, parent, worldPositionStays, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)EngineLoop.Clone(original, null, false, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)EngineLoop.Clone(original, parent, true, position, rotation);
+			return (T)EngineLoop.Clone(original);
 		}
 
 		public static Object FindObjectOfType(Type type)

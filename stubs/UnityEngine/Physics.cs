@@ -160,12 +160,10 @@ namespace UnityEngine
 			foreach (Collider c in Live())
 			{
 				float distance;
-				Vector3 normal;
-				if (!InMask(c, layerMask) || !Collider.Cast(c.WorldShape(), origin, dir, out distance, out normal) || distance > maxDistance)
+				if (!InMask(c, layerMask) || !Collider.Cast(c.WorldShape(), origin, dir, out distance) || distance > maxDistance)
 					continue;
 				RaycastHit hit = new RaycastHit();
 				hit.point = origin + dir * distance;
-				hit.normal = normal;
 				hit.distance = distance;
 				hit.collider = c;
 				hits.Add(hit);

@@ -10,21 +10,14 @@ namespace UnityEngine
 		{
 			return new Shader { name = name };
 		}
-
-		public bool isSupported
-		{
-			get { return true; }
-		}
 	}
 
-	/// <summary>Named properties of a material, kept as set.</summary>
+	/// <summary>Named colours, textures and texture offsets of a material, kept as set.</summary>
 	public class Material : Object
 	{
-		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 		private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 		private readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
-		private readonly Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
 
 		public Shader shader;
 		internal Renderer owner;
@@ -45,28 +38,23 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
-			m_Floats = new Dictionary<string, float>(source.m_Floats);
 			m_Colors = new Dictionary<string, Color>(source.m_Colors);
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
 			m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
-			m_Scales = new Dictionary<string, Vector2>(source.m_Scales);
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
+		public void SetFloat(string name, float value) { }
 		public void SetColor(string name, Color value) { m_Colors[name] = value; }
 		public Color GetColor(string name) { Color v; return m_Colors.TryGetValue(name, out v) ? v : Color.white; }
 		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
 		public Texture GetTexture(string name) { Texture v; return m_Textures.TryGetValue(name, out v) ? v : null; }
 		public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
 		public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
-		public void SetTextureScale(string name, Vector2 value) { m_Scales[name] = value; }
-		public Vector2 GetTextureScale(string name) { Vector2 v; return m_Scales.TryGetValue(name, out v) ? v : Vector2.one; }
+		public void SetTextureScale(string name, Vector2 value) { }
 	}
 
 	public class Texture : Object
@@ -82,12 +70,6 @@ namespace UnityEngine
 		/// <summary>A blank 64x64 texture (the form Resources.Load gives art).</summary>
 		public Texture2D() { }
 
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
 		/// <summary>The pixels, blank unless set.</summary>
 		public Color32[] GetPixels32()
 		{
@@ -101,11 +83,6 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object { }

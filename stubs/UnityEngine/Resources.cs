@@ -41,11 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return _bytes ?? Encoding.UTF8.GetBytes(_text); }
-		}
-
 		public override string ToString()
 		{
 			return text;

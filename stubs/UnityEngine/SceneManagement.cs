@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
 	public enum LoadSceneMode
 	{
 		Single = 0,
-		Additive = 1,
 	}
 
 	public struct Scene

@@ -5,9 +5,7 @@ namespace UnityEngine
 	{
 		static float _time;
 		static float _deltaTime;
-		static float _unscaledTime;
 		static float _unscaledDeltaTime;
-		static float _levelLoadTime;
 		static int _frameCount;
 		static float _timeScale = 1f;
 		static float _fixedDeltaTime = 0.02f;
@@ -28,24 +26,9 @@ namespace UnityEngine
 			get { return _deltaTime; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return _unscaledTime; }
-		}
-
 		public static float unscaledDeltaTime
 		{
 			get { return _unscaledDeltaTime; }
-		}
-
-		public static float realtimeSinceStartup
-		{
-			get { return _unscaledTime; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return _time - _levelLoadTime; }
 		}
 
 		public static int frameCount
@@ -69,23 +52,15 @@ namespace UnityEngine
 		{
 			_frameCount++;
 			_unscaledDeltaTime = frameTime;
-			_unscaledTime += frameTime;
 			_deltaTime = frameTime * _timeScale;
 			_time += _deltaTime;
-		}
-
-		internal static void LevelLoaded()
-		{
-			_levelLoadTime = _time;
 		}
 
 		internal static void ResetClock()
 		{
 			_time = 0f;
 			_deltaTime = 0f;
-			_unscaledTime = 0f;
 			_unscaledDeltaTime = 0f;
-			_levelLoadTime = 0f;
 			_frameCount = 0;
 			_timeScale = 1f;
 			_fixedDeltaTime = 0.02f;

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true;
 		public bool blocksRaycasts = true;
 	}
 }
@@ -101,14 +100,9 @@ namespace UnityEngine.UI
 			get { return targetGraphic as Image; }
 			set { targetGraphic = value; }
 		}
-
-		public virtual bool IsInteractable()
-		{
-			return m_Interactable;
-		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -116,18 +110,9 @@ namespace UnityEngine.UI
 		private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-		/// <summary>A click on an active, interactable button raises onClick.</summary>
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-			{
-				m_OnClick.Invoke();
-			}
-		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -172,15 +157,6 @@ namespace UnityEngine.UI
 					}
 				}
 				m_OnValueChanged.Invoke(m_IsOn);
-			}
-		}
-
-		/// <summary>A click on an active, interactable toggle flips isOn.</summary>
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-			{
-				isOn = !isOn;
 			}
 		}
 
@@ -236,19 +212,17 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>Scroll state: content, normalized position and drag velocity; nothing is laid out.</summary>
-	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+	/// <summary>Scroll state: content and normalized position; nothing is laid out.</summary>
+	public class ScrollRect : UIBehaviour
 	{
 		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
 
 		[SerializeField] private RectTransform m_Content;
 		[SerializeField] private MovementType m_MovementType = MovementType.Elastic;
 		private Vector2 m_NormalizedPosition;
-		private Vector2 m_Velocity;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 		public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
 		public Vector2 normalizedPosition
 		{
@@ -264,17 +238,10 @@ namespace UnityEngine.UI
 
 		public virtual void StopMovement()
 		{
-			m_Velocity = Vector2.zero;
 		}
 
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
-			m_Velocity = Vector2.zero;
-		}
-
-		public virtual void OnDrag(PointerEventData eventData)
-		{
-			m_Velocity = eventData.delta;
 		}
 
 		public virtual void OnEndDrag(PointerEventData eventData) { }
