@@ -22,12 +22,12 @@ public static class Audio
 	static readonly Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
 
 	/// <summary>The music track last started, or -1.</summary>
-	static int MusicTrack = -1;
-	static bool MusicPlaying;
-	static bool MusicPaused;
-	static bool AmbientsPaused;
-	static float SoundVolume = 1f;
-	static float MusicVolume = 1f;
+	static int _musicTrack = -1;
+	static bool _musicPlaying;
+	static bool _musicPaused;
+	static bool _ambientsPaused;
+	static float _soundVolume = 1f;
+	static float _musicVolume = 1f;
 
 	public static void play(string id)
 	{
@@ -71,9 +71,9 @@ public static class Audio
 		AudioSource source = _host.AddComponent<AudioSource>();
 		source.clip = clip("audio/ambient/" + family);
 		source.loop = true;
-		source.volume = SoundVolume;
+		source.volume = _soundVolume;
 		_ambients[family] = source;
-		if (!AmbientsPaused)
+		if (!_ambientsPaused)
 			source.Play();
 	}
 
@@ -92,13 +92,13 @@ public static class Audio
 	{
 		foreach (string family in new List<string>(_ambients.Keys))
 			stop_ambient(family);
-		AmbientsPaused = false;
+		_ambientsPaused = false;
 	}
 
 	public static void ambients_pause()
 	{
 		ensure_host();
-		AmbientsPaused = true;
+		_ambientsPaused = true;
 		foreach (AudioSource source in _ambients.Values)
 			source.Pause();
 	}
@@ -106,7 +106,7 @@ public static class Audio
 	public static void ambients_resume()
 	{
 		ensure_host();
-		AmbientsPaused = false;
+		_ambientsPaused = false;
 		foreach (AudioSource source in _ambients.Values)
 			source.UnPause();
 	}
@@ -118,42 +118,42 @@ public static class Audio
 	public static void transit_music(int track, bool restart = false, float fade_time = 0.5f)
 	{
 		ensure_host();
-		if (track == MusicTrack && MusicPlaying && !restart)
+		if (track == _musicTrack && _musicPlaying && !restart)
 			return;
-		MusicTrack = track;
+		_musicTrack = track;
 		_music.Stop();
 		_music.clip = clip("audio/music/" + track);
 		_music.loop = true;
-		_music.volume = MusicVolume;
+		_music.volume = _musicVolume;
 		_music.Play();
-		MusicPlaying = true;
-		MusicPaused = false;
+		_musicPlaying = true;
+		_musicPaused = false;
 	}
 
 	public static void pause_music()
 	{
 		ensure_host();
-		if (!MusicPlaying || MusicPaused)
+		if (!_musicPlaying || _musicPaused)
 			return;
 		_music.Pause();
-		MusicPaused = true;
+		_musicPaused = true;
 	}
 
 	public static void resume_music()
 	{
 		ensure_host();
-		if (!MusicPaused)
+		if (!_musicPaused)
 			return;
 		_music.UnPause();
-		MusicPaused = false;
+		_musicPaused = false;
 	}
 
 	public static void stop_music()
 	{
 		ensure_host();
 		_music.Stop();
-		MusicPlaying = false;
-		MusicPaused = false;
+		_musicPlaying = false;
+		_musicPaused = false;
 	}
 
 	/// <summary>
@@ -163,7 +163,7 @@ public static class Audio
 	{
 		stop_music();
 		_music.clip = null;
-		MusicTrack = -1;
+		_musicTrack = -1;
 	}
 
 	public static void clear_substitutes()
@@ -174,19 +174,19 @@ public static class Audio
 	public static void update_sound_volume()
 	{
 		ensure_host();
-		SoundVolume = read_volume("AUDIO:sfx_volume", Definitions.game != null ? Definitions.game.defaultSoundVolume : 1000);
-		_sfx.volume = SoundVolume;
-		_pitched.volume = SoundVolume;
-		_delayed.volume = SoundVolume;
+		_soundVolume = read_volume("AUDIO:sfx_volume", Definitions.game != null ? Definitions.game.defaultSoundVolume : 1000);
+		_sfx.volume = _soundVolume;
+		_pitched.volume = _soundVolume;
+		_delayed.volume = _soundVolume;
 		foreach (AudioSource source in _ambients.Values)
-			source.volume = SoundVolume;
+			source.volume = _soundVolume;
 	}
 
 	public static void update_music_volume()
 	{
 		ensure_host();
-		MusicVolume = read_volume("AUDIO:music_volume", Definitions.game != null ? Definitions.game.defalutMusicVolume : 1000);
-		_music.volume = MusicVolume;
+		_musicVolume = read_volume("AUDIO:music_volume", Definitions.game != null ? Definitions.game.defalutMusicVolume : 1000);
+		_music.volume = _musicVolume;
 	}
 
 	static float read_volume(string key, int default_per_mille)
@@ -234,10 +234,10 @@ public static class Audio
 		_music = _host.AddComponent<AudioSource>();
 		_ambients.Clear();
 		_clips.Clear();
-		MusicTrack = -1;
-		MusicPlaying = false;
-		MusicPaused = false;
-		AmbientsPaused = false;
+		_musicTrack = -1;
+		_musicPlaying = false;
+		_musicPaused = false;
+		_ambientsPaused = false;
 		update_sound_volume();
 		update_music_volume();
 	}
