@@ -68,12 +68,13 @@ public class J09_RealMoney : GameTest
 	public void J09_RestorePurchasesOnANewInstall()
 	{
 		BootToGoldTab();
-		Buy("remove_ads", true);
-		Assert.False(GameDefinitions.AdsAllowed());
-		// The health insurance: 2,000 gold and the Nurse outfit.
+		// The health insurance: 2,000 gold, the Nurse outfit and no more ads (what AdsProvider reads).
 		Buy("health_insurance", true);
 		Assert.Equal(0, PersistantData.Data.costumes["Nurse"].level);
 		Assert.Equal(2000, PersistantData.Data.gold);
+		Assert.Equal(256, PersistantData.Data.ads);
+		Buy("remove_ads", true);
+		Assert.False(GameDefinitions.AdsAllowed());
 
 		// A new install: no profile, a fresh start; the first press of Restore restores.
 		EngineLoop.Reset();
