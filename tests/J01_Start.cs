@@ -39,4 +39,30 @@ public class J01_Start : GameTest
 		Assert.True(File.Exists(PersistantData.ProfilePath(string.Empty)));
 		Assert.StartsWith(PersistentPath, PersistantData.ProfilePath(string.Empty));
 	}
+
+	[Fact]
+	public void J01_DefinitionsLoadWithAnXmlDeclarationAndUnderACommaLocale()
+	{
+		// A bullet file opening with an XML declaration and a comment, and a device locale that
+		// writes decimals with a comma.
+		string file = Path.Combine(AppContext.BaseDirectory, "Resources", "definitions", "j01_declared_bullet.xml");
+		File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<!-- hitscan -->\n<bullet>\n\t<id>j01_declared</id>\n\t<type>immediate</type>\n</bullet>\n");
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Boot();
+			Assert.IsType<ImmediateBulletDefinition>(Definitions.bullet("j01_declared"));
+			Assert.Equal(1.5f, Definitions.modifier("kick_stun").duration);
+			Assert.Equal(0.6f, Definitions.weapon("shotgun").default_level.cooldown);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+			File.Delete(file);
+		}
+	}
 }

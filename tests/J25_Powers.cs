@@ -55,4 +55,20 @@ public class J25_Powers : GameTest
 		Assert.Equal(2, PersistantData.Data.powers["stampede"].used);
 		Assert.Equal(2, PersistantData.Data.current.powerUsed["stampede"]);
 	}
+
+	[Fact]
+	public void J25_APowerLevelWithNoCooldownCanBeUsedAgain()
+	{
+		Boot();
+		OwnPower("frenzy");
+		Definitions.power("frenzy").levels[0].cooldown = 0;
+		StartLevelFromMap("lvl_swamp_1", holdBackSpawns: true);
+		StartPlay();
+
+		// A zero cooldown leaves the button ready at once, not stuck.
+		Press(HUDController.HUD.powerButton1);
+		EngineLoop.Step(2);
+		Press(HUDController.HUD.powerButton1);
+		Assert.Equal(2, PersistantData.Data.powers["frenzy"].used);
+	}
 }

@@ -75,7 +75,7 @@ using System.Xml;
                     case "bullet":
                         // Bullets pick their concrete class from the type child; unknown types are
                         // logged and skipped.
-                        var child_element = doc.FirstChild["type"];
+                        var child_element = doc.DocumentElement["type"];
                         BulletDefinition target_bullet = null;
                         switch (child_element.InnerText.Trim())
                         {

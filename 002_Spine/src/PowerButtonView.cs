@@ -91,7 +91,7 @@ public class CooldownState : SolmeLin.StateObject<PowerButtonView>
 
     /// <summary>
     /// Duration is the level cooldown cut by the player's buff fraction, e.g. 10s with a 0.2 buff
-    /// gives 8s; a buff of 1 gives 0 and then NaN in the fill ratio.
+    /// gives 8s; a buff of 1 gives 0, and a zero duration leaves the fill at 0.
     /// </summary>
     public override void EnterState()
     {
@@ -107,7 +107,7 @@ public class CooldownState : SolmeLin.StateObject<PowerButtonView>
         if (_timer < 0) _timer = 0f;
         _controlledObject._data.cooldown = _timer;
         // Normalised fill from 1 down to 0 for the button graphic.
-        _controlledObject.cooldown = _timer / _duration;
+        _controlledObject.cooldown = _duration > 0 ? _timer / _duration : 0f;
         _controlledObject.count.text = _timer.ToString("F1");
         // Returning true ends the state, which leads to ExitState hiding the counter.
         if (_timer <= 0) return true;

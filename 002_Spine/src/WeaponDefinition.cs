@@ -81,8 +81,7 @@ public class WeaponDefinition : VampirevilleDefinition {
 
         /// <summary>
         /// Sums the numeric stats but takes upgrade_cost and the caption from b alone.
-        /// The description is inherited from a only when b's is empty... in fact when b's is empty,
-        /// ret keeps null, not a's value.
+        /// The description is inherited from a when b's is empty or missing.
         /// </summary>
         public static WLevel operator+(WLevel a, WLevel b) {
             WLevel ret = new WLevel();
@@ -98,7 +97,8 @@ public class WeaponDefinition : VampirevilleDefinition {
             ret.effect_duration = a.effect_duration + b.effect_duration;
             ret.upgrade_cost    = b.upgrade_cost;
             ret.upgrade_caption = b.upgrade_caption;
-            if (b.upgrade_description != string.Empty) {
+            ret.upgrade_description = a.upgrade_description;
+            if (!string.IsNullOrEmpty(b.upgrade_description)) {
                 ret.upgrade_description = b.upgrade_description;
             }
             return ret;

@@ -305,8 +305,9 @@ public static class XML
 		// Plus signs are stripped so values like "+5" parse.
 		strVal = strVal.Replace("+",string.Empty);
 		
-		// Failed parses return 0 with no warning.
-		float.TryParse( strVal, out rval );
+		// Failed parses return 0 with no warning. The data writes a dot for decimals whatever
+		// the device's locale.
+		float.TryParse( strVal, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out rval );
 		
 		return rval;
 	}
