@@ -145,5 +145,40 @@ public class J22_Bullets : GameTest
 		float frozen = (float)typeof(Enemy).GetField("freeze_time_left", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bat);
 		Assert.InRange(frozen, 1f, 2f);
 	}
-}
 
+	[Fact]
+	public void J22_ProjectilesHitWhatTheyReachAndFlyFlatWhileSpinningAndBeamsSpreadInTheirCone()
+	{
+		LoadLevel("lvl_train1_1_hard", () => { MarkTutorialsSeen(); UnityEngine.Random.InitState(22); }, holdBackSpawns: true);
+		StartPlay();
+		float x = PlayerController.Player.transform.position.x;
+		TestTarget target = TestTarget.Place(x + 10f);
+		EngineLoop.Step(2);
+
+		// An arrow hits the target when it gets there, not while still several units short.
+		Bullet arrow = Fire("bone_arrow", 30);
+		EngineLoop.Step(1);
+		Assert.True(arrow.transform.position.x < x + 8f);
+		Assert.Equal(0, target.hits);
+		EngineLoop.Step(10);
+		Assert.Equal(1, target.hits);
+
+		// A spinning arrow keeps flying level along its line.
+		((MaterialBulletDefinition)Definitions.bullet("bone_arrow")).rotation = 360;
+		Bullet spinning = Fire("bone_arrow", 30);
+		Vector3 start = spinning.transform.position;
+		EngineLoop.Step(10);
+		Assert.Equal(start.y, spinning.transform.position.y, 2);
+		Assert.True(spinning.transform.position.x > start.x + 20f);
+
+		// Shotgun beams spread over a 30 degree cone: some of the five miss the far target.
+		Object.Destroy(target.gameObject);
+		Object.Destroy(spinning.gameObject);
+		TestTarget far = TestTarget.Place(x + 30f);
+		EngineLoop.Step(2);
+		((ImmediateBulletDefinition)Definitions.bullet("shotgun_pellets")).fire_cone_degrees = 30;
+		Fire("shotgun_pellets", 10);
+		EngineLoop.Step(1);
+		Assert.InRange(far.hits, 1, 4);
+	}
+}

@@ -113,7 +113,8 @@ public class J23_Enemies : GameTest
 		foreach (var (id, does) in Classes)
 		{
 			var flags = does.Split(' ');
-			Enemy enemy = Spawn(id, 25);
+			// The bartender stays put and its bottle comes down 27 units from its hand: on the player from 24.
+			Enemy enemy = Spawn(id, id == "bartender" ? 24 : 25);
 			if (flags.Contains("l"))
 				enemy.Invoke("launched", 0.05f);
 			int kills = PersistantData.Data.current.allKills, gold = PersistantData.Data.gold;

@@ -87,4 +87,33 @@ public class J26_Pickups : GameTest
 		GlobalEventManager.Events.requestMeleeAttack();
 		StepUntil(() => skeleton.died, 150);
 	}
+
+	[Fact]
+	public void J26_SpinningBodyPartsKeepTheirFlightLine()
+	{
+		StartLevel();
+		Enemy skeleton = Spawn("skeleton_enemy", 10);
+		EngineLoop.Step(2);
+		Shoot(skeleton, 200);
+		EngineLoop.Step(3);
+		Chunk[] parts = Object.FindObjectsOfType<Chunk>().Where(c => !(c is ProjectileChunk)).ToArray();
+		Assert.NotEmpty(parts);
+
+		// A flying part keeps its sideways speed while it spins (gravity only bends it down).
+		EngineLoop.Step(1);
+		var before = parts.Select(c => c.transform.position).ToArray();
+		EngineLoop.Step(1);
+		var middle = parts.Select(c => c.transform.position).ToArray();
+		EngineLoop.Step(1);
+		int flying = 0;
+		for (int i = 0; i < parts.Length; i++)
+		{
+			if (parts[i] && before[i].y > 0 && middle[i].y > 0 && parts[i].transform.position.y > 0)
+			{
+				flying++;
+				Assert.Equal(middle[i].x - before[i].x, parts[i].transform.position.x - middle[i].x, 3);
+			}
+		}
+		Assert.True(flying > 0);
+	}
 }

@@ -83,7 +83,7 @@ public class Chunk : MonoBehaviour {
 
     // Update is called once per frame
     protected virtual void Update() {
-        transform.Translate(velocity * Time.deltaTime);
+        transform.Translate(velocity * Time.deltaTime, Space.World);
         transform.Rotate(spin * Time.deltaTime);
         life_left -= Time.deltaTime;
         // A lifespan left at 0 destroys the chunk on its first frame.

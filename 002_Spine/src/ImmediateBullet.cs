@@ -57,9 +57,10 @@ public class ImmediateBullet : Bullet
 
         for (int i = 0; i < _definition.num_beams; i++)
         {
-            // The ray starts min_range ahead in the firing direction, so very close targets are
-            // missed.
-            Ray ray = new Ray(transform.position + transform.right * _definition.min_range * (float) _direction, transform.right * (float) _direction);
+            // Each beam leans a random angle within the fire cone. The ray starts min_range ahead
+            // in the firing direction, so very close targets are missed.
+            Vector3 beam = Quaternion.Euler(direction + new Vector3(0f, 0f, Random.Range(-0.5f, 0.5f) * _definition.fire_cone_degrees)) * Vector3.right;
+            Ray ray = new Ray(transform.position + beam * _definition.min_range * (float) _direction, beam * (float) _direction);
             Vector3 pos;
 
             RaycastHit[] hits = new RaycastHit[]{};

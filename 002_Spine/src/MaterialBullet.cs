@@ -58,8 +58,8 @@ public class MaterialBullet : Bullet {
 		var old_pos = transform.position;
 		transform.Translate(
 			speed * Time.deltaTime * direction,
-			Time.deltaTime * delta_y, 0
-			);
+			Time.deltaTime * delta_y, 0,
+			Space.World);
 		transform.Rotate(0f,0f,rotation * Time.deltaTime, Space.World);
 		// Reflects the part below ground back up: at y = -0.3 it moves up by 0.6 to y = 0.3.
 		if (transform.position.y < 0) {
@@ -70,9 +70,9 @@ public class MaterialBullet : Bullet {
 			var pos = transform.position;
 			var dir = (pos-old_pos).normalized;
 			var checked_ranged = 10f;
-			// Casts from 10 units behind the old position through 20 units, so anything within
-			// that band on this line can be hit, not only what was passed this frame.
-			var hits = Physics.RaycastAll(old_pos-dir*checked_ranged,dir,2*checked_ranged,layer);
+			// Casts from 10 units behind the old position up to the new one, so what the bullet
+			// passed this frame can be hit, not what still lies ahead.
+			var hits = Physics.RaycastAll(old_pos-dir*checked_ranged,dir,checked_ranged+(pos-old_pos).magnitude,layer);
 			foreach(var hit in hits) {
 				// Each collider is hit at most once for the bullet's life, since already_collided
 				// is only reset in on_fire.
@@ -113,7 +113,7 @@ public class MaterialBullet : Bullet {
 		// Each bounce keeps 80% of the remaining life, so repeated bounces shorten it quickly.
 		life_left *= .8f;
 		rotation *= .4f;
-		transform.Translate(0, -2 * transform.position.y, 0);
+		transform.Translate(0, -2 * transform.position.y, 0, Space.World);
 		no_longer_volatile = true;
 		if (hit_sound != string.Empty) {
 			Audio.play(hit_sound);
