@@ -36,6 +36,12 @@ public class J23_Enemies : GameTest
 		Enumerable.Range(0, 11).Select(t => state.GetCurrent(t)).First(t => t != null).RaiseEvent(name, 1);
 	}
 
+	/// <summary>The live count of the enemy's type, which starts and stops its ambient sound.</summary>
+	static int Count(Enemy enemy)
+	{
+		return (int)typeof(Enemy).GetProperty("specimen_count", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(enemy);
+	}
+
 	static void Kill(Enemy enemy)
 	{
 		for (int i = 0; i < 40 && enemy && !enemy.died; i++)
@@ -189,6 +195,7 @@ public class J23_Enemies : GameTest
 		// leaves once: its danger level is taken off once.
 		Enemy straggler = Spawn("skeleton_enemy", -45);
 		Play(2);
+		int skeletons = Count(straggler);
 		straggler.receive_freeze(20);
 		var caught = typeof(Enemy).GetField("caught_offscreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		StepUntil(() => (int)caught.GetValue(straggler) == 5, 300);
@@ -196,6 +203,7 @@ public class J23_Enemies : GameTest
 		Play(35);
 		Assert.False(straggler);
 		Assert.Equal(0, Level.current.danger_level);
+		Assert.Equal(skeletons - 1, Count(straggler));
 
 		// The allied skeleton, beside the player, cuts down the enemies that come at her.
 		Enemy ally = Spawn("skeleton_ally", 5);
@@ -219,6 +227,93 @@ public class J23_Enemies : GameTest
 		Play(2);
 		Assert.False(summoner);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
+		Assert.Empty(LoggedExceptions);
+	}
+
+	[Fact]
+	public void J23_MorphsKeepCountsHeightAndAnimation()
+	{
+		StartLevel(false);
+		// A frozen skunkman morphed in place (same prefab): counted once still, and its animation runs again.
+		SpineEnemy skunkman = (SpineEnemy)Spawn("skunkman", 25);
+		Enemy skeleton = Spawn("skeleton_enemy", 30);
+		Play(2);
+		int skunkmen = Count(skunkman), skeletons = Count(skeleton);
+		skunkman.receive_freeze(20);
+		skunkman.SendMessage("morph", "skunkman");
+		skeleton.SendMessage("morph", "skeleton_enemy");
+		Play(5);
+		Assert.Equal(skunkmen, Count(skunkman));
+		Assert.Equal(skeletons, Count(skeleton));
+		Assert.Equal(1f, skunkman.skeletonAnimation.timeScale);
+
+		// A coffin broken open 3 above the ground, and a skunkman turned into another prefab there:
+		// the vampire stands where they were.
+		foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
+			Object.Destroy(e.gameObject);
+		Play(1);
+		Enemy coffin = Spawn("vampire_cowboy_coffin", 25);
+		Enemy raised = Spawn("skunkman", 35);
+		Play(2);
+		coffin.transform.position += new Vector3(0, 3, 0);
+		raised.transform.position += new Vector3(0, 3, 0);
+		Kill(coffin);
+		raised.SendMessage("morph", "vampire_cowboy");
+		Play(1);
+		var vampires = Object.FindObjectsOfType<Enemy>().Where(e => e.definition.id == "vampire_cowboy").ToList();
+		Assert.Equal(2, vampires.Count);
+		Assert.All(vampires, v => Assert.Equal(3f, v.transform.position.y, 1));
+		Assert.Empty(LoggedExceptions);
+	}
+
+	[Fact]
+	public void J23_GroupSpawnsSpreadOutEachEnemy()
+	{
+		StartLevel(true);
+		// Each spawn of the first wave brings a group of three, each 4 or less either side of the spot.
+		foreach (string id in new[] { "skeleton_enemy", "vampire_cowboy" })
+		{
+			SpawnModeDefinition mode = Definitions.enemy(id).spawn_modes[0];
+			mode.count_min = mode.count_max = 3;
+			mode.individual_offset = 4;
+		}
+		StepUntil(() => Level.current.list_active_enemies.Length > 0, 90);
+		float[] xs = Level.current.list_active_enemies.Select(e => e.transform.position.x).ToArray();
+		Assert.Equal(6, xs.Length);
+		Assert.Equal(6, xs.Distinct().Count());
+	}
+
+	[Fact]
+	public void J23_FrozenBossHoldsAndBartenderSetsUpInAnyOrder()
+	{
+		StartLevel(false);
+		// A frozen Napoleon does not walk on; a skunkman killed meanwhile leaves the boss on deck.
+		SpineEnemy napoleon = (SpineEnemy)Spawn("napoleon", 40);
+		Play(2);
+		napoleon.receive_freeze(20);
+		float x = napoleon.transform.position.x;
+		Kill(Spawn("skunkman", 30));
+		Play(30);
+		Assert.Equal(x, napoleon.transform.position.x);
+		Assert.True(Level.current.bossOnDeck);
+		Object.Destroy(napoleon.gameObject);
+
+		// A bartender whose Fist is listed before its Bottle still hits with its bottles.
+		Definitions.enemy("bartender").attacks.Reverse();
+		SpineEnemy bartender = (SpineEnemy)Spawn("bartender", 25);
+		int damage = PersistantData.Data.current.totalDamage;
+		for (int i = 0; i < 300 && PersistantData.Data.current.totalDamage == damage; i++)
+		{
+			Play(1);
+			if (i % 30 == 29)
+				RaiseSpineEvent(bartender, "Projectile");
+		}
+		Assert.True(PersistantData.Data.current.totalDamage > damage);
+
+		// A random sticker for a renderer whose material has no atlas leaves it as it is.
+		var renderer = new GameObject("Prop").AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material { name = "no_atlas_mat" };
+		Texer.enforce_random(renderer);
 		Assert.Empty(LoggedExceptions);
 	}
 }

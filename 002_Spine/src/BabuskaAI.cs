@@ -40,6 +40,7 @@ public class BabuskaAI : AI
     {
         if (Level.current.paused) { return; }
         if (babuska.died) { return; }
+        if (babuska.frozen) { return; }
         TryAttacks();
         ApproachTarget();
     }

@@ -70,7 +70,8 @@ public class BartenderAI : AI
                     if (atd[k].kind == AttackEffectDefinition.Kind.bullet_shot)
                     {
                         fistAttackEffect = atd[k];
-                        bottleBullet = Definitions.bullet(bottleAttackEffect.bullet_id);
+                        if (bottleAttackEffect != null)
+                            bottleBullet = Definitions.bullet(bottleAttackEffect.bullet_id);
                         // The fist's damage comes from its bullet_shot effect, but Update applies
                         // it directly rather than through a bullet.
                         fistDamage._dmg = fistAttackEffect.damage;

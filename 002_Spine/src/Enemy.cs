@@ -297,6 +297,7 @@ public abstract class Enemy : LevelObject, IShooter {
 			return;
 		}
 		Level.current.danger_level -= definition.danger_level;
+		specimen_count--;
 		gameObject.layer = 0;
 		selfCollider.enabled = false;
 		
@@ -356,11 +357,11 @@ public abstract class Enemy : LevelObject, IShooter {
 		if (new_def.prefab_id != string.Empty) {
 			// If the new form uses a different prefab, a new object is created at this position
 			// and this one is destroyed. With the same prefab, the definition is swapped in place.
-			// In both cases specimen_count is decremented because the new form's Start or setup
-			// counts again.
+			// In both cases specimen_count is decremented for the old form; the new object's Start
+			// counts the new form, and an in-place swap counts it here.
 			if (new_def.prefab_id != definition.prefab_id) {
 				var prefab = ResourceManager.get_resource(new_def.prefab_id, ResType.prefab) as GameObject;
-				var obj = Level.current.instantiate_to_tray(prefab, transform.position.x, transform.position.z);
+				var obj = Level.current.instantiate_to_tray(prefab, transform.position.x, transform.position.y);
 				var new_enemy = obj.GetComponentInChildren<Enemy>();
 				new_enemy.inherit_definition(new_def, true);
 				Level.current.danger_level -= definition.danger_level;
@@ -373,6 +374,7 @@ public abstract class Enemy : LevelObject, IShooter {
 				animationHelper.resume_all();
 				specimen_count--;
 				inherit_definition(new_def, true);
+				specimen_count++;
 				ReceiveKnockback(definition.weight * 18.0f, PlayerController.Player.transform.position, true);
 			}
 		}

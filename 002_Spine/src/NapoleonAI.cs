@@ -98,6 +98,9 @@ public class NapoleonAI : AI
         if (napoleon.died)
             return;
 
+        if (napoleon.frozen)
+            return;
+
         TryAttacks();
         ApproachTarget();
     }

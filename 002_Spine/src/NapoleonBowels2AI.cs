@@ -99,6 +99,9 @@ public class NapoleonBowels2AI : AI
             return;
         }
 
+        if (napoleonBowels.frozen)
+            return;
+
         // Flight continues until the projectile reaches the ground, then it switches to growing
         // for the rest of its life.
         if(growing == false)

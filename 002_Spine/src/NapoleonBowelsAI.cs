@@ -106,6 +106,9 @@ public class NapoleonBowelsAI : AI
             return;
         }
 
+        if (napoleonBowels.frozen)
+            return;
+
         ApproachTarget();
         TryAttacks();
     }

@@ -80,6 +80,7 @@ public class RasputinAI : AI
             isDead = true;
             return;
         }
+        if (rasputin.frozen) return;
 
         TryAttacks();
         ApproachTarget();

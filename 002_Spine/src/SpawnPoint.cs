@@ -229,13 +229,13 @@ public class SpawnPoint : MonoBehaviour
         int num_spawns = UnityEngine.Random.Range(mode.count_min, mode.count_max + 1);
         float individual_offset = 0f;
 
-        if (num_spawns > 1)
-            individual_offset = UnityEngine.Random.Range(-1f, 1f) * mode.individual_offset;
-
         List<Enemy> enemies = new List<Enemy>();
 
         for (int i = 0; i < num_spawns; i++)
         {
+            if (num_spawns > 1)
+                individual_offset = UnityEngine.Random.Range(-1f, 1f) * mode.individual_offset;
+
             switch (mode.mode)
             {
                 case SpawnModeDefinition.Mode.offscreen:

@@ -120,10 +120,10 @@ public class SpineEnemy : Enemy
 		gameObject.layer = 0;
 		selfCollider.enabled = false;
 
-		if (PersistantData.Data.gameMode == GameMode.SURVIVAL)
+		if (!definition.boss || PersistantData.Data.gameMode == GameMode.SURVIVAL)
 		{
-			// Outside survival the object is not scheduled for removal here; only the boss flag is
-			// cleared.
+			// A boss outside survival is not scheduled for removal; it stays and only the boss flag
+			// is cleared.
 			Invoke("remove_object", Random.Range(2f, 3f));
 		}
 		else
@@ -174,7 +174,7 @@ public class SpineEnemy : Enemy
 						ResType.prefab) as GameObject;
 				GameObject enemy = Level.current.instantiate_to_tray(asset,
 					transform.position.x,
-					transform.position.z);
+					transform.position.y);
 				Enemy morphed =
 					enemy.GetComponentInChildren<Enemy>();
 				morphed.inherit_definition(to_morph_into, true);
@@ -191,8 +191,10 @@ public class SpineEnemy : Enemy
 			{
 				freeze_time_left = 0f;
 				animationHelper.resume_all();
+				skeletonAnimation.timeScale = 1f;
 				specimen_count--;
 				inherit_definition(to_morph_into, true);
+				specimen_count++;
 				Debug.Log("soft morph complete, entity id is now " +
 					definition.id);
 				ReceiveKnockback(definition.weight * 18.0f,

@@ -73,8 +73,12 @@ public static class Texer
 
    public static void enforce_random(Renderer r, int min = 0, int max = int.MaxValue)
    {
-      // Returns null when the material maps to no atlas, and the next line then throws.
+      // Returns null when the material maps to no atlas; the renderer is then left as it is.
       Atlas a = find_materials_atlas(r.sharedMaterial);
+      if (a == null)
+      {
+         return;
+      }
       Sticker s = a.random_sticker(min, max);
       if (s != null)
       {
