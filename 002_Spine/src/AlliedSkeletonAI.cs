@@ -35,6 +35,7 @@ public class AlliedSkeletonAI : AI
 		if (!who) {
 			Debug.Log("AI has no Enemy component declared and no enemy is attached to the same gameObject.");
 			Destroy(this); 
+			return;
 		}
 
 		InvokeRepeating("think", trigger_interval, trigger_interval);

@@ -33,7 +33,7 @@ public class Coyote : Enemy
 			// Every collider hit is assumed to carry an IDamageable; one without it throws here.
 			var target_damageable = target.gameObject.GetComponent<IDamageable>();
 			float dist = (target_damageable.selfTransform.position - center_position).magnitude;
-			int dmg = Mathf.FloorToInt((1f - dist/detonation_radius) * detonation_damage);
+			int dmg = Mathf.FloorToInt(Mathf.Clamp01(1f - dist/detonation_radius) * detonation_damage);
 
 			GenericDamage gdmg = new GenericDamage(this.transform.localPosition, dmg, string.Empty);
 			gdmg.add_modifier("Enemy", 300);

@@ -189,7 +189,7 @@ public class LincolnAI : AI
             float distance = (damageable.selfTransform.position - position).magnitude;
             // Linear falloff: with distance_max 4 and damage 100, a target 1 unit away takes
             // floor(0.75 * 100) = 75, and one at the edge takes 0.
-            int originalDamage = Mathf.FloorToInt((1 - distance / explodeAttack.definition.distance_max) * explodeAttackEffect.damage);
+            int originalDamage = Mathf.FloorToInt(Mathf.Clamp01(1 - distance / explodeAttack.definition.distance_max) * explodeAttackEffect.damage);
 
             GenericDamage genericDamage = new GenericDamage(transform.localPosition, originalDamage, string.Empty);
 

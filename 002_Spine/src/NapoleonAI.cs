@@ -169,9 +169,8 @@ public class NapoleonAI : AI
 
     private void ThrowBowels()
     {
-        // The projectile enemy comes from the first effect of the Bowels attack, not necessarily
-        // the bullet_shot effect found in Start.
-        EnemyDefinition bowelsDefinition = Definitions.enemy(bowelsAttack.definition.effects[0].bullet_id);
+        // The projectile enemy comes from the Bowels attack's bullet_shot effect found in Start.
+        EnemyDefinition bowelsDefinition = Definitions.enemy(bowelsAttackEffect.bullet_id);
 
         System.Object    bowelsResource = ResourceManager.get_resource(bowelsDefinition.prefab_id, ResType.prefab);
         GameObject       bowelsPrefab = bowelsResource as GameObject;
@@ -227,7 +226,7 @@ public class NapoleonAI : AI
             float distance = (other.selfTransform.position - explosion_point).magnitude;
             // Damage falls off linearly with distance: at half of distance_max with 100 effect
             // damage the result is floor(0.5 * 100) = 50.
-            int actual_damage = Mathf.FloorToInt((1 - (distance / bowelsAttack.definition.distance_max)) * bowelsAttackEffect.damage);
+            int actual_damage = Mathf.FloorToInt(Mathf.Clamp01(1 - (distance / bowelsAttack.definition.distance_max)) * bowelsAttackEffect.damage);
 
             GenericDamage damage = new GenericDamage(this.transform.localPosition, actual_damage, string.Empty);
             damage.add_modifier("Enemy", 300);

@@ -141,9 +141,9 @@ public class NapoleonBowels2AI : AI
 
     private void SpawnNapoleon()
     {
-        // The enemy to spawn is the first effect's bullet_id of the Bowels attack; Start must have
-        // found that attack.
-        EnemyDefinition napoleonDefinition = Definitions.enemy(bowelsAttack.definition.effects[0].bullet_id);
+        // The enemy to spawn is the bullet_id of the Bowels attack's bullet_shot effect; Start must
+        // have found that attack.
+        EnemyDefinition napoleonDefinition = Definitions.enemy(bowelsAttackEffect.bullet_id);
 
         GameObject napoleonPrefab = ResourceManager.get_resource(napoleonDefinition.prefab_id, ResType.prefab) as GameObject;
 

@@ -151,7 +151,7 @@ public class NapoleonBowelsAI : AI
     {
         
         //Napoleon is stored as a bullet type in the JSON file! Temporarily.
-        EnemyDefinition napoleonDef = Definitions.enemy(bowelsAttack.definition.effects[0].bullet_id);
+        EnemyDefinition napoleonDef = Definitions.enemy(bowelsAttackEffect.bullet_id);
         GameObject napoleonObject = ResourceManager.get_resource(napoleonDef.prefab_id, ResType.prefab) as GameObject;
         // The new enemy takes this enemy's x and a y of 0.
         GameObject napoleon = Level.current.instantiate_to_tray(napoleonObject, napoleonBowels.selfTransform.position.x, 0.0f);
@@ -204,7 +204,7 @@ public class NapoleonBowelsAI : AI
         {
             IDamageable damageable = hit.gameObject.GetComponent<IDamageable>();
             float distance = (damageable.selfTransform.position - position).magnitude;
-            int amount = Mathf.FloorToInt((1 - (distance / bowelsAttack.definition.distance_max)) * bowelsAttackEffect.damage);
+            int amount = Mathf.FloorToInt(Mathf.Clamp01(1 - (distance / bowelsAttack.definition.distance_max)) * bowelsAttackEffect.damage);
             GenericDamage damage = new GenericDamage(this.transform.localPosition, amount, string.Empty);
             damage.add_modifier("Enemy", 300);
             damageable.ReceiveDamage(damage);

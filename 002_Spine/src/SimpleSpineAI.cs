@@ -243,7 +243,7 @@ public class SimpleSpineAI : AI
 			// Damage falls off linearly with distance, e.g. radius 30 and damage 50 at distance 15
 			// gives 25, reaching 0 at the edge.
 			int dmg_to_apply = Mathf.FloorToInt(
-				(1 - distance / detonation_radius) * detonation_damage);
+				Mathf.Clamp01(1 - distance / detonation_radius) * detonation_damage);
 			GenericDamage dmg = new GenericDamage(
 				transform.localPosition, dmg_to_apply, string.Empty);
 			dmg.add_modifier("Enemy", 300);

@@ -50,6 +50,7 @@ using System.Collections.Generic;
             who.animationHelper.stop(rush_prepare_anim);// cancel any anim 
             who.animationHelper.stop(rush_run_anim);    // i hate animator system, who wrote such bad shit!!
             trample_count = 0;                          // not in trample
+            regaining_wits = 0;                         // not stunned
         }
         internal void start_rush_sequence()
         {
