@@ -169,5 +169,32 @@ public class J21_Player : GameTest
 		}
 		Assert.InRange(pushed[0], 1f, 2.5f);
 		Assert.Equal(pushed[0], pushed[1], 1);
+		// A blow from an enemy on the left pushes her back as far.
+		float start = player.transform.position.x;
+		player.ReceiveKnockback(100f, player.transform.position - Vector3.right * 3f, false);
+		EngineLoop.Step(20);
+		Assert.Equal(pushed[0], start - player.transform.position.x, 1);
+	}
+
+	[Fact]
+	public void J21_SwitchingWhileFiringStopsTheOldWeapon()
+	{
+		PlayWithPistolsAndGatling();
+		PlayerController player = PlayerController.Player;
+		Button("Button:ChangeWeapon").OnPointerDown(null);
+		Button("Button:ChangeWeapon").OnPointerUp(null);
+		Weapon gatling = player.currentWeapon;
+		Button("Button:Shoot").OnPointerDown(null);
+		EngineLoop.Step(5);
+		Assert.True(gatling.heat > 0f);
+
+		// Switched with the fire button held: the gatling stops firing and cools down.
+		Button("Button:ChangeWeapon").OnPointerDown(null);
+		Button("Button:ChangeWeapon").OnPointerUp(null);
+		Button("Button:Shoot").OnPointerUp(null);
+		Assert.Equal("dual_pistols", player.currentWeapon.definition.id);
+		float heat = gatling.heat;
+		EngineLoop.Step(30);
+		Assert.True(gatling.heat < heat);
 	}
 }

@@ -498,7 +498,7 @@ public class PlayerCharacter : LevelObject, IShooter, IControlsReceiver {
 	}
 	
 	void ensure_weapon_animation_is_playing() {
-		if(anim8or.is_anim_playing("SHOOT")) {
+		if(!anim8or.is_anim_playing("SHOOT")) {
 			anim8or.play("SHOOT");
 		}
 	}
@@ -743,6 +743,10 @@ public class PlayerCharacter : LevelObject, IShooter, IControlsReceiver {
 	}
 		
 	void respond_to_input() {
+		if(this.input_enabled == false) {
+			return;
+		}
+		
 		// Holding fire calls try_shoot every frame; that is what keeps autofire going.
 		if(Input.GetKey(KeyCode.Z)) {
 			receive_controls(Controls.fire, 1);
@@ -974,7 +978,7 @@ public class PlayerCharacter : LevelObject, IShooter, IControlsReceiver {
 		
 		if(this.current_weapon.definition == def) {
 			if(arsenal.Count > 0) {
-				this.select_weapon_by_type(def);
+				this.select_weapon_from_arsenal(this.arsenal[id % arsenal.Count]);
 			} else {
 				this.current_weapon = null;
 			}
@@ -1014,6 +1018,9 @@ public class PlayerCharacter : LevelObject, IShooter, IControlsReceiver {
 	}
 	
 	public void select_weapon_from_arsenal(Weapon in_arsenal) {
+		if(this.current_weapon != null && this.current_weapon.is_firing) {
+			stop_autofire();
+		}
 		this.current_weapon = in_arsenal;
 		this.spritemgr.activate_profile(current_weapon.definition.sprite_profile);
 		

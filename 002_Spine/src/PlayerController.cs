@@ -457,7 +457,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 
 	/// <summary>
 	/// The amount is scaled down by 10. UpdateMovement then spends knockback_left until its sign
-	/// stops matching knockback_loss.
+	/// stops matching knockback_loss, which takes the push's sign.
 	/// </summary>
 	public void ReceiveKnockback (float amount, Vector3 source_pos, bool isMorphed)
 	{
@@ -466,7 +466,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		knockback_left += (amount*sign)/10.0f;
 		if (knockback_left > 0)
 			knockback_left = -knockback_left;
-		knockback_loss = Mathf.Abs(knockback_loss) * sign;
+		knockback_loss = Mathf.Abs(knockback_loss) * Mathf.Sign(knockback_left);
 	}
 	
 	
@@ -857,7 +857,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		// if this was current, next! (if empty make it null.)
 		if (currentWeapon.definition == def) {
 			if (arsenal.Count > 0) {
-				SelectWeaponByType (def);
+				SelectWeaponFromArsenal (arsenal[id % arsenal.Count]);
 			} else {
 				currentWeapon = null;
 			}
@@ -892,6 +892,8 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 	}
 	
 	public void SelectWeaponFromArsenal (Weapon in_arsenal) {
+		if (currentWeapon != null && currentWeapon.is_firing)
+			StopAutoFire();
 			currentWeapon = in_arsenal;
 		if (!_mute) {
 			Audio.play (currentWeapon.definition.select_sound);
@@ -1242,7 +1244,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 				StopAutoFire();
 				GlobalEventManager.Events.weaponEmpty();
 			}
-			if (shoot_cooldown_left <= 0) {
+			if (currentWeapon.is_firing && shoot_cooldown_left <= 0) {
 				Shoot();
 			}
 			// Auto fire stays on only while fire requests keep coming. TryShoot clears
