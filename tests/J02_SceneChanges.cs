@@ -8,6 +8,9 @@ public class J02_SceneChanges : GameTest
 	{
 		EngineLoop.RegisterScene("j02_target", () => new GameObject("Target"));
 		Boot();
+		// Back from the first scene: there is none before it, so the map stays.
+		Transitioner.previous_scene();
+		Assert.False(TransitInProgress);
 		ScenesLoaded.Clear();
 		int callbacks = 0;
 		PersistantData.Data.gold = 4321;

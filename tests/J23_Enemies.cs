@@ -219,6 +219,12 @@ public class J23_Enemies : GameTest
 		Play(2);
 		Assert.False(summoner);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
+
+		// A shadow shrinking out at twice the speed is gone in half a second.
+		ShrinkOut shrink = new GameObject("Shadow").AddComponent<ShrinkOut>();
+		shrink.speed = 2f;
+		Play(20);
+		Assert.False(shrink);
 		Assert.Empty(LoggedExceptions);
 	}
 }

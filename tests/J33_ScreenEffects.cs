@@ -14,8 +14,9 @@ public class J33_ScreenEffects : GameTest
 		EngineLoop.Step(60);
 		Assert.Equal(0f, overlay.intensity);
 
-		// A shotgun blast shakes the camera for a while.
+		// A shotgun blast shakes the camera for a while, around where it rests.
 		float y = camera.transform.position.y;
+		float rest = y;
 		PlayerController.SpawnBullet("pellets", Definitions.bullet("shotgun_pellets"), player.muzzle, player, 1 << 21, 10);
 		EngineLoop.Step(3);
 		Assert.NotEqual(y, camera.transform.position.y);
@@ -23,6 +24,7 @@ public class J33_ScreenEffects : GameTest
 		y = camera.transform.position.y;
 		EngineLoop.Step(3);
 		Assert.Equal(y, camera.transform.position.y);
+		Assert.Equal(rest, y, 4);
 
 		// A hit bloodies the overlay up to its opacity, which then fades.
 		player.ReceiveDamage(new GenericDamage(player.transform.position, 2), 1f);

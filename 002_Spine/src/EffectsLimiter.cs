@@ -73,6 +73,6 @@ public class EffectsLimiter : MonoBehaviour
         {
             return true;
         }
-        return (limits[(int)Kind.BLEED_SPOT] <= maxInstances[(int)Kind.BLEED_SPOT]);
+        return (limits[(int)Kind.BLEED_SPOT] < maxInstances[(int)Kind.BLEED_SPOT]);
     }
 }

@@ -185,6 +185,7 @@ public class HUDController : StateableActor
 
             objectiveScreen.Unsubscribe();
             reviveScreen.Unsubscribe();
+            streakView.Unsubscribe();
 
 			GlobalEventManager.Events.requestMeleeAttack -= OnMeleeAttackRequest;
 			GlobalEventManager.Events.enemyAttachedToPlayer -= OnEnemyAttach;

@@ -334,7 +334,12 @@ public class Level : MonoBehaviour
         weedTimer -= Time.deltaTime;
         creepTimer -= Time.deltaTime;
 
-        // Reads Campaign.instance.currentLevel without a null check, unlike Start.
+        // A level played with no campaign level set, as Start allows, has no location scenery.
+        if (Campaign.instance.currentLevel == null)
+        {
+            return;
+        }
+
         if (creepTimer < 0 && Campaign.instance.currentLevel.mapLocationID == "SWAMP")
         {
             creepTimer = UnityEngine.Random.Range(5f, 15f);

@@ -12,6 +12,7 @@ public class ScreenEffects : MonoBehaviour
     public float rattle_decay = 0f;
 
     private float rattle = 0f;
+    private Vector3 rattle_offset = Vector3.zero;
 
     // blackness == fade
     private float _blackness = 0f;
@@ -77,11 +78,13 @@ public class ScreenEffects : MonoBehaviour
         rattle -= Time.deltaTime * rattle_decay;
         // Clamped to 0..1, so the offset never exceeds rattle_magnitude on each axis.
         rattle = Mathf.Clamp(rattle, 0f, 1f);
-        if (rattle > 0f)
+        if (rattle > 0f || rattle_offset != Vector3.zero)
         {
-            // Translate adds up from frame to frame, so the object wanders instead of returning to
-            // a rest position.
-            rattled_object.transform.Translate(new Vector3(Random.Range(-1f, 1f) * rattle_magnitude * rattle, Random.Range(-1f, 1f) * rattle_magnitude * rattle, 0f));
+            // Each frame's offset replaces the last one's, so the object shakes around its rest
+            // position and is back there when the shake ends.
+            Vector3 offset = rattle > 0f ? new Vector3(Random.Range(-1f, 1f) * rattle_magnitude * rattle, Random.Range(-1f, 1f) * rattle_magnitude * rattle, 0f) : Vector3.zero;
+            rattled_object.transform.Translate(offset - rattle_offset);
+            rattle_offset = offset;
         }
     }
 

@@ -458,8 +458,10 @@ public class StoryPlate : MonoBehaviour
 		storyRenderer.sharedMaterial.mainTexture = panels[panelIndex];
 
 		// Panels without a matching text entry keep their texture change but show no text.
-		if(panelTexts.Length > panelIndex) {
+		if(panelTexts.Length > currentPanelIndex) {
 			panelTexts[currentPanelIndex].HideTexts();
+		}
+		if(panelTexts.Length > panelIndex) {
 			panelTexts[panelIndex].ShowTexts();
 		}
 		

@@ -8,8 +8,8 @@ public class ShrinkOut : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Shrinks one unit per second, so a scale of 1 vanishes after one second.
-		scale -= Time.deltaTime;
+		// Shrinks speed units per second, so a scale of 1 at speed 1 vanishes after one second.
+		scale -= Time.deltaTime * speed;
 		
 		transform.localScale = Vector3.one * scale;
 		

@@ -18,7 +18,7 @@ public class Slide : MonoBehaviour
 			image = GetComponent<Image>();
 		}
 
-		if (texts == null)
+		if (texts == null || texts.Length == 0)
 		{
 			// Passing true also includes inactive children.
 			texts = GetComponentsInChildren<Text>(true);

@@ -86,7 +86,12 @@ public class Transitioner : MonoBehaviour
 	public static void previous_scene()
 	{
 		// The top entry is the current scene. It is discarded, and the one below becomes the
-		// target, which load_scene pushes back. At least two entries are needed.
+		// target, which load_scene pushes back. With fewer than two entries there is no scene to
+		// go back to, and the current one stays.
+		if (load_log.Count < 2)
+		{
+			return;
+		}
 		load_log.Pop();
 		string last_scene_name = load_log.Pop();
 		

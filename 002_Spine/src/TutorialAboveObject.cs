@@ -92,6 +92,7 @@ public class TutorialAboveObject : MonoBehaviour, IEventListener
    {
       // After parenting, position is still set in world space each LateUpdate from the parent's
       // position.
+      theParent = parentObject;
       myTransform.parent = parentObject.gameObject.transform;
       parentTransform = myTransform.parent;
    }

@@ -67,7 +67,8 @@ public class TutorialManager : IEventListener
    }
 
    /// <summary>
-   /// LEVEL_STARTED and the score screen events are received but do nothing here.
+   /// LEVEL_STARTED only starts the level clock that LevelTime reads; the score screen events are
+   /// received but do nothing here.
    /// </summary>
    public void EventTriggered(EventManager.EType eventType, object argument)
    {
@@ -77,6 +78,8 @@ public class TutorialManager : IEventListener
             HeadDropped((GameObject)argument);
             break;
          case EventManager.EType.LEVEL_STARTED:
+            levelTimer = Time.time;
+            totalPauseTime = 0;
             break;
          case EventManager.EType.LEVEL_ENDED:
             LevelEnded((String)argument);
@@ -276,8 +279,7 @@ public class TutorialManager : IEventListener
    }
 
    /// <summary>
-   /// Never called, since LEVEL_STARTED is ignored, so currentLevel stays empty and LevelTime uses
-   /// an unset start time.
+   /// Never called, since LEVEL_STARTED only starts the level clock, so currentLevel stays empty.
    /// </summary>
    [Obsolete("Moved to HUDController")]
    void LevelStarted(String levelid)
