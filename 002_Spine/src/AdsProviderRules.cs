@@ -227,11 +227,12 @@ public class AdsProviderRules
 
     private void CopyFrom(AdsProviderRules other)
     {
-        this.version = other.version;
-        this.numberOfTriesBeforeShowingInterstitial = other.numberOfTriesBeforeShowingInterstitial;
-        // The lists are new, but the descriptors in them are the same objects as in other.
+        // The lists are new, but the descriptors in them are the same objects as in other. They are
+        // copied first, so a missing list throws before the version and the try count change.
         this.orderOfProvidersForInterstitials = new List<ProviderRuleDescriptor>(other.orderOfProvidersForInterstitials);
         this.orderOfProvidersForVideos = new List<ProviderRuleDescriptor>(other.orderOfProvidersForVideos);
+        this.version = other.version;
+        this.numberOfTriesBeforeShowingInterstitial = other.numberOfTriesBeforeShowingInterstitial;
 
 
     }

@@ -48,7 +48,8 @@ public class CampaignScreenCamera : MonoBehaviour {
     }
 
     public void scroll(float dx, float dz) {
-
+        target_coords.x += dx;
+        target_coords.y += dz;
         target_coords.x = Mathf.Clamp(target_coords.x, min_x, max_x);
         target_coords.y = Mathf.Clamp(target_coords.y, min_z, max_z);
     }

@@ -13,12 +13,12 @@ public static class ColorUtilities
 
         int totalLength = textureColors.Length;
 
-        float r = 0;
-        float g = 0;
-        float b = 0;
+        double r = 0;
+        double g = 0;
+        double b = 0;
 
-        // Float sums keep large textures from overflowing; for example, 4096×4096 white pixels
-        // give a red sum of about 4.3e9, beyond int range.
+        // Double sums stay exact for large textures and do not overflow; for example, 4096×4096
+        // white pixels give a red sum of about 4.3e9, beyond int range.
         for (int i = 0; i < totalLength; i++)
         {
             r += textureColors[i].r;

@@ -150,7 +150,9 @@ public class EventManager
 			}
 		}
 		
-		IList< EventListener > eventListenersToNotify = listeners[ (int)eventType ];
+		// A copy: a listener that registers, or unregisters and posts, during this post does not
+		// change the list walked here.
+		IList< EventListener > eventListenersToNotify = new List< EventListener >( listeners[ (int)eventType ] );
 
         foreach (EventListener eventListener in eventListenersToNotify)
         {

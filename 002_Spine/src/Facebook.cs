@@ -18,8 +18,8 @@ public class FacebookNative : MonoBehaviour {
 	{
 		get
 		{
-			// Created lazily once and kept across scene loads; the editor gets the no-op base
-			// class. On other platforms _instance stays null.
+			// Created lazily once and kept across scene loads; the editor and platforms other than
+			// iOS and Android get the no-op base class.
 			if( _instance == null )
 			{
 				GameObject go = new GameObject();
@@ -39,6 +39,10 @@ public class FacebookNative : MonoBehaviour {
 					else if (Application.platform == RuntimePlatform.Android)
 					{
 						_instance = go.AddComponent<Facebook_Android>();
+					}
+					else
+					{
+						_instance = go.AddComponent<FacebookNative>();
 					}
 				}
 			}

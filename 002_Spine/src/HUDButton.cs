@@ -24,12 +24,11 @@ public class HUDButton : HUDElement
     protected override void Start()
     {
         base.Start();
+		animator = display_object.animation;
         // Setting _hilit true first and then hilit false forces the setter past its no-change
         // check, so the inactive material and the "up" animation are applied on start.
         _hilit = true;
         hilit = false;
-
-		animator = display_object.animation;
 
         labels = new List<TextMesh>();
         labels.AddRange(GetComponentsInChildren<TextMesh>());
@@ -111,7 +110,10 @@ public class HUDButton : HUDElement
             // marker set at tap start.
             case ButtonTypes.click_release_overme:
                 if (evt.event_id == InputEventID.tap_end && am_held)
+                {
+                    am_held = false;
                     execute_once();
+                }
                 else if (evt.event_id == InputEventID.tap_start)
                     am_held = true;
 			break;

@@ -109,9 +109,10 @@ public class HUDManager : MonoBehaviour
     public void unregister_element(HUDElement element)
     {
         _all_elements.Remove(element);
-        // Removal by name drops the entry even when it belongs to another element of the same
-        // name.
-        _element_dict.Remove(element.name);
+        // The name entry is dropped only when it belongs to this element, not to another element
+        // of the same name.
+        if (this.element(element.name) == element)
+            _element_dict.Remove(element.name);
     }
 
     public HUDElement element(string by_name)

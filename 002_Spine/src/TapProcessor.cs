@@ -126,6 +126,7 @@ public class TapProcessor : MonoBehaviour
 					case TouchPhase.Began:
 					data.state = State.started;
 					data.total_time = 0f;
+					data.total_delta = Vector2.zero;
 					data.position = touch.position;
 					break;
 					

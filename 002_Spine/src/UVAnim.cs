@@ -32,6 +32,7 @@ public class UVAnim : MonoBehaviour
 	    if (_myRenderer == null)
 	    {
 	    	enabled = false;
+	    	return;
 	    }
 	    _myRenderer.material.SetTextureScale("_MainTex", _size);
 	    

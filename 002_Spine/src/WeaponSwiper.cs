@@ -187,9 +187,8 @@ public class WeaponSwiper : MonoBehaviour
 					}
 					else if (touch.phase == UnityEngine.TouchPhase.Ended && touch.fingerId == fingerId)
 					{
-						plateShown = false;
-						thePlate.SetActiveRecursively(false);
-						fingerId = int.MinValue;
+						// Lifting the finger commits the highlighted weapon and hides the plate.
+						ChooseWeaponFromLastSelectedAndHide();
 					}
 					else if (touch.phase == UnityEngine.TouchPhase.Canceled && touch.fingerId == fingerId)
 					{
