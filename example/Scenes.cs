@@ -94,8 +94,8 @@ public static class Scenes
 		campaign.labelComingSoonPrefab = Child<Text>(prefabs, "LabelComingSoon");
 		campaign.labelComingSoonPrefab.text = "COMING_SOON";
 
-		// The location buttons are placed active: opening the saved location in Start stops
-		// CampaignController.PopUpLocations after its first button.
+		// The location buttons are placed active, so the map's tests find them defined from its
+		// first frames; CampaignController.PopUpLocations (re)activates them one by one.
 		string[] locations = { "TRAIN1", "TRAIN2", "SALOON", "SWAMP", "ICE", "PARIS" };
 		campaign.locationButtons = new LocationButtonView[locations.Length];
 		for (int i = 0; i < locations.Length; i++)

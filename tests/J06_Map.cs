@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -75,5 +76,24 @@ public class J06_Map : GameTest
 		EngineLoop.Step(1);
 		Assert.False(Map().animator.GetBool("isActive"));
 		Assert.Equal(0, Map().levelsScroll.content.childCount);
+	}
+
+	[Fact]
+	public void J06_LocationsPopUpWhileTheSavedLocationOpensAndTheMapIsDragged()
+	{
+		// The location buttons start hidden, as the map's pop-up shows them one by one; Start reopens
+		// the saved location meanwhile, and the player drags the map before the pop-up is done.
+		Action<Scene, LoadSceneMode> hide = (scene, mode) =>
+		{
+			if (scene.name == Scenes.FirstScreen)
+				foreach (var button in Map().locationButtons)
+					button.gameObject.SetActive(false);
+		};
+		SceneManager.sceneLoaded += hide;
+		Boot();
+		SceneManager.sceneLoaded -= hide;
+		Map().mapScroll.OnBeginDrag(new PointerEventData(EventSystem.current));
+		EngineLoop.Step(30);
+		Assert.All(Map().locationButtons, b => Assert.True(b.gameObject.activeSelf));
 	}
 }

@@ -48,6 +48,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
 
     public float layoutDelay = 0.1f;
     private WaitForSeconds _wait;
+    private Coroutine _addLevelButton;
 
     /// <summary>
     /// True only while one of the four overlay views is active in the hierarchy; false when no
@@ -153,12 +154,15 @@ public class CampaignController : MonoBehaviour, ISubscribable
     #region CampaignController
 
     /// <summary>
-    /// Rebuilds the level list from scratch. Running coroutines are stopped first so a
-    /// half-finished AddLevelButton cannot keep adding buttons to the cleared content.
+    /// Rebuilds the level list from scratch. A running AddLevelButton is stopped first so it
+    /// cannot keep adding buttons to the cleared content; the location pop-up keeps running.
     /// </summary>
     public void OpenLocation(string locationName)
     {
-        StopAllCoroutines();
+        if (_addLevelButton != null)
+        {
+            StopCoroutine(_addLevelButton);
+        }
 
         levelsScroll.content.ClearChildren();
 
@@ -186,7 +190,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
         ToggleLevelScroll(true);
         // The count is fixed before the coroutine starts; it reads _filterList by index, so the
         // list must not be replaced while buttons are still being added.
-        StartCoroutine(AddLevelButton());
+        _addLevelButton = StartCoroutine(AddLevelButton());
 
         LocationButtonView value = null;
         if (_locationButtons.TryGetValue(locationName, out value))
@@ -256,7 +260,10 @@ public class CampaignController : MonoBehaviour, ISubscribable
 
     private void OnMapDragStarted()
     {
-        StopAllCoroutines();
+        if (_addLevelButton != null)
+        {
+            StopCoroutine(_addLevelButton);
+        }
         ToggleLevelScroll(false);
     }
 

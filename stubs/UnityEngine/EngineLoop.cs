@@ -782,6 +782,19 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void StopCoroutine(MonoBehaviour mb, Coroutine co)
+		{
+			if (co == null)
+			{
+				Debug.LogError("StopCoroutine: the routine is null.");
+				return;
+			}
+			if (co._owner == (object)mb)
+			{
+				Finish(co);
+			}
+		}
+
 		internal static void StopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine co in _coroutines.ToArray())

@@ -35,6 +35,11 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, routine);
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			EngineLoop.StopCoroutine(this, routine);
+		}
+
 		public void StopAllCoroutines()
 		{
 			EngineLoop.StopCoroutines(this);
