@@ -77,4 +77,19 @@ public class J11_DailyReward : GameTest
 		Assert.Equal(rewards.Sum(r => r.amount), Enumerable.Range(0, 4).Sum(i => after[i] - before[i]));
 		Assert.Equal(3, PersistantData.Data.dailyRewardStreak);
 	}
+
+	[Fact]
+	public void J11_ANewDaysRequestOffersOnlyItsOwnRewards()
+	{
+		Boot();
+		ReloadMap();
+		var daily = DailyView();
+		SpinAndClaim(daily);
+
+		// A new day's request on the same map offers that day's spins and rewards only.
+		PersistantData.Data.dailyRewardDay = Today - 1;
+		GlobalEventManager.Events.requestDailyRewardView(0);
+		Assert.True(daily.gameObject.activeSelf);
+		Assert.Equal(daily.spinCount, daily.GetReward().Length);
+	}
 }

@@ -95,9 +95,10 @@ public class DailyRewardView : Panel, IRewardable
         dayIndicator.anchoredPosition = Vector2.zero;
         dayIndicator.localScale = Vector3.one;
 
+        // A new request offers only its own rewards, not those of an earlier one.
+        _rewards.Clear();
         for (int i = 0; i < spinCount; i++)
         {
-            // Rewards keep adding to _rewards, so a second request adds to the earlier ones.
             _rewards.Add(RewardController.Rewards.SelectReward(Definitions.dailyRewards.rewards));
         }
 
