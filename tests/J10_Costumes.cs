@@ -88,4 +88,13 @@ public class J10_Costumes : GameTest
 		Assert.Equal("0 / 20", Card("DJane").labelBuy.text);
 		Assert.True(J08_Shop.Shop().toggleCostumes.isOn);
 	}
+
+	[Fact]
+	public void J10_NoCostumePickedPlaysInTheDefaultOutfit()
+	{
+		// A profile with no costume picked (an empty selectedCostume) starts a level in Jane's outfit.
+		LoadLevel("lvl_train1_1", () => PersistantData.Data.selectedCostume = string.Empty);
+		Assert.NotNull(PlayerController.Player);
+		Assert.Equal("Outfit_Default(Clone)", PlayerController.Player.visual.GetChild(0).name);
+	}
 }

@@ -433,9 +433,8 @@ public class ResourceMapper {
 	};
 
 	public static string GetCostumeSkin(string costumeId) {
-		// A null or empty id stays as the empty string, and the lookup below then throws
-		// KeyNotFoundException because no outfit is stored under that key.
-		string costume = string.Empty;
+		// A null or empty id (no costume picked yet) falls back to the default costume.
+		string costume = "Jane";
 		if (!string.IsNullOrEmpty(costumeId)) {
 			costume = costumeId;
 		}
