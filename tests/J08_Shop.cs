@@ -147,4 +147,19 @@ public class J08_Shop : GameTest
 		Assert.Equal(1000, PersistantData.Data.gold);
 		Assert.Equal("1000", Shop().currencyCount.text);
 	}
+
+	[Fact]
+	public void J08_AnItemOfUnknownCategoryLeavesTheOthersOnSale()
+	{
+		// A downloaded catalogue (shi.txt) whose first item has an unknown category.
+		string catalogue = (Resources.Load("shopitems") as TextAsset).text;
+		int items = catalogue.IndexOf('[') + 1;
+		catalogue = catalogue.Insert(items, "{\"id\":\"bad_item\",\"description\":\"\",\"storeID\":\"\",\"category\":6,\"itemContents\":[],\"displayConditions\":[]},");
+		Directory.CreateDirectory(PersistentPath);
+		File.WriteAllText(Path.Combine(PersistentPath, "shi.txt"), catalogue);
+		Boot();
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Ammo);
+		Assert.NotNull(Card("ammo_dual_pistols"));
+		Assert.False(Definitions.shop.categorizedItems.ContainsKey(ShopCategory.Unknown));
+	}
 }

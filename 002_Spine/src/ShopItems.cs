@@ -142,9 +142,8 @@ public class ShopItems
                 if (shopCategory == ShopCategory.Unknown)
                 {
                     Debug.LogWarningFormat("Item id: {0} has invalid category: {1}!", item.id, item.category);
-                    // This stops the whole loop, so every item after an Unknown one is left
-                    // uncategorized too.
-                    break;
+                    // Only this item is skipped; the items after it are still categorized.
+                    continue;
                 }
 
                 // skip non-consumables already purchased
