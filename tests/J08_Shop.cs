@@ -162,4 +162,25 @@ public class J08_Shop : GameTest
 		Assert.NotNull(Card("ammo_dual_pistols"));
 		Assert.False(Definitions.shop.categorizedItems.ContainsKey(ShopCategory.Unknown));
 	}
+
+	[Fact]
+	public void J08_AnUnlockBoughtForAnUpgradedWeaponOrPowerKeepsTheUpgrades()
+	{
+		// The shop still offers the unlocks of a weapon and a power the profile owns, upgraded.
+		Boot();
+		PersistantData.Data.gold = 2000;
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		var shotgun = PersistantData.Data.weapons["shotgun"];
+		shotgun.unlocked = true;
+		shotgun.level = 1;
+		Card("unlock_shotgun").buttonBuy.onClick.Invoke();
+		Assert.Equal(1, shotgun.level);
+
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Powers);
+		var frenzy = PersistantData.Data.powers["frenzy"];
+		frenzy.unlocked = true;
+		frenzy.level = 1;
+		Card("unlock_powerup_frenzy").buttonBuy.onClick.Invoke();
+		Assert.Equal(1, frenzy.level);
+	}
 }

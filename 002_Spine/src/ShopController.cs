@@ -292,7 +292,8 @@ public class ShopController : MonoBehaviour, SolmeLin.ISubscribable {
                     weapon = PersistantData.Data.weapons[c.target];
                     bool wasUnlocked = weapon.unlocked;
                     weapon.unlocked = true;
-                    weapon.level = 0;
+                    // An owned weapon keeps its upgrades.
+                    weapon.level = Mathf.Max(weapon.level, 0);
                     
                     if (!wasUnlocked) {
                         weaponDef = Definitions.weapon(weapon.id);
@@ -308,7 +309,7 @@ public class ShopController : MonoBehaviour, SolmeLin.ISubscribable {
                 case ShopItemDefinition.ItemContent.Action.UNLOCK_POWER:
                     power = PersistantData.Data.powers[c.target];
                     power.unlocked = true;
-                    power.level = 0;
+                    power.level = Mathf.Max(power.level, 0);
                     EventManager.PostEvent(EventManager.EType.POWER_UNLOCKED, c.target);
                     PersistantData.Data.TryAutoEquipPower(power.id);
                     break;
