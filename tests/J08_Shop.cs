@@ -183,4 +183,27 @@ public class J08_Shop : GameTest
 		Card("unlock_powerup_frenzy").buttonBuy.onClick.Invoke();
 		Assert.Equal(1, frenzy.level);
 	}
+
+	[Fact]
+	public void J08_ACardOpenedInTheShopIsShownAndScrolledTo()
+	{
+		// The locked hard mode offers its unlock; the offer's card opens the shop (not yet opened) on it.
+		Boot();
+		var hard = Object.FindObjectOfType<CampaignController>().toggles.First(t => t.mode == GameMode.HARD);
+		hard.blockButton.onClick.Invoke();
+		EngineLoop.Step(2);
+		Dialogs.promotionView.scrollRect.content.GetComponentInChildren<ShopCard>().selector.onClick.Invoke();
+		EngineLoop.Step(120);
+		Assert.True(Shop().toggleCurrency.isOn);
+		Assert.NotNull(Card("unlock_hard_mode"));
+		// Scrolled so the card (at x 0, no layout here) sits mid-viewport.
+		Assert.Equal(512f, Shop().content.anchoredPosition.x);
+
+		// A card further along its category, tapped in the shop.
+		Shop().content.anchoredPosition = Vector2.zero;
+		Card("gems_10").selector.onClick.Invoke();
+		EngineLoop.Step(120);
+		Assert.Equal(512f, Shop().content.anchoredPosition.x);
+		Assert.Empty(LoggedExceptions);
+	}
 }

@@ -59,6 +59,8 @@ public class ShopView : Panel
 
 	private System.Collections.Generic.List<ShopItemDefinition> _list;
 
+	private ShopItemDefinition _focusItem;
+
 	public override bool Initialize()
 	{
 		if (base.Initialize())
@@ -266,6 +268,10 @@ public class ShopView : Panel
 
 	public void FocusCard(ShopItemDefinition item)
 	{
+		// Cards are added by a coroutine over several frames, so AddShopCards looks the card up
+		// once they all exist; a first Start shows this category too.
+		_focusItem = item;
+		_requestedShopCategory = item.category;
 		// When the toggle is already on, setting isOn would not raise onValueChanged, so the
 		// rebuild is called directly.
 		if (toggles[item.category].isOn)
@@ -275,18 +281,6 @@ public class ShopView : Panel
 		else
 		{
 			toggles[item.category].isOn = true;
-		}
-
-		// Cards are added by a coroutine over several frames, so at this point only those created
-		// so far can be found.
-		ShopCard[] cards = content.GetComponentsInChildren<ShopCard>();
-		foreach (ShopCard card in cards)
-		{
-			if (card.id == item.id)
-			{
-				FocusElement(card.transform as RectTransform);
-				return;
-			}
 		}
 	}
 
@@ -419,6 +413,18 @@ public class ShopView : Panel
 					item.id);
 			}
 		}
+
+		// The card asked for by FocusCard is focused only after every card exists, so its
+		// position is final.
+		ShopCard[] cards = content.GetComponentsInChildren<ShopCard>();
+		foreach (ShopCard card in cards)
+		{
+			if (_focusItem != null && card.id == _focusItem.id)
+			{
+				FocusElement(card.transform as RectTransform);
+			}
+		}
+		_focusItem = null;
 	}
 
 	private IEnumerator AddCostumeCards()
