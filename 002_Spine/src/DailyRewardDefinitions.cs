@@ -20,6 +20,8 @@ public class DailyRewardDefinitions : MonoBehaviour
 		{
 			if(o.rewardType == RewardDefinition.RewardType.POWERUP)
 			{
+				// Adds no weight, so it is left out of the selection too.
+				o.useInSelection = false;
 			}
 			else if(o.rewardType == RewardDefinition.RewardType.AMMO_BOW)
 			{

@@ -53,7 +53,7 @@ public class EquipmentSelectionScreen : Panel
     {
         if (base.Subscribe())
         {
-            GlobalEventManager.Events.requestEquipmentSelectionScreen += Open;
+            GlobalEventManager.Events.requestEquipmentSelectionScreen += OnEquipmentSelectionScreenRequest;
             GlobalEventManager.Events.weaponSelected += OnItemSelected;
             GlobalEventManager.Events.powerSelected += OnItemSelected;
             GlobalEventManager.Events.weaponSlotEmptied += OnSlotEmptied;
@@ -69,7 +69,7 @@ public class EquipmentSelectionScreen : Panel
     {
         if (base.Unsubscribe())
         {
-            GlobalEventManager.Events.requestEquipmentSelectionScreen -= Open;
+            GlobalEventManager.Events.requestEquipmentSelectionScreen -= OnEquipmentSelectionScreenRequest;
             GlobalEventManager.Events.weaponSelected -= OnItemSelected;
             GlobalEventManager.Events.powerSelected -= OnItemSelected;
             GlobalEventManager.Events.weaponSlotEmptied -= OnSlotEmptied;

@@ -176,8 +176,8 @@ public class ObjectiveScreenView : Panel {
         }
 		else
 		{
-			// Close and Pause only hide the panel, posting none of the events Close() posts.
-			this.gameObject.SetActive(false);
+			// Close and Pause close the panel, posting the closed events after the appear one above.
+			Close();
 		}
 	}
 

@@ -135,6 +135,7 @@ public class ReviveScreenView : Panel
                 buttonRevive.onClick.AddListener(OnClickVideo);
 
                 labelRevive.text = Locales.get("Watch");
+                labelRevive.color = Color.white;
                 labelSubtitle.text = Locales.get("Watch video for free revive!");
                 labelTitle.text = Locales.get("Video Revive!");
                 iconRevive.sprite = UIResourceManager.Resources.shopItems["remove_ads"];
