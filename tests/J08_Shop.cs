@@ -147,4 +147,63 @@ public class J08_Shop : GameTest
 		Assert.Equal(1000, PersistantData.Data.gold);
 		Assert.Equal("1000", Shop().currencyCount.text);
 	}
+
+	[Fact]
+	public void J08_AnItemOfUnknownCategoryLeavesTheOthersOnSale()
+	{
+		// A downloaded catalogue (shi.txt) whose first item has an unknown category.
+		string catalogue = (Resources.Load("shopitems") as TextAsset).text;
+		int items = catalogue.IndexOf('[') + 1;
+		catalogue = catalogue.Insert(items, "{\"id\":\"bad_item\",\"description\":\"\",\"storeID\":\"\",\"category\":6,\"itemContents\":[],\"displayConditions\":[]},");
+		Directory.CreateDirectory(PersistentPath);
+		File.WriteAllText(Path.Combine(PersistentPath, "shi.txt"), catalogue);
+		Boot();
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Ammo);
+		Assert.NotNull(Card("ammo_dual_pistols"));
+		Assert.False(Definitions.shop.categorizedItems.ContainsKey(ShopCategory.Unknown));
+	}
+
+	[Fact]
+	public void J08_AnUnlockBoughtForAnUpgradedWeaponOrPowerKeepsTheUpgrades()
+	{
+		// The shop still offers the unlocks of a weapon and a power the profile owns, upgraded.
+		Boot();
+		PersistantData.Data.gold = 2000;
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Weapons);
+		var shotgun = PersistantData.Data.weapons["shotgun"];
+		shotgun.unlocked = true;
+		shotgun.level = 1;
+		Card("unlock_shotgun").buttonBuy.onClick.Invoke();
+		Assert.Equal(1, shotgun.level);
+
+		GlobalEventManager.Events.requestShopCategory(ShopCategory.Powers);
+		var frenzy = PersistantData.Data.powers["frenzy"];
+		frenzy.unlocked = true;
+		frenzy.level = 1;
+		Card("unlock_powerup_frenzy").buttonBuy.onClick.Invoke();
+		Assert.Equal(1, frenzy.level);
+	}
+
+	[Fact]
+	public void J08_ACardOpenedInTheShopIsShownAndScrolledTo()
+	{
+		// The locked hard mode offers its unlock; the offer's card opens the shop (not yet opened) on it.
+		Boot();
+		var hard = Object.FindObjectOfType<CampaignController>().toggles.First(t => t.mode == GameMode.HARD);
+		hard.blockButton.onClick.Invoke();
+		EngineLoop.Step(2);
+		Dialogs.promotionView.scrollRect.content.GetComponentInChildren<ShopCard>().selector.onClick.Invoke();
+		EngineLoop.Step(120);
+		Assert.True(Shop().toggleCurrency.isOn);
+		Assert.NotNull(Card("unlock_hard_mode"));
+		// Scrolled so the card (at x 0, no layout here) sits mid-viewport.
+		Assert.Equal(512f, Shop().content.anchoredPosition.x);
+
+		// A card further along its category, tapped in the shop.
+		Shop().content.anchoredPosition = Vector2.zero;
+		Card("gems_10").selector.onClick.Invoke();
+		EngineLoop.Step(120);
+		Assert.Equal(512f, Shop().content.anchoredPosition.x);
+		Assert.Empty(LoggedExceptions);
+	}
 }
