@@ -94,13 +94,13 @@ public static class Scenes
 		campaign.labelComingSoonPrefab = Child<Text>(prefabs, "LabelComingSoon");
 		campaign.labelComingSoonPrefab.text = "COMING_SOON";
 
-		// The location buttons are placed active, so the map's tests find them defined from its
-		// first frames; CampaignController.PopUpLocations (re)activates them one by one.
+		// The location buttons are placed inactive: CampaignController.PopUpLocations activates them
+		// one by one.
 		string[] locations = { "TRAIN1", "TRAIN2", "SALOON", "SWAMP", "ICE", "PARIS" };
 		campaign.locationButtons = new LocationButtonView[locations.Length];
 		for (int i = 0; i < locations.Length; i++)
 		{
-			LocationButtonView button = Child<LocationButtonView>(campaign.mapScroll.content.gameObject, "Location:" + locations[i]);
+			LocationButtonView button = Child<LocationButtonView>(campaign.mapScroll.content.gameObject, "Location:" + locations[i], false);
 			button.locationId = locations[i];
 			button.lockIcon = Child<Image>(button.gameObject, "Lock", false);
 			campaign.locationButtons[i] = button;

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -30,6 +29,7 @@ public class J06_Map : GameTest
 	public void J06_LocationListsItsLevelsForTheModeLockedOrOpenWithStars()
 	{
 		Boot();
+		StepUntil(() => Map().locationButtons.All(b => b.gameObject.activeSelf));
 		// A new profile: the swamp waits for lvl_train1_2, the train's second level for its first.
 		Assert.True(Location("SWAMP").lockIcon.gameObject.activeSelf);
 		Assert.False(Location("SWAMP").GetComponent<Button>().interactable);
@@ -81,17 +81,11 @@ public class J06_Map : GameTest
 	[Fact]
 	public void J06_LocationsPopUpWhileTheSavedLocationOpensAndTheMapIsDragged()
 	{
-		// The location buttons start hidden, as the map's pop-up shows them one by one; Start reopens
-		// the saved location meanwhile, and the player drags the map before the pop-up is done.
-		Action<Scene, LoadSceneMode> hide = (scene, mode) =>
-		{
-			if (scene.name == Scenes.FirstScreen)
-				foreach (var button in Map().locationButtons)
-					button.gameObject.SetActive(false);
-		};
-		SceneManager.sceneLoaded += hide;
+		// The map's pop-up shows the locations one by one; Start reopens the saved location meanwhile,
+		// and the player drags the map before the pop-up is done.
 		Boot();
-		SceneManager.sceneLoaded -= hide;
+		PersistantData.Data.selectedLocation = "TRAIN1";
+		ReloadMap();
 		Map().mapScroll.OnBeginDrag(new PointerEventData(EventSystem.current));
 		EngineLoop.Step(30);
 		Assert.All(Map().locationButtons, b => Assert.True(b.gameObject.activeSelf));

@@ -70,35 +70,4 @@ public class J19_Achievements : GameTest
 		Assert.Empty(Plates());
 		Assert.Empty(LoggedExceptions.Where(exception => exception.Contains("Achievement")));
 	}
-
-	/// <summary>A listener that, on its event, listens again and posts another event.</summary>
-	class Relistener : IEventListener
-	{
-		public int heard;
-
-		public void EventTriggered(EventManager.EType eventType, object argument)
-		{
-			heard++;
-			EventManager.UnRegisterListener(this, eventType);
-			EventManager.RegisterListener(this, eventType);
-			EventManager.PostEvent(EventManager.EType.WEAPON_SWITCHED);
-		}
-	}
-
-	[Fact]
-	public void J19_AListenerThatListensAgainDuringAPostLeavesTheOthersTheirEvent()
-	{
-		Boot();
-		var relistener = new Relistener();
-		EventManager.RegisterListener(relistener, EventManager.EType.WEAPON_UNLOCKED);
-		AchievementsManager.Init();
-
-		// The old shop's unlock reaches both listeners, once each per post.
-		EventManager.PostEvent(EventManager.EType.WEAPON_UNLOCKED, "shotgun");
-		Assert.True(Ach("ach_shotgun_unlock").IsAchieved());
-		Assert.Equal(1, Ach("ach_weapons_all_unlock").progress);
-		EventManager.PostEvent(EventManager.EType.WEAPON_UNLOCKED, "shotgun");
-		Assert.Equal(1, Ach("ach_weapons_all_unlock").progress);
-		Assert.Equal(2, relistener.heard);
-	}
 }

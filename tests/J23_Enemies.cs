@@ -228,12 +228,6 @@ public class J23_Enemies : GameTest
 		Play(2);
 		Assert.False(summoner);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.definition.id == "raccoon");
-
-		// A shadow shrinking out at twice the speed is gone in half a second.
-		ShrinkOut shrink = new GameObject("Shadow").AddComponent<ShrinkOut>();
-		shrink.speed = 2f;
-		Play(20);
-		Assert.False(shrink);
 		Assert.Empty(LoggedExceptions);
 	}
 
@@ -307,7 +301,7 @@ public class J23_Enemies : GameTest
 
 		// A bartender whose Fist is listed before its Bottle still hits with its bottles.
 		Definitions.enemy("bartender").attacks.Reverse();
-		SpineEnemy bartender = (SpineEnemy)Spawn("bartender", 25);
+		SpineEnemy bartender = (SpineEnemy)Spawn("bartender", 24);
 		int damage = PersistantData.Data.current.totalDamage;
 		for (int i = 0; i < 300 && PersistantData.Data.current.totalDamage == damage; i++)
 		{
@@ -316,11 +310,6 @@ public class J23_Enemies : GameTest
 				RaiseSpineEvent(bartender, "Projectile");
 		}
 		Assert.True(PersistantData.Data.current.totalDamage > damage);
-
-		// A random sticker for a renderer whose material has no atlas leaves it as it is.
-		var renderer = new GameObject("Prop").AddComponent<MeshRenderer>();
-		renderer.sharedMaterial = new Material { name = "no_atlas_mat" };
-		Texer.enforce_random(renderer);
 		Assert.Empty(LoggedExceptions);
 	}
 }

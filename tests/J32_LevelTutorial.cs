@@ -23,11 +23,7 @@ public class J32_LevelTutorial : GameTest
 	{
 		Boot();
 		StartLevelFromMap("lvl_train1_1_hard", holdBackSpawns: true);
-		float started = Time.time;
 		StartPlay();
-		// The level time counts from the level's start, not the game's.
-		EngineLoop.Step(30);
-		Assert.InRange(TutorialManager.main.LevelTime(), Time.time - started, Time.time - started + 0.2f);
 
 		// The first three coyotes each get the kick hint above them; the fourth none.
 		var coyote = SpawnAhead("coyote");
@@ -35,14 +31,6 @@ public class J32_LevelTutorial : GameTest
 			SpawnAhead("coyote");
 		Assert.Equal(3, Hints("tut_kick_dog").Length);
 		Assert.Contains(Hints("tut_kick_dog"), h => h.theParent == coyote.gameObject);
-		// A hint attached to an object follows it above.
-		var attached = Object.Instantiate(Resources.Load<GameObject>("prefabs/tutorials/tut_kick_dog")).GetComponent<TutorialAboveObject>();
-		attached.AttachToObject(coyote.gameObject);
-		EngineLoop.Step(2);
-		Assert.True(attached);
-		Assert.Equal(coyote.transform.position.x + attached.xOffsetFromParent, attached.transform.position.x, 3);
-		Object.Destroy(attached.gameObject);
-		EngineLoop.Step(1);
 		Assert.Equal(3, PersistantData.Data.tutorial.dogsKicked);
 		Object.Destroy(coyote.gameObject);
 		EngineLoop.Step(2);

@@ -109,8 +109,7 @@ public class CampaignController : MonoBehaviour, ISubscribable
     }
 
     /// <summary>
-    /// The daily reward view is subscribed but not unsubscribed here, so its requestDailyRewardView
-    /// handler stays attached after this call.
+    /// The daily reward view, a child, is unsubscribed in the loop over the subscribable children.
     /// </summary>
     public bool Unsubscribe()
     {

@@ -122,8 +122,8 @@ public class SpineEnemy : Enemy
 
 		if (!definition.boss || PersistantData.Data.gameMode == GameMode.SURVIVAL)
 		{
-			// A boss outside survival is not scheduled for removal; it stays and only the boss flag
-			// is cleared.
+			// Removed after 2 to 3 seconds; a boss outside survival stays instead, and only the boss
+			// flag is cleared.
 			Invoke("remove_object", Random.Range(2f, 3f));
 		}
 		else

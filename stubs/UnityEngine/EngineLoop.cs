@@ -784,12 +784,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutine(MonoBehaviour mb, Coroutine co)
 		{
-			if (co == null)
-			{
-				Debug.LogError("StopCoroutine: the routine is null.");
-				return;
-			}
-			if (co._owner == (object)mb)
+			if (co != null && co._owner == (object)mb)
 			{
 				Finish(co);
 			}
