@@ -416,15 +416,19 @@ public class ShopView : Panel
 
 		// The card asked for by FocusCard is focused only after every card exists, so its
 		// position is final.
-		ShopCard[] cards = content.GetComponentsInChildren<ShopCard>();
-		foreach (ShopCard card in cards)
+		if (_focusItem != null)
 		{
-			if (_focusItem != null && card.id == _focusItem.id)
+			ShopCard[] cards = content.GetComponentsInChildren<ShopCard>();
+			foreach (ShopCard card in cards)
 			{
-				FocusElement(card.transform as RectTransform);
+				if (card.id == _focusItem.id)
+				{
+					FocusElement(card.transform as RectTransform);
+					break;
+				}
 			}
+			_focusItem = null;
 		}
-		_focusItem = null;
 	}
 
 	private IEnumerator AddCostumeCards()
