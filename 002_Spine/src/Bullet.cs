@@ -1,58 +1,114 @@
-using System.Collections.Generic;
 using UnityEngine;
 
-	/// <summary>
-	/// A bullet described in the XML files.
-	/// Holds all the data needed to create a bullet.
-	/// </summary>
-	public abstract class BulletDefinition : VampirevilleDefinition
-	{
-		[XMLBind("", XMLBindType.single, true)]
-		public string type = "(undefined)";
+public abstract class Bullet : MonoBehaviour, IDamageInflicter, SolmeLin.Pool.IPoolable<Bullet>
+{
+    protected bool _fired = false;
 
-		[XMLBind("", XMLBindType.single, false)]
-		public float min_damage = 1;
+    // petty efficiency, storing layer is slightly less expensive than calling gameObject.layer
+    internal int layer;
 
-		[XMLBind("", XMLBindType.single, false)]
-		public float max_damage = 1;
+    public IShooter shooter;
+    public float base_damage;
 
-		[XMLBind("multiplier", XMLBindType.list, false)]
-		public List<DamageModifier> modifiers = new List<DamageModifier>();
-
-		[XMLBind("", XMLBindType.single, false)]
-		public string hit_effect;
-
-		[XMLBind("", XMLBindType.single, false)]
-		public string attaches_modifier = string.Empty;
-
-		/// <summary>
-		/// autocast to save on typing
-		/// </summary>
-		public static implicit operator BulletDefinition(string id)
-		{
-			return Definitions.bullet(id);
-		}
-        public override void on_parse_complete()
-        {
-	        base.on_parse_complete();
-        }
-    }
-
-    /// <summary>
-    /// A class that simply holds that a bullet does a bonus to some kind of entity type.
-    /// In effect, we don't need to multiply all those multipliers really.
-    /// </summary>
-    public class DamageModifier 
+    public Vector3 position
     {
-        [XMLBind("", XMLBindType.single, false)]
-        public string against_type = string.Empty;
-        [XMLBind("", XMLBindType.single, false)]
-        public int damage_percent = 100;
-
-        public DamageModifier() { }
-        public DamageModifier(string against, int percent)
+        get
         {
-            this.against_type = against;
-            this.damage_percent = percent;
+            return transform.localPosition;
         }
     }
+
+    public int damage
+    {
+        get
+        {
+            float mult = (shooter == null) ? 1f : shooter.damage_multiplier;
+            // Rolled again on every read, so each access gives a new value. For example, a roll of
+            // 1.5, mult 2 and base 10 give 30.
+            return Mathf.FloorToInt(Random.Range(definition.min_damage, definition.max_damage) * mult * base_damage);
+        }
+    }
+
+    public DamageModifier[] modifiers
+    {
+        get
+        {
+            // A new array each time, so callers cannot change the definition's list.
+            return definition.modifiers.ToArray();
+        }
+    }
+
+    public string effect_id
+    {
+        get
+        {
+            return definition.hit_effect;
+        }
+    }
+
+    protected virtual void Update()
+    {
+        if (!_fired)
+        {
+            // Fires on the first Update after activation, not on spawn.
+            on_fire();
+            _fired = true;
+        }
+    }
+
+    protected SolmeLin.Pool.Pool<Bullet> _pool;
+
+    protected int _direction;
+
+    protected abstract void on_fire();
+
+    public virtual void Free()
+    {
+        _pool.Free(this);
+    }
+
+    public void ResetFromPool()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public virtual void ResetFromPool(string name, BulletDefinition bullet_def, Transform muzzle, IShooter shooter, int target_layer, int damage, int direction)
+    {
+        ResetFromPool();
+
+        Transform t = transform;
+        t.position = muzzle.position;
+        // Direction comes from _direction, not rotation, so rotation is reset.
+        t.rotation = Quaternion.identity;
+
+        inherit_definition(bullet_def);
+        layer = target_layer;
+        this.shooter = shooter;
+        base_damage = damage;
+        _direction = direction;
+    }
+
+    public abstract void inherit_definition(BulletDefinition def);
+
+    public abstract BulletDefinition definition { get; }
+
+
+    #region IPoolable Members
+
+    public SolmeLin.Pool.Pool<Bullet> pool
+    {
+        get { return _pool; }
+        set { _pool = value; }
+    }
+
+    #endregion
+
+    #region IIdentifiable Members
+
+    public string id
+    {
+        get { return name; }
+    }
+
+    #endregion
+}
