@@ -86,7 +86,7 @@ public class Raspadator : MonoBehaviour
                         Debug.Log("child is null???");
                     }
 
-                    GameObject ch = Instantiate(child) as GameObject;
+                    GameObject ch = Instantiate(child);
                     ch.transform.parent = null;
                     ch.transform.position = new Vector3(child.transform.position.x, child.transform.position.y, 0f);
                     ch.transform.rotation = child.transform.rotation;
@@ -102,7 +102,7 @@ public class Raspadator : MonoBehaviour
                     }
                     else
                     {
-                        EventManager.PostEvent(EventManager.EType.HEAD_DROPPED, ((Component)c).gameObject);
+                        EventManager.PostEvent(EventManager.EType.HEAD_DROPPED, c.gameObject);
                     }
                     c.init(ferocity, 360f, Random.Range(1.4f, 2f));
                     if (c is ProjectileChunk)
