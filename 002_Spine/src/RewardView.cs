@@ -76,7 +76,7 @@ public class RewardView : Panel {
 
 	void AddCards( LevelReward[] items ){
 		foreach( LevelReward item in items ){
-			RewardCard spawn = (RewardCard)Instantiate( cardPrefab );
+			RewardCard spawn = Instantiate( cardPrefab );
 			spawn.Define( item );
 			spawn.selfTransform.SetParent( grid );
 			spawn.selfTransform.localPosition = Vector3.zero;
