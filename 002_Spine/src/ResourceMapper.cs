@@ -410,8 +410,7 @@ public class ResourceMapper {
 
 		var assetName = assets[_randomizedBackgroundIndex];
 		var assetDescriptor = ResourceMapper.GetAsset(assetName);
-		var instance = assetDescriptor.CreateInstance();
-		return instance;
+		return assetDescriptor.CreateInstance();
 	}
 
 
