@@ -904,19 +904,17 @@ public class HUDSpawner : MonoBehaviour {
 	
 	static public GameObject spawn_victory_object()
 	{
-		GameObject obj = Instantiate( instance.win_object_prefab ) as GameObject;
-		return obj;
+		return Instantiate( instance.win_object_prefab );
 	}
 
 	static public GameObject spawn_lose_object()
 	{
-		GameObject obj = Instantiate( instance.lose_object_prefab ) as GameObject;
-		return obj;
+		return Instantiate( instance.lose_object_prefab );
 	}
 	
 	static public BossDisplayObject spawn_boss_display( Enemy enemy )
 	{
-		GameObject obj = Instantiate( instance.boss_display_prefab ) as GameObject;
+		GameObject obj = Instantiate( instance.boss_display_prefab );
 		BossDisplayObject bdo = obj.GetComponent<BossDisplayObject>();
 		bdo.my_enemy = enemy;
 		return bdo;
