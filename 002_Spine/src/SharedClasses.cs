@@ -188,8 +188,8 @@ public class ShopItem : MonoBehaviour
 			quantityBox.SetActive(true);
 			// Reads the saved ammo count for this weapon so the quantity box shows the current
 			// stock.
-			int num = Persistence.vars["WEAPON:"+this.target_identity+":ammo"];
-			quantityText.SetText( num.ToString() );
+			int ammo = Persistence.vars["WEAPON:"+this.target_identity+":ammo"];
+			quantityText.SetText( ammo.ToString() );
 
 			// it could possibly be maxed...
 			WeaponDefinition def = Definitions.weapon(this.target_identity);
@@ -200,7 +200,7 @@ public class ShopItem : MonoBehaviour
 			int max = level.max_ammo;
 			// At or above max ammo the item is shown as maxed instead of red-disabled, overriding
 			// the red button set above.
-			if( max <= num ) {
+			if( max <= ammo ) {
 				quantityText.change_text_color(this.maxedColor);
 				desc_text.SetText("MAXED");
 				desc_text.change_text_color(this.maxedColor);
@@ -290,15 +290,15 @@ public class ShopItem : MonoBehaviour
 		// if we are disabled, this can still happen
 		if( this.kind == Kind.ammo_pack ) {
 			quantityBox.SetActive(true);
-			int num = Persistence.vars["WEAPON:"+this.target_identity+":ammo"];
-			quantityText.SetText( num.ToString() );
+			int ammo = Persistence.vars["WEAPON:"+this.target_identity+":ammo"];
+			quantityText.SetText( ammo.ToString() );
 			
 			// it could possibly be maxed...
 			WeaponDefinition def = Definitions.weapon(this.target_identity);
 			int target_level = Persistence.vars["WEAPON:"+this.target_identity+":level"];
 			WeaponDefinition.WLevel level = def.levels[Mathf.Clamp( target_level, 0, def.levels.Length-1 )];
 			int max = level.max_ammo;
-			if( max <= num ) {
+			if( max <= ammo ) {
 				quantityText.change_text_color(this.maxedColor);
 				desc_text.SetText("MAXED");
 				desc_text.change_text_color(this.maxedColor);
