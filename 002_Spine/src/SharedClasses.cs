@@ -775,11 +775,11 @@ public class CooldownIndicator : MonoBehaviour {
 			this.renderer.enabled = true;
 			// The gauge is inverted: full cooldown shows an empty bar, e.g. 0.25 gives scale 0.75.
 			float sigma = 1 - _pc.cooldown_gauge_0_to_1;
-			Vector3 trnsf = this.transform.parent.localScale;
+			Vector3 parent_scale = this.transform.parent.localScale;
 			// Parent z scale and texture v scale move together so the texture is cropped, not
 			// stretched.
-			trnsf.z = sigma;
-			this.transform.parent.localScale = trnsf;
+			parent_scale.z = sigma;
+			this.transform.parent.localScale = parent_scale;
 			this.renderer.material.SetTextureScale( "_MainTex", new Vector2( 1.0f, sigma ) );
 		} else {
 			this.renderer.enabled = false;
@@ -802,9 +802,9 @@ public class CooldownIndicatorKick : MonoBehaviour {
 			// Fraction of kick cooldown remaining, e.g. 1.5 s of 3 s gives 0.5; hidden once it
 			// reaches zero.
 			float sigma = _pc.kick_cooldown_left / Definitions.game.kickCooldown;
-			Vector3 trnsf = this.transform.parent.localScale;
-			trnsf.z = sigma;
-			this.transform.parent.localScale = trnsf;
+			Vector3 parent_scale = this.transform.parent.localScale;
+			parent_scale.z = sigma;
+			this.transform.parent.localScale = parent_scale;
 			this.renderer.material.SetTextureScale( "_MainTex", new Vector2( 1.0f, sigma ) );
 		} else {
 			this.renderer.enabled = false;
