@@ -120,7 +120,7 @@ public class TutorialManager : IEventListener
          GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_learn_about_specials", ResType.prefab)
          as GameObject;
 
-         infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+         infoText = MonoBehaviour.Instantiate(infoText);
          TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
          follower.theParent = goldDisplay;
 
@@ -145,7 +145,7 @@ public class TutorialManager : IEventListener
          GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_power_slots_full", ResType.prefab)
          as GameObject;
 
-         infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+         infoText = MonoBehaviour.Instantiate(infoText);
          TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
          follower.theParent = powerButton;
 
@@ -168,7 +168,7 @@ public class TutorialManager : IEventListener
             GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_kick_dog", ResType.prefab)
             as GameObject;
 
-            infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+            infoText = MonoBehaviour.Instantiate(infoText);
             TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
             follower.theParent = enemy.gameObject;
 
@@ -196,7 +196,7 @@ public class TutorialManager : IEventListener
             infoText = ResourceManager.get_resource("prefabs/tutorials/tut_shoot_to_stun", ResType.prefab)
                   as GameObject;
 
-            infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+            infoText = MonoBehaviour.Instantiate(infoText);
             TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
             follower.theParent = enemy.gameObject;
          }
@@ -214,7 +214,7 @@ public class TutorialManager : IEventListener
             GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_use_kick", ResType.prefab)
             as GameObject;
 
-            infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+            infoText = MonoBehaviour.Instantiate(infoText);
             TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
             follower.theParent = kickButton;
 
@@ -245,7 +245,7 @@ public class TutorialManager : IEventListener
             GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_kick_head", ResType.prefab)
             as GameObject;
 
-            infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+            infoText = MonoBehaviour.Instantiate(infoText);
             TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
             follower.theParent = head.gameObject;
 
@@ -266,7 +266,7 @@ public class TutorialManager : IEventListener
          GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_power_pickup", ResType.prefab)
          as GameObject;
 
-         infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+         infoText = MonoBehaviour.Instantiate(infoText);
          TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
          follower.theParent = powerButton;
 
@@ -314,7 +314,7 @@ public class TutorialManager : IEventListener
                GameObject infoText = ResourceManager.get_resource("prefabs/tutorials/tut_cycle_weapons", ResType.prefab)
                as GameObject;
 
-               infoText = MonoBehaviour.Instantiate(infoText) as GameObject;
+               infoText = MonoBehaviour.Instantiate(infoText);
                TutorialAboveObject follower = infoText.GetComponent<TutorialAboveObject>();
                follower.theParent = changeWeaponButton;
 
@@ -352,7 +352,7 @@ public class TutorialManager : IEventListener
       storyName = storyName + "_" + Platform.GetScreenRatio().ToString();
 
       GameObject story = ResourceManager.get_resource(storyName, ResType.prefab) as GameObject;
-      story = GameObject.Instantiate(story) as GameObject;
+      story = GameObject.Instantiate(story);
 
       return story;
    }

@@ -51,7 +51,7 @@ public static class Utility
 		}
 		if (!string.IsNullOrEmpty(fx.play_sound))
 			Audio.play(fx.play_sound);
-		return GameObject.Instantiate(prefab) as GameObject;
+		return GameObject.Instantiate(prefab);
 	}
 
 	/// <summary>
@@ -95,7 +95,7 @@ public static class Utility
 			drop = Level.current.instantiate_to_tray(prefab, x);
 		else
 		{
-			drop = GameObject.Instantiate(prefab) as GameObject;
+			drop = GameObject.Instantiate(prefab);
 			drop.transform.position = new Vector3(x, 0f, 0f);
 		}
 		drop.SendMessage("spawn_as_drop", option, SendMessageOptions.DontRequireReceiver);

@@ -28,7 +28,7 @@ public class WeaponInfoStatus : MonoBehaviour
          if (emptyInfo == null)
          {
             GameObject info = ResourceManager.get_resource("prefabs/tutorials/wep_empty", ResType.prefab) as GameObject;
-            emptyInfo = Instantiate(info) as GameObject;
+            emptyInfo = Instantiate(info);
          }
          return emptyInfo;
       }
@@ -37,7 +37,7 @@ public class WeaponInfoStatus : MonoBehaviour
          if (reloadInfo == null)
          {
             GameObject info = ResourceManager.get_resource("prefabs/tutorials/wep_reload", ResType.prefab) as GameObject;
-            reloadInfo = Instantiate(info) as GameObject;
+            reloadInfo = Instantiate(info);
          }
          return reloadInfo;
       }
@@ -46,7 +46,7 @@ public class WeaponInfoStatus : MonoBehaviour
          if (overheatInfo == null)
          {
             GameObject info = ResourceManager.get_resource("prefabs/tutorials/wep_overheat", ResType.prefab) as GameObject;
-            overheatInfo = Instantiate(info) as GameObject;
+            overheatInfo = Instantiate(info);
          }
          return overheatInfo;
       }
