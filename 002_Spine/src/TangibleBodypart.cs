@@ -18,7 +18,7 @@ public class TangibleBodypart : MonoBehaviour, IPickable
         {
             if (parent == null)
             {
-                parent = ((Component)t).gameObject.GetComponent<Enemy>();
+                parent = t.gameObject.GetComponent<Enemy>();
                 if (parent != null)
                 {
                     break;
@@ -64,7 +64,7 @@ public class TangibleBodypart : MonoBehaviour, IPickable
         PersistantData.Data.bodypartsAmputated++;
         // The copy would carry this component, so it is removed to keep it from registering itself
         // again.
-        GameObject ch = Instantiate(gameObject) as GameObject;
+        GameObject ch = Instantiate(gameObject);
         TangibleBodypart tb = ch.GetComponent<TangibleBodypart>();
         Destroy(tb);
         ch.transform.parent = null;
