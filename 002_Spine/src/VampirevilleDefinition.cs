@@ -60,7 +60,7 @@ public abstract class VampirevilleDefinition {
 		/// <summary>
 		/// Consistent with the equality rule: the hash combines id and type.
 		/// </summary>
-		public override int GetHashCode() { return id.GetHashCode() + ((int)type.GetHashCode() << 16); }
+		public override int GetHashCode() { return id.GetHashCode() + (type.GetHashCode() << 16); }
 		public override bool Equals(object obj) { if (obj is Reservation) { return this == (Reservation)obj; } return false; }
 	}
 }
