@@ -32,7 +32,6 @@ public class Trigger : MonoBehaviour
 	public static GameObject CreateTriggerObject()
 	{
 		AssetDescriptor dscr = ResourceMapper.GetAsset(ResourceMapper.trigger);
-		GameObject obj = dscr.CreateInstance();
-		return obj;
+		return dscr.CreateInstance();
 	}
 }
