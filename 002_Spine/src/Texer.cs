@@ -189,23 +189,23 @@ public static class Texer
       //calc the clamp values of a mesh'es uvs
       for (int i = 0; i < uv.Length; i++)
       {
-         Vector2 idx = uv[i];
-         if (idx.x < min_uv.x)
+         Vector2 vertex_uv = uv[i];
+         if (vertex_uv.x < min_uv.x)
          {
-            min_uv.x = idx.x;
+            min_uv.x = vertex_uv.x;
          }
-         if (idx.y < min_uv.y)
+         if (vertex_uv.y < min_uv.y)
          {
-            min_uv.y = idx.y;
+            min_uv.y = vertex_uv.y;
          }
 
-         if (idx.x > max_uv.x)
+         if (vertex_uv.x > max_uv.x)
          {
-            max_uv.x = idx.x;
+            max_uv.x = vertex_uv.x;
          }
-         if (idx.y > max_uv.y)
+         if (vertex_uv.y > max_uv.y)
          {
-            max_uv.y = idx.y;
+            max_uv.y = vertex_uv.y;
          }
       }
 
