@@ -50,11 +50,11 @@ public class WeaponSwiper : MonoBehaviour
 		public GameObject empty;
 		public Weapon weapon;
 		
-		public WeaponButtonState(GameObject button, GameObject emptyButton, Weapon weaponDef)
+		public WeaponButtonState(GameObject button, GameObject emptyButton, Weapon weapon)
 		{
 			this.button = button;
 			this.empty = emptyButton;
-			this.weapon = weaponDef;
+			this.weapon = weapon;
 		}
 
 		/// <summary>
