@@ -275,8 +275,8 @@ public class TapProcessor : MonoBehaviour
 			// right after this frame's tap_end.
 			if (prev_tap_item.time_since <= doubletap_time_treshold)
 			{
-				float distance = (prev_tap_item.where - tap.position).sqrMagnitude;
-				if (distance <= doubletap_max_radius * doubletap_max_radius)
+				float distance_squared = (prev_tap_item.where - tap.position).sqrMagnitude;
+				if (distance_squared <= doubletap_max_radius * doubletap_max_radius)
 				{
 					frame_events.Add(new InputEvent(InputEventID.doubletap, tap));
 					// This TapData is shared with the tap_end event added just before, so

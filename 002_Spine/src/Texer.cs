@@ -159,13 +159,13 @@ public static class Texer
    /// </summary>
    private static Atlas find_materials_atlas(Material m)
    {
-      var rtr = m.name;
-      if (rtr.Length < 4)
+      var name = m.name;
+      if (name.Length < 4)
       {
          return null;
       }
-      rtr = rtr.Substring(0, rtr.Length - 4);
-      return get_atlas(rtr);
+      name = name.Substring(0, name.Length - 4);
+      return get_atlas(name);
    }
 
    private static void _apply_sticker_to_skinned_mesh(SkinnedMeshRenderer r, Sticker s)

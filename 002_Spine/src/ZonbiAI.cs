@@ -97,8 +97,8 @@ using System.Collections.Generic;
             run_cycles_left = who.definition.data["after_charge_duration"].ToInt();
             phase = Phases.followthrough;
             // inflict damage to player.
-            GenericDamage damage_amount = new GenericDamage(transform.position, who.definition.data["charge_damage"].ToInt(), string.Empty);
-            target.ReceiveDamage(damage_amount, 1.0f);
+            GenericDamage damage = new GenericDamage(transform.position, who.definition.data["charge_damage"].ToInt(), string.Empty);
+            target.ReceiveDamage(damage, 1.0f);
             target.ReceiveKnockback(300, transform.position, false);
         }
         private void check_stun()
