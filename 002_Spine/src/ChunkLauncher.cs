@@ -31,7 +31,7 @@ public class ChunkLauncher : MonoBehaviour {
 	void launch()
     {
         GameObject prefab = chunk_prefabs.GetRandom();
-        GameObject ch = Instantiate(prefab) as GameObject;
+        GameObject ch = Instantiate(prefab);
         // Unparented so the chunk moves in world space and survives the launcher's destruction.
         ch.transform.parent = null;
         ch.transform.position = new Vector3(transform.position.x, transform.position.y + altitude, 0f);
