@@ -63,8 +63,7 @@ public class AdsProviderRules
 
     public static AdsProviderRules Create()
     {
-        AdsProviderRules rules = Load();
-        return rules;
+        return Load();
     }
 
     private static AdsProviderRules Load()

@@ -27,7 +27,6 @@ public class AssetDescriptor
         {
             Load();
         }
-        GameObject instance = GameObject.Instantiate(loadedAsset);
-        return instance;
+        return GameObject.Instantiate(loadedAsset);
     }
 }
