@@ -52,7 +52,7 @@ public class CampaignScreen : MonoBehaviour {
 
 		if(Level.do_restart){
 			// restart the level saved in Campaign prefs
-			((Component) HUDManager.active_instance).gameObject.SetActiveRecursively(false);
+			HUDManager.active_instance.gameObject.SetActiveRecursively(false);
 			CampaignScreen.instance.gameObject.SetActiveRecursively(false);
 			// turn off the restart toggle so we don't re-launch this every time we visit the map screen
 			Level.do_restart = false;
@@ -96,10 +96,10 @@ public class CampaignScreen : MonoBehaviour {
 			icon.set_parent(this);
 		}
 		foreach(var lvl in level_defs){
-			var gobj = get_icon_by_definition(lvl.location_id);
+			var icon = get_icon_by_definition(lvl.location_id);
 			// skip levels whose location has no icon on this map
-			if(gobj == null) continue;
-			gobj.add_level_def(lvl);
+			if(icon == null) continue;
+			icon.add_level_def(lvl);
 		}
 		foreach(var icon in icons) {
 			icon.creation_complete();
