@@ -25,7 +25,7 @@ public class Missions
         // A saved copy in persistent storage takes precedence over the bundled "missions"
         // resource.
         string persistantDataPath = Application.persistentDataPath + "/" + "msn" + ".txt";
-        if (System.IO.File.Exists(persistantDataPath as string))
+        if (System.IO.File.Exists(persistantDataPath))
         {
             using (FileStream fs = new FileStream(persistantDataPath, FileMode.Open))
             {
