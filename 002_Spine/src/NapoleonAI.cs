@@ -172,8 +172,7 @@ public class NapoleonAI : AI
         // The projectile enemy comes from the Bowels attack's bullet_shot effect found in Start.
         EnemyDefinition bowelsDefinition = Definitions.enemy(bowelsAttackEffect.bullet_id);
 
-        System.Object    bowelsResource = ResourceManager.get_resource(bowelsDefinition.prefab_id, ResType.prefab);
-        GameObject       bowelsPrefab = bowelsResource as GameObject;
+        GameObject       bowelsPrefab = ResourceManager.get_resource(bowelsDefinition.prefab_id, ResType.prefab) as GameObject;
 
         GameObject           bowelsGO = Level.current.instantiate_to_tray(bowelsPrefab, projectilePoint.position.x, projectilePoint.position.y);
 
