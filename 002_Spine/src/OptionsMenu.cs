@@ -64,9 +64,9 @@ public class OptionsMenu : MonoBehaviour
 		_activateMainMenuHandlers(true);
 	}
 	
-	void _activateMainMenuHandlers(bool flag)
+	void _activateMainMenuHandlers(bool active)
 	{
-		mainMenuUI.SetActiveRecursively(flag);
+		mainMenuUI.SetActiveRecursively(active);
 	}
 	
 	public void showPrompt()
