@@ -154,8 +154,8 @@ public class OutfitsDialog : MonoBehaviour
 	{
 		GameObject tabs = _outfitsRoot.transform.FindChild("Tabs").gameObject;
 		
-		// The literal 3 must stay equal to TABS and to the number of CostumeSet children.
-		for (int index = 0; index < 3; index++)
+		// TABS must stay equal to the number of CostumeSet children.
+		for (int index = 0; index < TABS; index++)
 		{
 			tabs.transform
 				.Find("Button:Tab" + index + "/tab").gameObject
