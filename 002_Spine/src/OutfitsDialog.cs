@@ -310,7 +310,7 @@ public class OutfitsDialog : MonoBehaviour
 		return remappedIndex;
 	}
 	
-	private void _Toggle(bool flag, int showButtons)
+	private void _Toggle(bool show, int showButtons)
 	{
 		if (showButtons == (int)SubNavButtons.Show)
 		{
@@ -321,7 +321,7 @@ public class OutfitsDialog : MonoBehaviour
 			HideSubNavButtons();
 		}
 	
-		if (flag == true)
+		if (show == true)
 		{
 			_outfitsRoot.transform.FindChild("_caption").gameObject.SetActive(true);
 			_outfitsRoot.transform.FindChild("Background").gameObject.SetActiveRecursively(true);
