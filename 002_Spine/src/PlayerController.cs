@@ -618,14 +618,14 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 			buffs[type] = 0f;
 		}
 
-		foreach (WeaponDefinition id in Definitions.all_weapons) {
-			weaponDamageBuffs[id.id] = 0f;
-			weaponFireRateBuffs[id.id] = 0f;
+		foreach (WeaponDefinition weapon in Definitions.all_weapons) {
+			weaponDamageBuffs[weapon.id] = 0f;
+			weaponFireRateBuffs[weapon.id] = 0f;
 		}
 
-		foreach (PowerDefinition id in Definitions.powers.definitions) {
-			powerDamageBuffs[id.id] = 0f;
-			powerCooldownBuffs[id.id] = 0f;
+		foreach (PowerDefinition power in Definitions.powers.definitions) {
+			powerDamageBuffs[power.id] = 0f;
+			powerCooldownBuffs[power.id] = 0f;
 		}
 
 		// The kick and revive keys are not in the definition lists, so they are added by hand.
