@@ -570,7 +570,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 			return;
 		}
 		GameObject template = ResourceManager.get_resource (definition.indicator, ResType.prefab) as GameObject;
-		GameObject inst = (GameObject)GameObject.Instantiate (template);
+		GameObject inst = GameObject.Instantiate (template);
 		inst.transform.parent = _selfTransform;
 		inst.transform.localPosition = Vector3.zero;
 		_modifier_doodad_lookup.Add (definition.indicator, inst);
@@ -1368,7 +1368,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 		} else if (bullet_def is MaterialBulletDefinition) {
 				MaterialBulletDefinition def = (bullet_def as MaterialBulletDefinition);
 				GameObject bullet_template = ResourceManager.get_resource (def.prefab) as GameObject;
-				GameObject bullet_gameobject = GameObject.Instantiate (bullet_template) as GameObject;
+				GameObject bullet_gameobject = GameObject.Instantiate (bullet_template);
 				Bullet bullet = bullet_gameobject.GetComponent <Bullet>();
 				Transform tr = bullet_gameobject.transform;
 				bullet_gameobject.name = name;
