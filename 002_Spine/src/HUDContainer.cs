@@ -30,7 +30,7 @@ public abstract class HUDContainer : HUDElement
         foreach (HUDContainable n in all_items) 
         {
             // The first child with a matching name wins; no match returns null.
-            if (((UnityEngine.Object)n).name == id) 
+            if (n.name == id) 
             {
                 return n;
             }
