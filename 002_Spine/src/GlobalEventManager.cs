@@ -273,7 +273,7 @@ public class GlobalEventManager : MonoBehaviour
     {
     }
 
-    public static void PromoItemIdle(ShopItemDefinition Definitions, bool linkToShop)
+    public static void PromoItemIdle(ShopItemDefinition definition, bool linkToShop)
     {
     }
 
@@ -285,7 +285,7 @@ public class GlobalEventManager : MonoBehaviour
     {
     }
 
-    public static void DialogIdle(string MessageIdle, DialogView.Type type, VoidDelegate onConfirm)
+    public static void DialogIdle(string message, DialogView.Type type, VoidDelegate onConfirm)
     {
     }
 
