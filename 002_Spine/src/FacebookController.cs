@@ -77,10 +77,10 @@ public class FacebookController : MonoBehaviour
     /// </summary>
     public static void Share(string message, string contentTitle, string contentDescription, string name, string imageUri, FacebookDelegate<IShareResult> callback)
     {
-        Uri imageUri2 = new System.Uri(imageUri);
+        Uri photoUri = new System.Uri(imageUri);
 
         // Share with the additional properties
-        FB.ShareLink(contentURL: instance.shareLink, contentTitle: contentTitle, contentDescription: contentDescription, photoURL: imageUri2, callback: instance.ShareLinkCallback);
+        FB.ShareLink(contentURL: instance.shareLink, contentTitle: contentTitle, contentDescription: contentDescription, photoURL: photoUri, callback: instance.ShareLinkCallback);
     }
 
     public static void LikePage()
