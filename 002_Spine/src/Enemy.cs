@@ -587,11 +587,11 @@ public abstract class Enemy : LevelObject, IShooter {
 			var shot_point = child ? child.transform : melle_point.transform;
 			spawn_bullet(definition.name_singular + " bullet", Definitions.bullet(def.bullet_id), shot_point, this, definition.is_ally ? LAYER: (1<<20), def.damage, flipDirection);
 			if (def.muzzle_effect != string.Empty) {
-				var bullet_def = Definitions.effect(def.muzzle_effect);
-				if (bullet_def != null) {
+				var muzzle_def = Definitions.effect(def.muzzle_effect);
+				if (muzzle_def != null) {
 					var ch = find_named_child(def.point);
 					if (ch) {
-						Utility.create_new_effect_under_parent(bullet_def, ch.transform);
+						Utility.create_new_effect_under_parent(muzzle_def, ch.transform);
 					}
 				}
 			}
