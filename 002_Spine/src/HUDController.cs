@@ -573,16 +573,11 @@ public class HUDController : StateableActor
 
     private string FormatTime(float timeInSeconds)
     {
-        string stringTime = null;
-
         // Seconds are truncated, so 125.7 gives 2 minutes and 5 seconds, shown as 2:05.
         int minutes = (int)(timeInSeconds / 60f);
         int seconds = (int)(timeInSeconds - (minutes*60));
 
-        stringTime = string.Format("{0}:{1}", minutes.ToString(), seconds.ToString("D2"));
-
-      
-        return stringTime;
+        return string.Format("{0}:{1}", minutes.ToString(), seconds.ToString("D2"));
     }
 
     #region Revive screen
