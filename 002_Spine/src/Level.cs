@@ -113,13 +113,13 @@ public class Level : MonoBehaviour
 
     void SpawnHUD()
     {
-        GameObject hud_object = GameObject.Instantiate(Resources.Load<GameObject>("HUD")) as GameObject;
+        GameObject hud_object = GameObject.Instantiate(Resources.Load<GameObject>("HUD"));
         hud_object.name = "HUD";
     }
 
     void SpawnPlayerCharacter()
     {
-		GameObject player_object = GameObject.Instantiate(Resources.Load<GameObject>("PlayerController")) as GameObject;
+		GameObject player_object = GameObject.Instantiate(Resources.Load<GameObject>("PlayerController"));
 		player_object.name = "PlayerController";
     }
 
@@ -346,7 +346,7 @@ public class Level : MonoBehaviour
             GameObject gob = ResourceManager.get_resource("prefabs/effects/mosquitos/muchos_mosquitos", ResType.prefab) as GameObject;
             if (gob != null)
             {
-                gob = GameObject.Instantiate(gob) as GameObject;
+                gob = GameObject.Instantiate(gob);
             }
         }
 
@@ -362,7 +362,7 @@ public class Level : MonoBehaviour
                     GameObject gob = ResourceManager.get_resource("prefabs/effects/leaves/leaf" + i, ResType.prefab) as GameObject;
                     if (gob != null)
                     {
-                        gob = GameObject.Instantiate(gob) as GameObject;
+                        gob = GameObject.Instantiate(gob);
                     }
                 }
             }
@@ -373,7 +373,7 @@ public class Level : MonoBehaviour
                     GameObject gob = ResourceManager.get_resource("prefabs/effects/cards/card" + i, ResType.prefab) as GameObject;
                     if (gob != null)
                     {
-                        gob = GameObject.Instantiate(gob) as GameObject;
+                        gob = GameObject.Instantiate(gob);
                     }
                 }
             }
@@ -384,7 +384,7 @@ public class Level : MonoBehaviour
                     GameObject gob = ResourceManager.get_resource("prefabs/effects/cash/cash" + i, ResType.prefab) as GameObject;
                     if (gob != null)
                     {
-                        gob = GameObject.Instantiate(gob) as GameObject;
+                        gob = GameObject.Instantiate(gob);
                     }
                 }
             }
@@ -395,7 +395,7 @@ public class Level : MonoBehaviour
                 GameObject snow = ResourceManager.get_resource("prefabs/effects/snow/snow", ResType.prefab) as GameObject;
                 if (snow != null)
                 {
-                    snow = GameObject.Instantiate(snow) as GameObject;
+                    snow = GameObject.Instantiate(snow);
                 }
             }
             else if (Campaign.instance.currentLevel.mapLocationID == "PARIS")
@@ -404,7 +404,7 @@ public class Level : MonoBehaviour
                 GameObject snow = ResourceManager.get_resource("prefabs/effects/snow/snow", ResType.prefab) as GameObject;
                 if (snow != null)
                 {
-                    snow = GameObject.Instantiate(snow) as GameObject;
+                    snow = GameObject.Instantiate(snow);
                 }
             }
             else
@@ -412,7 +412,7 @@ public class Level : MonoBehaviour
                 GameObject gob = ResourceManager.get_resource("prefabs/effects/thumbleweed/thumbleweed", ResType.prefab) as GameObject;
                 if (gob != null)
                 {
-                    gob = GameObject.Instantiate(gob) as GameObject;
+                    gob = GameObject.Instantiate(gob);
                 }
             }
         }
@@ -687,10 +687,10 @@ public class Level : MonoBehaviour
         if (current_tray_zedd >= TRAY_Z_SLOTS)
             current_tray_zedd = 0;
 
-        GameObject hue = GameObject.Instantiate(source) as GameObject;
-        hue.AddToTray(tray_x, tray_altitude, (float)current_tray_zedd * TRAY_Z_OFFSET);
+        GameObject instance = GameObject.Instantiate(source);
+        instance.AddToTray(tray_x, tray_altitude, (float)current_tray_zedd * TRAY_Z_OFFSET);
 
-        return hue;
+        return instance;
     }
 
     public static int max_danger_level = 70;
