@@ -587,8 +587,8 @@ public class Level : MonoBehaviour
             collider.isTrigger = true;
 
             // Layer 17 and a tray altitude of 6 are shared by all generated triggers.
-            go.layer = 17;
-            go.AddToTray(descriptor.position.x, 6);
+            go.layer = Trigger.LAYER_ID;
+            go.AddToTray(descriptor.position.x, Trigger.ALTITUDE);
         }
     }
 
@@ -614,8 +614,8 @@ public class Level : MonoBehaviour
             collider.isTrigger = true;
             trigger.triggerDescriptor = descriptor;
 
-            go.layer = 17;
-            go.AddToTray(position, 6);
+            go.layer = Trigger.LAYER_ID;
+            go.AddToTray(position, Trigger.ALTITUDE);
         }
 
         {
@@ -634,8 +634,8 @@ public class Level : MonoBehaviour
             collider.isTrigger = true;
             trigger.triggerDescriptor = descriptor;
 
-            go.layer = 17;
-            go.AddToTray(position, 6);
+            go.layer = Trigger.LAYER_ID;
+            go.AddToTray(position, Trigger.ALTITUDE);
         }
     }
 
