@@ -52,12 +52,12 @@ public class HUDManager : MonoBehaviour
             RaycastHit hit_info;
             // The layer mask 1 << 10 matches HUD_LAYER, so only HUD-layer colliders receive
             // touches.
-            bool did_hit = Physics.Raycast(screen_point, out hit_info, float.PositiveInfinity, 1 << 10);
+            bool did_hit = Physics.Raycast(screen_point, out hit_info, float.PositiveInfinity, 1 << HUD_LAYER);
             if (did_hit)
             {
-                var should_process = hit_info.collider.gameObject.GetComponent<HUDElement>();
-                if (should_process)
-                    should_process.receive_event_over_me(evt);
+                var hit_element = hit_info.collider.gameObject.GetComponent<HUDElement>();
+                if (hit_element)
+                    hit_element.receive_event_over_me(evt);
                 this._cursor_captured = true;
             }
         }
