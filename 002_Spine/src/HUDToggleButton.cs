@@ -50,9 +50,9 @@ public class HUDToggleButton : HUDButton
         display_object.renderer.sharedMaterial = mat;
     }
 	
-	public void setState(bool flag)
+	public void setState(bool state)
 	{
-		_state = flag;
+		_state = state;
 		_updateTexture();
 	}
 }
