@@ -86,7 +86,7 @@ public class HUDVList : HUDContainer
 
     public HUDContainable instantiate_element(HUDContainable source, string name)
     {
-        GameObject instance = Instantiate(source.gameObject) as GameObject;
+        GameObject instance = Instantiate(source.gameObject);
         instance.name = name;
         instance.transform.parent = position_compensator;
         instance.transform.localPosition = Vector3.zero;
