@@ -75,8 +75,7 @@ public class ImmediateBullet : Bullet
             {
                 // SINGLETON MOTHERFUCKER
                 RaycastHit h;
-                bool cast = Physics.Raycast(ray, out h, _definition.max_range - _definition.min_range, layer);
-                if (cast)
+                if (Physics.Raycast(ray, out h, _definition.max_range - _definition.min_range, layer))
                 {
                     hits = new RaycastHit[]{ h };
                 }
