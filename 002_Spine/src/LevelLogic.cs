@@ -193,7 +193,7 @@ public class LevelLogic : MonoBehaviour, ISubscribable
             return;
         }
 
-        float x = ((Transform)PlayerController.Player.transform).position.x;
+        float x = PlayerController.Player.transform.position.x;
         TestCamControl.instance.unlink(x);
         Vector3 pos = Level.current.left_delimiter.transform.position;
         pos.x = x - 10f;
