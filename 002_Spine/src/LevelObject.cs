@@ -235,7 +235,7 @@ public abstract class LevelObject : MonoBehaviour, ITransformable, IAttachTarget
 			// returns null.
 			GameObject b = ResourceManager.get_resource(def.prefab) as GameObject;
 
-			GameObject newobj = (GameObject) Instantiate (b);
+			GameObject newobj = Instantiate (b);
 
 			Bullet bullet = newobj.GetComponent<Bullet>();
 
