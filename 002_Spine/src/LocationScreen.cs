@@ -130,8 +130,7 @@ public class LocationScreen : MonoBehaviour
 		// flags are set.
 		for (int i = 0; i < 3; ++i)
 		{
-			bool b = Persistence.vars["LEVEL:" + level.definition_id + ":STAR:" + i] > 0;
-			if (b)
+			if (Persistence.vars["LEVEL:" + level.definition_id + ":STAR:" + i] > 0)
 			{
 				++level_stars;
 			}
@@ -139,9 +138,8 @@ public class LocationScreen : MonoBehaviour
 
 		for (int i = 0; i < level_button.stars.Length; ++i)
 		{
-			bool check = i < level_stars;
 			level_button.stars[i].renderer.material.mainTexture =
-				check ? star_full : star_empty;
+				i < level_stars ? star_full : star_empty;
 		}
 
 		bool unlocked = Persistence.check_conditions(level.unlock_conditions);
@@ -169,8 +167,7 @@ public class LocationScreen : MonoBehaviour
 	{
 		// which_one is a 0-based index into the current level_list.
 		Campaign.LevelData level = level_list[which_one];
-		bool good = Persistence.check_conditions(level.unlock_conditions);
-		if (good)
+		if (Persistence.check_conditions(level.unlock_conditions))
 		{
 			Campaign.load_level(level);
 		}else{
