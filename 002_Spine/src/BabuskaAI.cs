@@ -25,10 +25,10 @@ public class BabuskaAI : AI
         babuska = (SpineEnemy)who;
         // The animation name uses the last character of the definition id. An id ending in "2"
         // gives "Babushka2_Jump".
-        char[] tmpJumpAnim = babuska.definition.id.ToCharArray();
-        string tmp = "Babushka" + tmpJumpAnim[tmpJumpAnim.Length - 1] + "_Jump";
+        char[] idChars = babuska.definition.id.ToCharArray();
+        string jumpAnim = "Babushka" + idChars[idChars.Length - 1] + "_Jump";
         // Looped on track 10.
-        babuska.skeletonAnimation.AnimationState.SetAnimation(10, tmp, true);
+        babuska.skeletonAnimation.AnimationState.SetAnimation(10, jumpAnim, true);
         babuska.skeletonAnimation.skeleton.flipX = true;
         int attacks_n = babuska.my_attacks.Length;
         babuska.skeletonAnimation.state.Event += new Spine.AnimationState.TrackEntryEventDelegate(SpineEvent);

@@ -47,8 +47,8 @@ public class BartenderAI : AI
             {
                 bottleAttack = a;
                 bottleAttack.cooldown_left = 0;
-                var attack_types = a.definition.effects.Count;
-                for (var k = 0; k < attack_types; ++k)
+                var effect_count = a.definition.effects.Count;
+                for (var k = 0; k < effect_count; ++k)
                 {
                     var atd = who.my_attacks[i].definition.effects;
                     if (atd[k].kind == AttackEffectDefinition.Kind.bullet_shot)
@@ -63,8 +63,8 @@ public class BartenderAI : AI
             {
                 fistAttack = a;
                 fistAttack.cooldown_left = 0;
-                var attack_types = a.definition.effects.Count;
-                for (var k = 0; k < attack_types; ++k)
+                var effect_count = a.definition.effects.Count;
+                for (var k = 0; k < effect_count; ++k)
                 {
                     var atd = who.my_attacks[i].definition.effects;
                     if (atd[k].kind == AttackEffectDefinition.Kind.bullet_shot)

@@ -52,10 +52,10 @@ using System.Xml;
             all_effects = new List<FXDefinition>(50);
 
             var all_texts = ResourceManager.load_all_texts("definitions");
-            foreach (string i in all_texts)
+            foreach (string text in all_texts)
             {
                 XmlDocument doc;
-                switch (XMLGetRootId(i, out doc))
+                switch (XMLGetRootId(text, out doc))
                 {
                     case "enemy":
                         var tempEnemy = new EnemyDefinition();
