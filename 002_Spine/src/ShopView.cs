@@ -399,7 +399,7 @@ public class ShopView : Panel
 			if (Definitions.shop.CheckConditionsForItem(item))
 			{
 				ShopCard newCard =
-					GameObject.Instantiate(cardPrefab) as ShopCard;
+					GameObject.Instantiate(cardPrefab);
 				newCard.selfTransform.SetParent(content);
 				newCard.selfTransform.localScale = Vector3.one;
 				newCard.selfTransform.localPosition = Vector3.zero;
@@ -438,7 +438,7 @@ public class ShopView : Panel
 			PersistantData.Data.allCostumes)
 		{
 			CostumeCard newCard =
-				GameObject.Instantiate(costumeCardPrefab) as CostumeCard;
+				GameObject.Instantiate(costumeCardPrefab);
 			newCard.selfTransform.SetParent(content);
 			newCard.selfTransform.localScale = Vector3.one;
 			newCard.selfTransform.localPosition = Vector3.zero;

@@ -33,7 +33,7 @@ public class SmokeSpawner : MonoBehaviour
 	private void puff()
 	{
 		GameObject model = spawn_pool.GetRandom();
-		GameObject spawn = GameObject.Instantiate(model) as GameObject;
+		GameObject spawn = GameObject.Instantiate(model);
 		spawn.transform.localRotation = Quaternion.identity;
 		// The offset is uniform per axis within plus or minus deviation.
 		spawn.transform.position = transform.position + new Vector3(Random.Range(-deviation.x, deviation.x), Random.Range(-deviation.y, deviation.y), Random.Range(-deviation.z, deviation.z));

@@ -36,7 +36,7 @@ public class Special_ItsRainingBulls : SpecialPower
 
     private void spawn_child()
     {
-        GameObject obj = Instantiate(to_spawn) as GameObject;
+        GameObject obj = Instantiate(to_spawn);
         Vector3 pos = PlayerController.Player.transform.position;
         pos.x += Random.Range(-1f, 1f) * max_spawn_distance;
         pos.y = 0;
