@@ -214,7 +214,7 @@ public class ShopItems
                 }
                 
                 // if the item is stackable, treat stackings specially by only adding the ones with the right stackingOrder
-                if (item.stackingID != -1)
+                if (item.stackingID != ShopItemDefinition.NON_STACKABLE)
                 {
                     // add item to stack dict (for categorizing / next stacking level)
                     if (!stackIDToItems.TryGetValue(item.stackingID, out stacks)) {
@@ -389,7 +389,7 @@ public class ShopItems
             categorizedItems[itemDefinition.category].Remove(itemDefinition);
         }
 
-        if (itemDefinition.stackingID == -1) {
+        if (itemDefinition.stackingID == ShopItemDefinition.NON_STACKABLE) {
             return;
         }
 
