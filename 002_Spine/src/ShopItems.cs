@@ -154,8 +154,8 @@ public class ShopItems
                     bool allBought = false;
                     for (int contentIndex = 0; contentIndex < item.itemContents.Length; contentIndex++)
                     {
-                        int num = -1;
-                        if (PersistantData.Data.shop.TryGetValue(item.itemContents[contentIndex].target, out num) && num > 0)
+                        int boughtCount = -1;
+                        if (PersistantData.Data.shop.TryGetValue(item.itemContents[contentIndex].target, out boughtCount) && boughtCount > 0)
                         {
                             // found a content that was already bought -> remove all
                             allBought = true;
@@ -253,10 +253,10 @@ public class ShopItems
                         case ShopCategory.Gold:
                             {
                                 // special handling for gold item "MORE_GOLD"
-                                int num = -1;
+                                int boughtCount = -1;
                                 bool valid = true;
                                 // A gold item already bought at least once is hidden.
-                                if (PersistantData.Data.shop.TryGetValue(item.id, out num) && num > 0)
+                                if (PersistantData.Data.shop.TryGetValue(item.id, out boughtCount) && boughtCount > 0)
                                 {
                                     valid = false;
                                 }
