@@ -364,7 +364,7 @@ public class SpineEnemy : Enemy
 				Physics.OverlapSphere(
 					melle_point.transform.position.FlattenZ(),
 					20f,
-					definition.is_ally ? LAYER : 1048576);
+					definition.is_ally ? LAYER : PlayerController.LAYER);
 
 			foreach (Collider col in overlaps)
 			{
@@ -423,7 +423,7 @@ public class SpineEnemy : Enemy
 				Definitions.bullet(def.bullet_id),
 				spawnPoint,
 				(IShooter)this,
-				(definition.is_ally ? LAYER : 1048576),
+				(definition.is_ally ? LAYER : PlayerController.LAYER),
 				def.damage);
 			if (def.muzzle_effect != string.Empty)
 			{
