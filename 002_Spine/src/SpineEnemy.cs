@@ -422,7 +422,7 @@ public class SpineEnemy : Enemy
 			LevelObject.spawn_bullet(definition.name_singular + " bullet",
 				Definitions.bullet(def.bullet_id),
 				spawnPoint,
-				(IShooter)this,
+				this,
 				(definition.is_ally ? LAYER : PlayerController.LAYER),
 				def.damage);
 			if (def.muzzle_effect != string.Empty)
