@@ -647,7 +647,7 @@ public class Shop : MonoBehaviour, IStoreListener {
 		Flurry.sharedFlurry.PostEvent("FBlike_PressButton");
 		
 		Persistence.vars["fb_like"] = 1;
-		var arr = identity.Split((char)'|');
+		var arr = identity.Split('|');
 		Platform.OpenFacebook(arr[1], arr[0]);
 		var msg = Locales.get("YOU_WON_GOLD");
 		JaneMessageDialog.sharedDialog.SetText(msg.Replace("#X",gold.ToString()));
