@@ -188,7 +188,7 @@ public class BartenderAI : AI
                 LevelObject.spawn_bullet(
                     string.Empty,
                     bottleBullet, bottleThrowPoint, who,
-                    (who.definition.is_ally ? (1 << 21) : (1 << 20)),
+                    (who.definition.is_ally ? Enemy.LAYER : PlayerController.LAYER),
                     bottleAttackEffect.damage,
                         -1);
             }

@@ -556,7 +556,7 @@ public abstract class Enemy : LevelObject, IShooter {
 
 			// The melee hit checks a 20-unit sphere with z flattened. Allies hit the enemy layer
 			// and other enemies hit layer 20. Every collider found must carry an IDamageable.
-			var collArray = Physics.OverlapSphere(melle_point.transform.position.FlattenZ(), 20, definition.is_ally ? LAYER: (1<<20));
+			var collArray = Physics.OverlapSphere(melle_point.transform.position.FlattenZ(), 20, definition.is_ally ? LAYER: PlayerController.LAYER);
 			foreach (var col in collArray) {
 				var dam = col.gameObject.GetComponent<IDamageable>();
 				dam.ReceiveDamage(new GenericDamage(transform.localPosition, def.damage, string.Empty));
@@ -585,7 +585,7 @@ public abstract class Enemy : LevelObject, IShooter {
 		case AttackEffectDefinition.Kind.bullet_shot:
 			var child = find_named_child(def.point);
 			var shot_point = child ? child.transform : melle_point.transform;
-			spawn_bullet(definition.name_singular + " bullet", Definitions.bullet(def.bullet_id), shot_point, this, definition.is_ally ? LAYER: (1<<20), def.damage, flipDirection);
+			spawn_bullet(definition.name_singular + " bullet", Definitions.bullet(def.bullet_id), shot_point, this, definition.is_ally ? LAYER: PlayerController.LAYER, def.damage, flipDirection);
 			if (def.muzzle_effect != string.Empty) {
 				var muzzle_def = Definitions.effect(def.muzzle_effect);
 				if (muzzle_def != null) {

@@ -15,7 +15,7 @@ public class ExplosiveBullet : MaterialBullet
     void explode()
     {
         // damage targets
-        Collider[] candidates = Physics.OverlapSphere(transform.position, 20f, 1 << 21);
+        Collider[] candidates = Physics.OverlapSphere(transform.position, 20f, Enemy.LAYER);
         foreach (Collider candidate in candidates)
         {
             LevelObject lo = candidate.gameObject.GetComponent<LevelObject>();

@@ -739,7 +739,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 				case PowerDoesWhat.modifier_to_enemies:
 					// Enemies within 20 units of the first muzzle point of the current set on
 					// layer 21 are affected.
-					Collider[] enemy_cols = Physics.OverlapSphere (this.currentSet.muzzlePoints[0].position, 20.0f, 1 << 21);
+					Collider[] enemy_cols = Physics.OverlapSphere (this.currentSet.muzzlePoints[0].position, 20.0f, Enemy.LAYER);
 					foreach (Collider col in enemy_cols) {
 						Enemy enemy = col.gameObject.GetComponent<Enemy>();
 						if (enemy) {
@@ -1329,7 +1329,7 @@ public class PlayerController : StateableActor, IPickupResolver, IShooter, ICont
 			Definitions.bullet (currentWeapon.definition.bullet),
 			this.muzzle,
 			this,
-			1 << 21,
+			Enemy.LAYER,
 			damage
 		);
 		

@@ -21,7 +21,7 @@ public class RainingBull : MonoBehaviour
 	private void do_damage()
 	{
 		Vector3 pos = transform.position;
-		Collider[] hits = Physics.OverlapSphere(pos, damage_radius, (1 << 21));
+		Collider[] hits = Physics.OverlapSphere(pos, damage_radius, Enemy.LAYER);
 		foreach (Collider hit in hits)
 		{			 
 			LevelObject hitObject = hit.gameObject.GetComponent<LevelObject>();
