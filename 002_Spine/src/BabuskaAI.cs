@@ -28,7 +28,7 @@ public class BabuskaAI : AI
         char[] idChars = babuska.definition.id.ToCharArray();
         string jumpAnim = "Babushka" + idChars[idChars.Length - 1] + "_Jump";
         // Looped on track 10.
-        babuska.skeletonAnimation.AnimationState.SetAnimation(10, jumpAnim, true);
+        babuska.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, jumpAnim, true);
         babuska.skeletonAnimation.skeleton.flipX = true;
         int attacks_n = babuska.my_attacks.Length;
         babuska.skeletonAnimation.state.Event += new Spine.AnimationState.TrackEntryEventDelegate(SpineEvent);

@@ -44,7 +44,7 @@ public class NapoleonAI : AI
 
         napoleon = who as SpineEnemy;
 
-        napoleon.skeletonAnimation.AnimationState.SetAnimation(10, "walk", true);
+        napoleon.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "walk", true);
 
         napoleon.skeletonAnimation.skeleton.flipX = true;
 
@@ -151,7 +151,7 @@ public class NapoleonAI : AI
 
                 // The throw animation fires "projectile" events that spawn the projectiles, so the
                 // cooldown starts now rather than when they appear.
-                napoleon.skeletonAnimation.AnimationState.SetAnimation(10, "throw", false);
+                napoleon.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "throw", false);
                 
                 bowelsAttack.cooldown_left = bowelsAttack.definition.local_cooldown;
                 bowelsAttack.times_triggered++;
@@ -246,7 +246,7 @@ public class NapoleonAI : AI
         // state here.
         if(track.animation.name == "attack" || track.animation.name == "throw")
         {
-            napoleon.skeletonAnimation.AnimationState.SetAnimation(10, "walk", true);
+            napoleon.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "walk", true);
             attackState = AttackState.NONE;
         }
     }

@@ -48,7 +48,7 @@ public class NapoleonBowels2AI : AI
 
         napoleonBowels = who as SpineEnemy;
 
-        napoleonBowels.skeletonAnimation.AnimationState.SetAnimation(10, "flyingGrowing", true);
+        napoleonBowels.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "flyingGrowing", true);
         napoleonBowels.skeletonAnimation.skeleton.flipX = true;
         napoleonBowels.skeletonAnimation.state.Event += SpineEvent;
         napoleonBowels.skeletonAnimation.state.Complete += SpineAnimationComplete;
@@ -183,7 +183,7 @@ public class NapoleonBowels2AI : AI
 
         if (track.animation.name == "flyingGrowing" && !napoleonBowels.died)
         {
-            napoleonBowels.skeletonAnimation.AnimationState.SetAnimation(10, "transforming", false);
+            napoleonBowels.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "transforming", false);
         }
         else if(track.animation.name == "transforming" && !napoleonBowels.died)
         {

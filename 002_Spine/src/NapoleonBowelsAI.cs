@@ -47,7 +47,7 @@ public class NapoleonBowelsAI : AI
         // Track 10 carries both "flyingGrowing" and "transforming", so starting one replaces the
         // other. Because this loops, Complete fires at the end of each pass, and the first pass
         // already starts the transformation.
-        napoleonBowels.skeletonAnimation.AnimationState.SetAnimation(10, "flyingGrowing", true);
+        napoleonBowels.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "flyingGrowing", true);
         napoleonBowels.skeletonAnimation.skeleton.flipX = true;
         napoleonBowels.skeletonAnimation.state.Event += SpineEvent;
         napoleonBowels.skeletonAnimation.state.Complete += SpineAnimationComplete;
@@ -221,7 +221,7 @@ public class NapoleonBowelsAI : AI
         {
             // The transformation starts only if the enemy is still alive when growing completes.
             if (!napoleonBowels.died)
-                napoleonBowels.skeletonAnimation.AnimationState.SetAnimation(10, "transforming", false);
+                napoleonBowels.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "transforming", false);
         }
         else if (track.animation.name == "transforming")
         {

@@ -38,7 +38,7 @@ public class RasputinAI : AI
         rasputin = (SpineEnemy)who;
         
         // Track 10 is used for every animation here, so each new one replaces the one before.
-        rasputin.skeletonAnimation.AnimationState.SetAnimation(10, "Walk2", true);
+        rasputin.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "Walk2", true);
         rasputin.skeletonAnimation.skeleton.flipX = true;
 
         var count = rasputin.my_attacks.Length;
@@ -99,7 +99,7 @@ public class RasputinAI : AI
     {
         if(babuskaAttack.cooldown_left <= 0f)
         {
-            rasputin.skeletonAnimation.AnimationState.SetAnimation(10, "Cape opening", false);                                            // playing spine animation once
+            rasputin.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "Cape opening", false);                                            // playing spine animation once
             babuskaAttack.cooldown_left = babuskaAttack.definition.local_cooldown;
             babuskaAttack.times_triggered++;
         }
@@ -154,7 +154,7 @@ public class RasputinAI : AI
         Debug.LogWarning("Animation complete: " + track.animation.name);
         if(track.animation.name == "Cape opening")
         {
-            rasputin.skeletonAnimation.AnimationState.SetAnimation(10, "Walk2", true);
+            rasputin.skeletonAnimation.AnimationState.SetAnimation((int)ANIM_LAYERS.MOVE, "Walk2", true);
         }
     }
 

@@ -161,7 +161,7 @@ public class SimpleSpineAI : AI
 			return;
 		}
 
-		spineEnemy.skeletonAnimation.state.SetAnimation(10,
+		spineEnemy.skeletonAnimation.state.SetAnimation((int)ANIM_LAYERS.MOVE,
 			spineEnemy.definition.walk_cycle, true);
 		state = State.MOVING;
 	}
