@@ -139,7 +139,7 @@ public class Bigfoot : Enemy
             stomp_center.transform.position.FlattenZ(),
             int.Parse(param),
             definition.data["stomp_radius"].ToFloat(),
-            3145728,
+            PlayerController.LAYER | Enemy.LAYER,
             0.200f,
             100,
             0

@@ -27,7 +27,7 @@ public class Coyote : Enemy
 		death();
 
 		Vector3 center_position = melle_point.transform.position.FlattenZ();
-		Collider[] targets = Physics.OverlapSphere(center_position, detonation_radius, 3145728);
+		Collider[] targets = Physics.OverlapSphere(center_position, detonation_radius, PlayerController.LAYER | Enemy.LAYER);
 		foreach (var target in targets)
 		{
 			// Every collider hit is assumed to carry an IDamageable; one without it throws here.

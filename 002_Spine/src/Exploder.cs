@@ -16,7 +16,7 @@ public class Exploder : MonoBehaviour {
 			new Vector2(transform.position.x, transform.position.y),
 			explosion_damage,
 			explosion_radius,
-			3145728,
+			PlayerController.LAYER | Enemy.LAYER,
 			0.4f,
 			100,
 			explosion_knockback

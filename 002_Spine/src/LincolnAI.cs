@@ -180,7 +180,7 @@ public class LincolnAI : AI
     {
         Vector3 position = lincoln.melle_point.transform.position.FlattenZ();
 
-        Collider[] hittedColliders = Physics.OverlapSphere(position, explodeAttack.definition.distance_max, 3145728);
+        Collider[] hittedColliders = Physics.OverlapSphere(position, explodeAttack.definition.distance_max, PlayerController.LAYER | Enemy.LAYER);
 
         foreach (Collider collider in hittedColliders)
         {

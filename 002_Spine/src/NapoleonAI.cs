@@ -213,7 +213,7 @@ public class NapoleonAI : AI
         Vector3 explosion_point = napoleon.melle_point.transform.position.FlattenZ();
 
         Collider[] overlapped = Physics.OverlapSphere(explosion_point, bowelsAttack.definition.distance_max,
-            3145728);
+            PlayerController.LAYER | Enemy.LAYER);
 
         foreach (var other_collider in overlapped)
         {

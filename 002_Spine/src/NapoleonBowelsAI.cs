@@ -133,7 +133,7 @@ public class NapoleonBowelsAI : AI
         {
             Utility.create_new_effect(Definitions.effect(explosionAttackEffect.bullet_id), this.transform.position);
 
-            int layermask = 3145728;
+            int layermask = PlayerController.LAYER | Enemy.LAYER;
             Utility.ExecuteDamageRadius(new Vector2(this.transform.position.x, this.transform.position.y),
                 explosionAttackEffect.damage,
                 explosionAttack.definition.distance_max * 2,
@@ -196,7 +196,7 @@ public class NapoleonBowelsAI : AI
     private void Explode()
     {
         Vector3 position = napoleonBowels.melle_point.transform.position.FlattenZ();
-        int layermask = 3145728;
+        int layermask = PlayerController.LAYER | Enemy.LAYER;
 
         Collider[] hitColliders = Physics.OverlapSphere(position, bowelsAttack.definition.distance_max, layermask);
 

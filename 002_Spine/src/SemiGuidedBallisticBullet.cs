@@ -110,7 +110,7 @@ public class SemiGuidedBallisticBullet : Bullet {
 			transform.position.FlattenZ(),
 			damage,
 			detonation_radius,
-			3145728,
+			PlayerController.LAYER | Enemy.LAYER,
 			0.2f
 		);
 		Utility.create_new_effect(

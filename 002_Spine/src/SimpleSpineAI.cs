@@ -226,7 +226,7 @@ public class SimpleSpineAI : AI
 		Vector3 action_point = spineEnemy.melle_point.transform.position.FlattenZ();
 
 		Collider[] overlaps =
-			Physics.OverlapSphere(action_point, detonation_radius, 3145728);
+			Physics.OverlapSphere(action_point, detonation_radius, PlayerController.LAYER | Enemy.LAYER);
 
 		foreach (Collider col in overlaps)
 		{

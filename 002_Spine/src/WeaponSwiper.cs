@@ -264,8 +264,8 @@ public class WeaponSwiper : MonoBehaviour
 	{
 		Ray ray = HUDManager.active_instance.hud_cam.ScreenPointToRay(new Vector3(toucpos.x, toucpos.y, 0));
 		RaycastHit hit;
-		// Layer mask 1024 is bit 10, so only colliders on layer 10 can be hit.
-		if (Physics.Raycast (ray, out hit, Mathf.Infinity, 1024)) {
+		// The mask is the HUD layer's bit, so only colliders on the HUD layer can be hit.
+		if (Physics.Raycast (ray, out hit, Mathf.Infinity, 1 << HUDManager.HUD_LAYER)) {
 			return hit.collider.gameObject;
 		}
 		return null;
