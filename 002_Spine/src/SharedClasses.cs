@@ -193,10 +193,10 @@ public class ShopItem : MonoBehaviour
 
 			// it could possibly be maxed...
 			WeaponDefinition def = Definitions.weapon(this.target_identity);
-			int target_level = Persistence.vars["WEAPON:"+this.target_identity+":level"];
+			int weapon_level = Persistence.vars["WEAPON:"+this.target_identity+":level"];
 			// Saved level is clamped into the levels array, so an out-of-range save still picks
 			// the first or last level's max_ammo.
-			WeaponDefinition.WLevel level = def.levels[Mathf.Clamp( target_level, 0, def.levels.Length-1 )];
+			WeaponDefinition.WLevel level = def.levels[Mathf.Clamp( weapon_level, 0, def.levels.Length-1 )];
 			int max = level.max_ammo;
 			// At or above max ammo the item is shown as maxed instead of red-disabled, overriding
 			// the red button set above.
@@ -295,8 +295,8 @@ public class ShopItem : MonoBehaviour
 			
 			// it could possibly be maxed...
 			WeaponDefinition def = Definitions.weapon(this.target_identity);
-			int target_level = Persistence.vars["WEAPON:"+this.target_identity+":level"];
-			WeaponDefinition.WLevel level = def.levels[Mathf.Clamp( target_level, 0, def.levels.Length-1 )];
+			int weapon_level = Persistence.vars["WEAPON:"+this.target_identity+":level"];
+			WeaponDefinition.WLevel level = def.levels[Mathf.Clamp( weapon_level, 0, def.levels.Length-1 )];
 			int max = level.max_ammo;
 			if( max <= ammo ) {
 				quantityText.change_text_color(this.maxedColor);
